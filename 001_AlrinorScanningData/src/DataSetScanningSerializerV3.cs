@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace Alrinor.Scanning.Data
+{
+	/// <summary>
+	/// Serializer for format version 3; it adds the result record with scan counts and compensator
+	/// state on top of version 2.
+	/// </summary>
+	public abstract class DataSetScanningSerializerV3 : DataSetScanningSerializerV2
+	{
+		#region Constructor
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		protected DataSetScanningSerializerV3( DataSetScanning dataset, BinaryReader streamReader, BinaryWriter streamWriter )
+			: base( dataset, streamReader, streamWriter )
+		{
+		}
+
+		#endregion
+
+		#region Methods
+
+		#region Result
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		protected override void LoadResult()
+		{
+			var resultId = new Guid( StreamReader.ReadBytes( 16 ) );
+			var name = StreamReader.ReadString();
+			var activityId = new Guid( StreamReader.ReadBytes( 16 ) );
+			var activityType = ActivityTypes[ StreamReader.ReadInt32() ];
+			var executionContext = new Guid( StreamReader.ReadBytes( 16 ) );
+			var scannerSerialNo = StreamReader.ReadString();
+			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var resultState = ResultStates[ StreamReader.ReadInt32() ];
+			var started = DateTime.FromBinary( StreamReader.ReadInt64() );
+			var finished = DateTime.FromBinary( StreamReader.ReadInt64() );
+			var totalSize = StreamReader.ReadInt64();
+			var errorMessage = StreamReader.ReadString();
+			var azimuthCenter = StreamReader.ReadDouble();
+			var azimuthRange = StreamReader.ReadDouble();
+			var elevationCenter = StreamReader.ReadDouble();
+			var elevationRange = StreamReader.ReadDouble();
+			var noOfLinesHorizontal = StreamReader.ReadInt32();
+			var noOfLinesVertical = StreamReader.ReadInt32();
+			var coordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var numReturned = StreamReader.ReadInt32();
+			var numScannedLines = StreamReader.ReadInt32();
+			var numInvalidTiltLines = StreamReader.ReadInt32();
+			var compensatorState = StreamReader.ReadBoolean();
+			// Version 3 files hold no scan mode, back-scan line count or scan quality, so fixed
+			// defaults are filled in: scan mode 5, zero back-scan lines and zero quality.
+			const int ScanMode = 5;
+			var numberOfBackScanLines = 0;
+			var row = Dataset.Result.AddResultRow( resultId, name, activityId, activityType, executionContext,
+				scannerSerialNo, setupRow, resultState, started, finished,
+				totalSize, errorMessage, azimuthCenter, azimuthRange,
+				elevationCenter, elevationRange, noOfLinesHorizontal,
+				noOfLinesVertical, coordinateRow, numReturned, numScannedLines, numInvalidTiltLines,
+				compensatorState, ScanMode, numberOfBackScanLines, 0, false,
+				"1.0.1", null, false );
+			// The result is registered under its id so that later records that reference it, such
+			// as pictures and range data, can find it through GetRow.
+			DataRows.Add( resultId, row );
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		protected override void Save(DataSetScanning.ResultRow row)
+		{
+			// Field order here must match LoadResult exactly; scan mode and back-scan lines are
+			// not written in this version.
+			StreamWriter.Write( (byte)DataSetScanning.ElementTypes.Result );
+			StreamWriter.Write( row.ResultId.ToByteArray() );
+			StreamWriter.Write( row.Name );
+			StreamWriter.Write( row.ActivityId.ToByteArray() );
+			StreamWriter.Write( row.ActivityTypeId );
+			StreamWriter.Write( row.ExecutionContext.ToByteArray() );
+			StreamWriter.Write( row.ScannerSerialNo );
+			StreamWriter.Write( row.SetupId.ToByteArray() );
+			StreamWriter.Write( row.ResultStateId );
+			StreamWriter.Write( row.Started.ToBinary() );
+			StreamWriter.Write( row.Finished.ToBinary() );
+			StreamWriter.Write( row.TotalSize );
+			StreamWriter.Write( row.ErrorMessage );
+			StreamWriter.Write( row.AzimuthCenter );
+			StreamWriter.Write( row.AzimuthRange );
+			StreamWriter.Write( row.ElevationCenter );
+			StreamWriter.Write( row.ElevationRange );
+			StreamWriter.Write( row.NoOfLinesHorizontal );
+			StreamWriter.Write( row.NoOfLinesVertical );
+			// A missing coordinate is stored as the empty Guid, keeping the record a fixed 16
+			// bytes at this position.
+			StreamWriter.Write( row.IsCoordinateNull() ? Guid.Empty.ToByteArray() : row.Coordinate.ToByteArray() );
+			StreamWriter.Write( row.NumReturns );
+			StreamWriter.Write( row.NumScannedLines );
+			StreamWriter.Write( row.NumInvalidTiltLines );
+			StreamWriter.Write( row.CompensatorState );
+		}
+		#endregion
+
+		#endregion
+	}
+}

@@ -1,0 +1,24 @@
+using System.Runtime.CompilerServices;
+using Alrinor.Scanning.Common.Logging;
+using Alrinor.Scanning.Control;
+using Alrinor.Scanning.Data;
+using Alrinor.Scanning.Data.Schema;
+
+namespace ScanStore.View
+{
+    /// <summary>
+    /// Fixed parent node under which the traverses of a project are grouped; its label never
+    /// changes.
+    /// </summary>
+    public class TraverseFolderViewModel : BaseViewModel
+    {
+        public string FolderName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return "Traverses";
+            }
+        }
+    }
+}
