@@ -21,14 +21,14 @@ namespace Alrinor.Scanning.Data
             _registeredServices.TryAdd(service.BinaryRpcServiceId, service);
         }
 
-        public void Start(int port)
+        public void Start(int port, IPAddress address = null)
         {
             if (_listener != null)
             {
                 return;
             }
 
-            _listener = new TcpListener(IPAddress.Any, port);
+            _listener = new TcpListener(address ?? IPAddress.Any, port);
             _listener.Start();
             _trace.TraceEvent(TraceEventType.Information, 0, "Binary RPC Server started at port {0}", port);
             var serverLoopTask = new Task(ServerLoop, TaskCreationOptions.LongRunning);

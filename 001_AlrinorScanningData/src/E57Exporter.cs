@@ -20,7 +20,7 @@ namespace Alrinor.Scanning.Data
     public class E57Exporter : IDisposable
     {
         private const string SensorVendor = "Contoso Instruments";
-        private const string PrivateKey = "<PRIVATE_KEY>";
+        internal const string PrivateKey = "<PRIVATE_KEY>";
 
         private readonly ulong m_handle;
         private readonly IScanStore m_scanStore;
@@ -417,7 +417,7 @@ namespace Alrinor.Scanning.Data
         /// with two digits per byte. For example the byte 0x0A becomes "0a", giving 40 characters
         /// in all.
         /// </summary>
-        private static string CreateRequestChallenge(string key, string challenge)
+        internal static string CreateRequestChallenge(string key, string challenge)
         {
             var sha1 = new SHA1CryptoServiceProvider();
             StringBuilder sb = new StringBuilder();

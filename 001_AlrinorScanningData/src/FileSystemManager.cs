@@ -632,6 +632,7 @@ namespace Alrinor.Scanning.Data
           // Internal and External.
           foreach (StorageLocation location in Enum.GetValues(typeof(StorageLocation)))
           {
+            if (location != StorageLocation.Internal && location != StorageLocation.External) continue; // DisplayFolder has no disk
             DiskInfo diskInfo = this.GetDiskInfo(location);
             if (m_DiskInfos.ContainsKey(location))
             {

@@ -10,6 +10,21 @@ namespace Alrinor.Scanning.Data
 	/// </summary>
 	public class DataChangedEvent : EventArgs
 	{
+		public DataChangedEvent(Guid transactionId, Guid projectId, DataChange changeType)
+		{
+			TransactionId = transactionId;
+			ProjectId = projectId;
+			ChangeType = changeType;
+		}
+
+		/// <summary>
+		/// The transaction that made the change.
+		/// </summary>
+		public Guid TransactionId { get; private set; }
+
+		public Guid ProjectId { get; private set; }
+
+		public DataChange ChangeType { get; private set; }
 	}
 
 	/// <summary>

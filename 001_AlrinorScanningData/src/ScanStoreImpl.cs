@@ -620,11 +620,11 @@ namespace Alrinor.Scanning.Data
                 if (activity is RangeScan) // estimate size
                 {
                     var scan = (RangeScan)activity;
-                    bytesRequired += P20ProjectFormat.EstimateScanSize(scan.NumAz, scan.NumEl);
+                    bytesRequired += P20ProjectFormat.EstimateScanSize(scan.NumAz, scan.NumEl, 1);
                 }
                 else if (activity is TargetScan) // estimate size
                 {
-                    bytesRequired += 2 * P20ProjectFormat.EstimateScanSize(200, 200);
+                    bytesRequired += 2 * P20ProjectFormat.EstimateScanSize(200, 200, 1);
                 }
                 else if (activity is ImageScan)
                 {

@@ -185,6 +185,127 @@ namespace Alrinor.Scanning.Data
         }
 
         /// <summary>
+        /// Builds the plain-text target scan report in the form of the setup report: the values
+        /// the target scan view shows (distances per face, face I minus face II). A missing face
+        /// prints "---".
+        /// </summary>
+        public static string GetResultReport ( this IScanStoreImpl scanStoreImpl, Guid projectId, Guid setupId, Guid resultId )
+        {
+            Project project = scanStoreImpl.LoadProject ( projectId );
+            Setup   setup   = scanStoreImpl.LoadSetup   ( projectId, setupId );
+            var     target  = scanStoreImpl.LoadResult  ( projectId, resultId ) as TargetScanResult;
+            if ( target == null ) {
+                throw new ArgumentException ( string.Format ( "Result {0} is no target scan", resultId ) );
+            }
+
+            StringBuilder reportBuilder = new StringBuilder (1024);
+            AppendReportHeader ( reportBuilder, "Target Report", project, setup );
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            reportBuilder.AppendFormat  ( "Target \"{0}\"\n", target.Name );
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            reportBuilder.AppendFormat  ( "\n");
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3}\n", "Target ID", "Target Ht", "Target Type", "Faces" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3}\n", "  ",        "[m]",       " ",           " " );
+            reportBuilder.AppendFormat  ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11} \t {3}\n", target.Target.Id, target.Target.TotalHeight, target.Target.TypeName, target.Face );
+            reportBuilder.AppendFormat  ( "\n");
+
+            double distance       = TargetDistance ( target, setup, target.MeasuredCenter );
+            double distanceFaceI  = TargetDistance ( target, setup, target.MeasuredCenterFaceI );
+            double distanceFaceII = TargetDistance ( target, setup, target.MeasuredCenterFaceII );
+            reportBuilder.AppendFormat  ( "Distances\n" );
+            reportBuilder.AppendFormat  ( "---------\n" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11}\n", "Distance", "Face I", "Face II", "dDistance" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11}\n", "[m]",      "[m]",    "[m]",     "[m]" );
+            reportBuilder.AppendFormat  ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11}\n", distance, distanceFaceI, distanceFaceII, distanceFaceI - distanceFaceII );
+            reportBuilder.AppendFormat  ( "\n");
+
+            // Face I minus face II, as the view shows it; without both centres it is "---".
+            double dEasting = double.NaN, dNorthing = double.NaN, dHeight = double.NaN;
+            if ( target.CenterFaceI != null && target.CenterFaceII != null ) {
+                var delta = target.CenterFaceI - target.CenterFaceII;
+                dEasting  = delta.Easting;
+                dNorthing = delta.Northing;
+                dHeight   = delta.Height;
+            }
+            reportBuilder.AppendFormat  ( "Face I - Face II\n" );
+            reportBuilder.AppendFormat  ( "----------------\n" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11}\n", "dEasting", "dNorthing", "dHeight" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11}\n", "[m]",      "[m]",       "[m]" );
+            reportBuilder.AppendFormat  ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11}\n", dEasting, dNorthing, dHeight );
+
+            reportBuilder.AppendFormat  ( "\n");
+            return reportBuilder.ToString();
+        }
+
+        /// <summary>
+        /// Builds the plain-text traverse report in the form of the setup report: name, number of
+        /// stations, date and state, then one row per station with its coordinates, foresight and
+        /// number of sideshots.
+        /// </summary>
+        public static string GetTraverseReport ( this IScanStoreImpl scanStoreImpl, Guid projectId, Guid traverseId )
+        {
+            Project  project  = scanStoreImpl.LoadProject  ( projectId );
+            Traverse traverse = scanStoreImpl.LoadTraverse ( projectId, traverseId );
+            var      firstSetupId = traverse.TraverseSetups.Select ( x=>x.SetupId ).FirstOrDefault ();
+            Setup    setup    = project.Setups.FirstOrDefault ( x=>x.Id == firstSetupId );
+
+            StringBuilder reportBuilder = new StringBuilder (1024);
+            AppendReportHeader ( reportBuilder, "Traverse Report", project, setup );
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            reportBuilder.AppendFormat  ( "Traverse \"{0}\"\n", traverse.Name );
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            reportBuilder.AppendFormat  ( "No. of Stations:       \t {0}\n", traverse.NoOfStations );
+            reportBuilder.AppendFormat  ( "Date: {0}, Time: {1}\n", traverse.Date.ToShortDateString(), traverse.Date.ToLongTimeString() );
+            reportBuilder.AppendFormat  ( "State:                 \t {0}\n", traverse.State );
+            reportBuilder.AppendFormat  ( "\n");
+
+            reportBuilder.AppendFormat  ( "Stations\n" );
+            reportBuilder.AppendFormat  ( "--------\n" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", "Station ID", "Easting", "Northing", "Height", "Foresight", "Sideshots" );
+            reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", "  ",         "[m]",     "[m]",      "[m]",    " ",         " " );
+            foreach ( var station in scanStoreImpl.GetTraverseStations ( projectId, traverseId ) ) {
+                reportBuilder.AppendFormat ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", station.StationPoint.Name, station.StationPoint.Easting, station.StationPoint.Northing, station.StationPoint.Height, station.Foresight != null ? station.Foresight.Name : "---", station.Sideshots != null ? station.Sideshots.Count() : 0 );
+            }
+
+            reportBuilder.AppendFormat  ( "\n");
+            return reportBuilder.ToString();
+        }
+
+        /// <summary>
+        /// The head lines the setup report starts with; without a setup only the project is named.
+        /// </summary>
+        private static void AppendReportHeader ( StringBuilder reportBuilder, string title, Project project, Setup setup )
+        {
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            reportBuilder.AppendFormat  ( "{0} {1}\n", setup != null ? setup.InstrumentType : "", title );
+            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
+            if ( setup != null ) {
+                reportBuilder.AppendFormat  ( "Instrument Type:       \t {0}\n", setup.InstrumentType );
+                reportBuilder.AppendFormat  ( "Instrument Serial No.: \t {0}\n", setup.InstrumentSerialNr );
+                System.Version ver;
+                if ( System.Version.TryParse ( setup.InstrumentFirmware, out ver )) {
+                    reportBuilder.AppendFormat ( "Instrument Firmware:   \t {0}\n", setup.InstrumentFirmware );
+                }
+            }
+            reportBuilder.AppendFormat  ( "Project:               \t {0}\n", project.Name );
+            if ( setup != null ) {
+                reportBuilder.AppendFormat  ( "Station ID:            \t {0}\n", setup.StationPoint.Name );
+                reportBuilder.AppendFormat  ( "ScanWorld:             \t {0}\n", setup.Name );
+                reportBuilder.AppendFormat  ( "Date: {0}, Time: {1}\n", setup.TimeStamp.ToShortDateString(), setup.TimeStamp.ToLongTimeString() );
+            }
+            reportBuilder.AppendFormat  ( "\n");
+        }
+
+        /// <summary>
+        /// Distance to the target ground as the target scan view computes it; NaN without a centre.
+        /// </summary>
+        private static double TargetDistance ( TargetScanResult target, Setup setup, SensorVector center )
+        {
+            if ( center == null ) return double.NaN;
+            return target.GetVectorToTargetGround ( setup, center, true, false ).Distance;
+        }
+
+        /// <summary>
         /// Formats a value with a fixed number of decimals and shows NaN as "---" instead of the
         /// literal "NaN". For example, 1.23456 with 3 decimals gives "1.235".
         /// </summary>

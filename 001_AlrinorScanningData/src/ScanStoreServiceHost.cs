@@ -56,7 +56,7 @@ namespace Alrinor.Scanning.Data
             binding = ControlScanStoreFactory.GetNetTcpBinding();
             var controlTcpEndpointUrl = ControlScanStoreFactory.GetServiceUrl("localhost", binding);
             _controlServiceHost.AddServiceEndpoint(typeof(IControlScanStore), binding, controlTcpEndpointUrl);
-            _serviceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
+            _controlServiceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
 
             _serviceHost.Open();
             _controlServiceHost.Open();
@@ -84,9 +84,9 @@ namespace Alrinor.Scanning.Data
             _controlServiceHost = new ServiceHost(controlScanStore);
             _controlServiceHost.Faulted += (c, e) => _trace.TraceEvent(TraceEventType.Warning, 0, "ControlScanStore WCF Service faulted");
             binding = ControlScanStoreFactory.GetNetTcpBinding();
-            var controlTcpEndpointUrl = ControlScanStoreFactory.GetServiceUrl("localhost", scanStorePort, binding);
+            var controlTcpEndpointUrl = ControlScanStoreFactory.GetServiceUrl("localhost", scanStorePort + 1, binding); // own port: Mono cannot share one between two hosts
             _controlServiceHost.AddServiceEndpoint(typeof(IControlScanStore), binding, controlTcpEndpointUrl);
-            _serviceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
+            _controlServiceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
 
             _serviceHost.Open();
             _controlServiceHost.Open();

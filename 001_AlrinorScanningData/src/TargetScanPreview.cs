@@ -44,7 +44,7 @@ namespace Alrinor.Scanning.Data
         else
         {
           rangeBlobPreview = ScanPreview.CreatePreview(decoderCache, null, request.Zoom, request.MaxWidth, request.MaxHeight, null, targetScanResult.Window,
-            targetScanResult.NumAz, 0, 0, 0, targetScanResult.NumEl, targetScanResult.NumReturns);
+            targetScanResult.NumAz, 0, 0, 0, targetScanResult.NumEl, targetScanResult.NumReturns, request.IntensityColorMap);
         }
         decoderCache.Dispose();
 

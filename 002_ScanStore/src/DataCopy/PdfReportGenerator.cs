@@ -26,12 +26,12 @@ namespace DataCopy
         /// </summary>
         private static XPdfFontOptions pdfFontOptions = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
         private static readonly TrimMargins trimMargins = new TrimMargins();
-        private static readonly XFont arial = new XFont("Arial", 12, XFontStyle.Regular, pdfFontOptions);
+        private static readonly XFont arial = new XFont("Arial", 12, XFontStyleEx.Regular, pdfFontOptions);
         /// <summary>
         /// Second column of a two-column line starts 5 cm from the left edge.
         /// </summary>
         private static XUnit secondColumnOffset = FromCentimeter(5);
-        private static readonly XFont arialBold = new XFont("Arial", 12, XFontStyle.Bold, pdfFontOptions);
+        private static readonly XFont arialBold = new XFont("Arial", 12, XFontStyleEx.Bold, pdfFontOptions);
         private static double yOffset;
         private static XGraphicsState graphicsState;
 

@@ -19,11 +19,11 @@ namespace NativeNotifications
             NotificationRaw r = new NotificationRaw();
             r.id = e.Id;
             byte* dptr = e.Buffer;
-            r.code = (NotificationCode)*((int*)dptr);
+            r.code = (NotificationCode)(*(int*)dptr);
             dptr += Marshal.SizeOf(Enum.GetUnderlyingType(typeof(NotificationCode)));
-            r.category = (NotificationCategory)*((int*)dptr);
+            r.category = (NotificationCategory)(*(int*)dptr);
             dptr += Marshal.SizeOf(Enum.GetUnderlyingType(typeof(NotificationCategory)));
-            r.severity = (NotificationSeverity)*((int*)dptr);
+            r.severity = (NotificationSeverity)(*(int*)dptr);
 
             return r;
         }

@@ -57,9 +57,9 @@ namespace DataCopy.PxxInternalAPIClrBinding
         public static Version GetVersion()
         {
             Pxx_Version ver = Pxx_Api_GetVersion();
-            return new Version((int)ver.major,
-                (int)ver.minor, (int)ver.patch,
-                (int)ver.build);
+            return new Version((int)ver.Major,
+                (int)ver.Minor, (int)ver.Patch,
+                (int)ver.Build);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -69,7 +69,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
             // surfacing on a later call.
             Pxx_Api_New();
             var error = GetLastError();
-            if (error != Error.none)
+            if (error != Error.Ok)
             {
                 throw new Exception("Failed to initialize API.");
             }
@@ -88,7 +88,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
             // The handle returned by the retrieve call is only wrapped when the last-error check
             // after it reports none.
             var error = GetLastError();
-            if (error != Error.none)
+            if (error != Error.Ok)
             {
                 throw new Exception("Failed to retrieve ThreadPool.");
             }
@@ -100,7 +100,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
         {
             Pxx_Api_DIRegisterThreadPool(threadPool.Handle);
             var error = GetLastError();
-            if (error != Error.none)
+            if (error != Error.Ok)
             {
                 // This message refers to retrieval even though this path registers a pool.
                 throw new Exception("Failed to retrieve ThreadPool.");

@@ -84,13 +84,13 @@ namespace DataCopy.PxxInternalAPIClrBinding
             {
             lock ( this )
                 {
-                this.LookupTableNotification += lookupTableGenerator.HandleNotification;
+                this.LookupTableNotification += lookupTableGenerator.OnNotification;
                 // The handler is attached before the subscription handle is stored, so an event
                 // matched to this subscription finds a listener.
                 this.lookupTableSubscription = LookupTableGenerator.Pxx_LookupTableGenerator_OnNotification(lookupTableGenerator.Handle, Handle);
                 PxxObject.QueryLastError();
 
-                this.LookupTableProgress += lookupTableGenerator.HandleProgress;
+                this.LookupTableProgress += lookupTableGenerator.OnProgress;
                 this.progressSubscription = LookupTableGenerator.Pxx_LookupTableGenerator_OnProgress(lookupTableGenerator.Handle,Handle);
                 PxxObject.QueryLastError();
                 }

@@ -100,32 +100,33 @@ namespace DataCopy.PxxInternalAPIClrBinding
     /// </summary>
     public unsafe struct Pxx_KinematicsParametersRaw
     {
-        internal Pxx_TemperatureDependentParameter Parameter1;
-        internal Pxx_TemperatureDependentParameter Parameter2;
-        internal Pxx_TemperatureDependentParameter Parameter3;
-        internal Pxx_TemperatureDependentParameter Parameter4;
-        internal Pxx_TemperatureDependentParameter Parameter5;
-        internal Pxx_TemperatureDependentParameter Parameter6;
-        internal Pxx_TemperatureDependentParameter Parameter7;
-        internal Pxx_TemperatureDependentParameter Parameter8;
-        internal Pxx_TemperatureDependentParameter Parameter9;
-        internal Pxx_TemperatureDependentParameter Parameter10;
-        internal Pxx_TemperatureDependentParameter Parameter11;
-        internal Pxx_TemperatureDependentParameter Parameter12;
-        internal float Scalar;
+        internal Pxx_TemperatureDependentParameter lambda1;
+        internal Pxx_TemperatureDependentParameter lambda2;
+        internal Pxx_TemperatureDependentParameter mu;
+        internal Pxx_TemperatureDependentParameter eps;
+        internal Pxx_TemperatureDependentParameter s_oy;
+        internal Pxx_TemperatureDependentParameter deltaElevation;
+        internal Pxx_TemperatureDependentParameter m_ox;
+        internal Pxx_TemperatureDependentParameter rangeScale;
+        internal Pxx_TemperatureDependentParameter rangeOffset;
+        internal Pxx_TemperatureDependentParameter L0;
+        internal Pxx_TemperatureDependentParameter L1;
+        internal Pxx_TemperatureDependentParameter L2;
+        internal float calibrationTemperatureInCelsius;
         /// <summary>
         /// Fixed-size inline buffer, which is why the struct is declared unsafe.
         /// </summary>
         internal fixed float Coefficients[4];
     }
     /// <summary>
-    /// One value for each temperature in LookupTable_Temperature, in the same order.
+    /// A kinematic parameter: its value at the calibration temperature, the user offset and the
+    /// change per degree (see Pxx_KinematicsParameters).
     /// </summary>
     public struct Pxx_TemperatureDependentParameter
     {
-        internal float Low;
-        internal float Calibration;
-        internal float High;
+        internal float offset;
+        internal float user_offset;
+        internal float delta_p;
     }
     public struct Pxx_Version
     {

@@ -24,6 +24,8 @@ public partial class App : Application
     static Mutex myMutex;
     protected override void OnStartup(StartupEventArgs e){
       bool onlyInstance = true;
+      // PDFsharp 6 needs a font resolver before the report fonts are created.
+      PdfSharp.Fonts.GlobalFontSettings.FontResolver = new DataCopy.SystemFontResolver();
       
       // Holding this named mutex in a static field keeps the process as its owner; a second
       // process gets false here and shuts down.
@@ -135,15 +137,15 @@ public partial class App : Application
 
       protected void PlotShape(Point pos, ShapeType shapeType){
         switch (shapeType){
-          case ShapeType.Triangle: Graphic.DrawTriangle(new XPen(XColor.FromName("Black"), 1), pos, 20); break;
-          case ShapeType.Circle: Graphic.DrawEllipse(new XPen(XColor.FromName("Black"), 1), pos.X - 10, pos.Y - 10, 20, 20); break;
+          case ShapeType.Triangle: Graphic.DrawTriangle(new XPen(XColors.Black, 1), new XPoint(pos.X, pos.Y), 20); break;
+          case ShapeType.Circle: Graphic.DrawEllipse(new XPen(XColors.Black, 1), pos.X - 10, pos.Y - 10, 20, 20); break;
           default: throw new Exception("Unknown ShapeType");
         }
       }
 
       protected void PlotLabel(Point pos, String name){
         XPoint point = new XPoint(pos.X + 1.2 * ShapeSize / 2, pos.Y -8);
-        Graphic.DrawString(name, new XFont("Arial", 20, XFontStyle.Regular, new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode, PdfSharp.Pdf.PdfFontEmbedding.Default)), XBrushes.Black, point);
+        Graphic.DrawString(name, new XFont("Arial", 20, XFontStyleEx.Regular, new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode, PdfSharp.Pdf.PdfFontEmbedding.Default)), XBrushes.Black, point);
       }
     }
 
@@ -162,9 +164,9 @@ public partial class App : Application
         Point left = new Point(arrow.X2 + arrow.HeadWidth * cos - arrow.HeadHeight * sin, arrow.Y2 + arrow.HeadWidth * sin + arrow.HeadHeight * cos);
         Point right = new Point(arrow.X2 + arrow.HeadWidth * cos + arrow.HeadHeight * sin, arrow.Y2 - arrow.HeadHeight * cos + arrow.HeadWidth * sin);
 
-        gfx.DrawLine(pen, start, end);
-        gfx.DrawLine(pen, end, left);
-        gfx.DrawLine(pen, end, right);
+        gfx.DrawLine(pen, start.X, start.Y, end.X, end.Y);
+        gfx.DrawLine(pen, end.X, end.Y, left.X, left.Y);
+        gfx.DrawLine(pen, end.X, end.Y, right.X, right.Y);
       }
 
       public static void DrawTriangle(this XGraphics gfx, XPen pen, XPoint position, double size){

@@ -4,6 +4,7 @@ namespace ScanStore.View
     using System.ComponentModel;
     using System.IO;
     using System.Windows;
+    using Point = System.Windows.Point;
     using System.Windows.Controls;
     using System.Windows.Threading;
 

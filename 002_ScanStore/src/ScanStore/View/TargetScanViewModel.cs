@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
+using Point = System.Windows.Point;
 using PdfSharp.Pdf;
 using DataCopy;
 using Alrinor.Scanning;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Alrinor.Scanning.Common.Logging;
 using Alrinor.Scanning.Control;
@@ -12,6 +13,13 @@ namespace ScanStore.View
     /// </summary>
     public class TraverseFolderViewModel : BaseViewModel
     {
+        public TraverseFolderViewModel(ProjectInfo projectInfo, IScanStore scanStore)
+            : base(scanStore)
+        {
+            // One child per traverse of the project, in the project's order.
+            _items = scanStore.GetProject(projectInfo.Id).Traverses.Select(traverse => new TraverseViewModel(traverse, scanStore)).ToArray();
+        }
+
         public string FolderName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

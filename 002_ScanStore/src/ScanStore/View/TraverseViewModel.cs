@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
+using Point = System.Windows.Point;
 using DataCopy;
 using Alrinor.Scanning.Data;
 using Alrinor.Scanning.Data.Schema;

@@ -1,0 +1,238 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using Alrinor.Scanning;
+using Alrinor.Scanning.ControlScanStoreBinaryRpc;
+using Alrinor.Scanning.Data;
+using Xunit;
+
+namespace Alrinor.Scanning.Tests
+{
+    // The back end as the start program joins it (ScanStoreServer), reached on 127.0.0.1 ports.
+    public class ServiceTests : IDisposable
+    {
+        private const ulong Magic = 4822678189205111UL;
+        private const int NumLines = 3;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "svc_" + Guid.NewGuid().ToString("N"));
+        private readonly int _port;
+        private readonly int _rpcPort;
+        private ScanStoreServer _server;
+        private readonly Guid _projectId = Guid.NewGuid();
+        private readonly Setup _setup;
+        private readonly RangeScan _activity;
+
+        public ServiceTests()
+        {
+            _port = FreePort(2);
+            _rpcPort = FreePort(1);
+            _server = Start();
+            _server.Store.InsertOrUpdate(new Project { Id = _projectId, Name = "Svc", Location = StorageLocation.Internal });
+            _server.Store.Commit();
+            _setup = new Setup { Id = Guid.NewGuid(), ProjectId = _projectId, Name = "S1", TimeStamp = DateTime.Now, StationPoint = new Point { Id = Guid.NewGuid(), ProjectId = _projectId, Name = "P1" } };
+            _activity = new RangeScan { Id = Guid.NewGuid(), NumAz = NumLines, NumEl = 4 };
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            try { Directory.Delete(_folder, true); } catch (IOException) { }
+        }
+
+        private ScanStoreServer Start()
+        {
+            return new ScanStoreServer(_folder, _port, _rpcPort, IPAddress.Loopback);
+        }
+
+        private static int FreePort(int count)
+        {
+            while (true)
+            {
+                var listeners = Enumerable.Range(0, count).Select(i => (TcpListener)null).ToArray();
+                try
+                {
+                    listeners[0] = new TcpListener(IPAddress.Loopback, 0);
+                    listeners[0].Start();
+                    var port = ((IPEndPoint)listeners[0].LocalEndpoint).Port;
+                    for (var i = 1; i < count; i++)
+                    {
+                        listeners[i] = new TcpListener(IPAddress.Loopback, port + i);
+                        listeners[i].Start();
+                    }
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    foreach (var l in listeners.Where(l => l != null)) l.Stop();
+                }
+            }
+        }
+
+        private T Client<T>(Func<System.ServiceModel.Channels.Binding> binding, Func<int, System.ServiceModel.Channels.Binding, string> url, int port)
+        {
+            var b = binding();
+            return new ChannelFactory<T>(b, new EndpointAddress(url(port, b))).CreateChannel();
+        }
+
+        private IControlScanStore Control()
+        {
+            return Client<IControlScanStore>(ControlScanStoreFactory.GetNetTcpBinding, (p, b) => ControlScanStoreFactory.GetServiceUrl("localhost", p, b), _port + 1);
+        }
+
+        private IScanStore Store()
+        {
+            return Client<IScanStore>(ScanStoreFactory.GetNetTcpBinding, (p, b) => ScanStoreFactory.GetServiceUrl("localhost", p, b), _port);
+        }
+
+        private static byte[] Line(int i)
+        {
+            return Enumerable.Range(0, 40).Select(b => (byte)(b + i)).ToArray();
+        }
+
+        // Setup and activity over WCF, then a prepared range scan result.
+        private RangeScanResult Prepare(IControlScanStore control)
+        {
+            Assert.True(control.InsertOrUpdate(_setup, new ActivityGroup("G1", new Activity[] { _activity }), true));
+            Assert.True(control.HasSufficientDiskSpace(_projectId, new Activity[] { _activity }));
+            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = _setup.Id, ActivityId = _activity.Id, Name = "Scan", NumAz = NumLines, NumEl = 4, NumReturns = 1 };
+            result.Name = control.PrepareTaskResult(result, new[] { BinaryType.P20RangeMvm });
+            return result;
+        }
+
+        private RangeScanResult AcquireOverWcf()
+        {
+            var control = Control();
+            var result = Prepare(control);
+            for (var i = 0; i < NumLines; i++)
+            {
+                var line = Line(i);
+                control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassRawXYZAmp, LineNumber = i, Size = line.Length, Data = new MemoryStream(line) });
+            }
+            control.FinalizeResult(result);
+            return result;
+        }
+
+        private byte[] ReadSlice(IScanStore store, Guid resultId)
+        {
+            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassRawXYZAmp);
+            var bytes = new MemoryStream();
+            store.GetBlobSliceStream(_projectId, slice.BlobSliceId).CopyTo(bytes);
+            return bytes.ToArray();
+        }
+
+        private static bool Contains(byte[] data, byte[] part)
+        {
+            return Enumerable.Range(0, data.Length - part.Length + 1).Any(i => data.Skip(i).Take(part.Length).SequenceEqual(part));
+        }
+
+        [Fact]
+        public void RangeScanAcquiredOverWcfIsReadBackAfterRestart()
+        {
+            var result = AcquireOverWcf();
+            _server.Dispose();
+            _server = Start();
+
+            var store = Store();
+            Assert.Contains(store.GetResults(_projectId, _setup.Id), r => r.Id == result.Id && r.Name == result.Name);
+            var data = ReadSlice(store, result.Id);
+            Assert.All(Enumerable.Range(0, NumLines), i => Assert.True(Contains(data, Line(i))));
+        }
+
+        private static void WriteFrame(BinaryWriter writer, MethodType method, Action<BinaryWriter> payload, ulong magic = Magic)
+        {
+            writer.Write(magic);
+            writer.Write((ushort)0);
+            writer.Write((ushort)method);
+            payload(writer);
+            writer.Write(Magic);
+            writer.Flush();
+        }
+
+        private static void WriteLine(BinaryWriter w, Guid resultId, int i)
+        {
+            var line = Line(i);
+            w.Write(resultId.ToByteArray());
+            w.Write((int)BinaryType.RangePassRawXYZAmp);
+            w.Write(0);
+            w.Write(i);
+            w.Write(0L);
+            w.Write(1L);
+            w.Write(line.Length);
+            w.Write(line);
+        }
+
+        [Fact]
+        public void RangeScanLinesSentOverBinaryRpcAreStored()
+        {
+            var control = Control();
+            var result = Prepare(control);
+            using (var client = new TcpClient("127.0.0.1", _rpcPort))
+            {
+                var stream = client.GetStream();
+                var writer = new BinaryWriter(stream);
+                for (var i = 0; i < NumLines; i++)
+                {
+                    WriteFrame(writer, MethodType.WriteBinaryData, w => WriteLine(w, result.Id, i));
+                }
+                WriteFrame(writer, MethodType.FinalizeResult, w => { });
+                Assert.Equal(Magic, new BinaryReader(stream).ReadUInt64());
+            }
+            control.FinalizeResult(result);
+
+            var data = ReadSlice(Store(), result.Id);
+            Assert.All(Enumerable.Range(0, NumLines), i => Assert.True(Contains(data, Line(i))));
+        }
+
+        [Fact]
+        public void WrongMagicEndsTheConnectionAndStoresNothing()
+        {
+            var result = Prepare(Control());
+            using (var client = new TcpClient("127.0.0.1", _rpcPort))
+            {
+                var stream = client.GetStream();
+                WriteFrame(new BinaryWriter(stream), MethodType.WriteBinaryData, w => WriteLine(w, result.Id, 0), Magic + 1);
+                stream.ReadTimeout = 5000;
+                Assert.Equal(0, stream.Read(new byte[8], 0, 8));
+            }
+            Assert.Empty(Directory.GetFiles(_folder, "*.raw", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void EveryReadOfIScanStoreAnswersFromTheStore()
+        {
+            var result = AcquireOverWcf();
+            var store = Store();
+
+            Assert.Contains(store.GetProjects(), p => p.Id == _projectId);
+            var info = store.GetProjectInfo(_projectId);
+            Assert.Equal("Svc", info.Name);
+            Assert.Equal(_setup.Id, store.GetProject(_projectId).Setups.Single().Id);
+            var setup = store.GetSetup(_projectId, _setup.Id);
+            Assert.Equal("S1", setup.Name);
+            Assert.IsType<RangeScan>(store.GetActivity(_projectId, _activity.Id));
+            Assert.NotNull(store.GetThumbnail(_projectId, setup.ThumbnailId));
+            Assert.NotNull(store.GetUserIntensityMaps(_projectId));
+
+            var projectFile = new MemoryStream();
+            store.GetBlobSliceStream(_projectId, Guid.Empty).CopyTo(projectFile);
+            Assert.True(projectFile.Length > 0);
+            Assert.Throws<FaultException<ScanStoreFault>>(() => store.GetBlobSliceStream(_projectId, Guid.NewGuid()));
+
+            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassRawXYZAmp);
+            var file = new MemoryStream();
+            store.GetFileStream(Path.Combine(P20ProjectFormat.GetProjectFolder(info.Name), slice.Path)).CopyTo(file);
+            Assert.Equal(ReadSlice(store, result.Id), file.ToArray());
+            Assert.Throws<FaultException<ScanStoreFault>>(() => store.GetFileStream("missing.bin"));
+
+            var stored = (RangeScanResult)store.GetResults(_projectId, _setup.Id).Single(r => r.Id == result.Id);
+            stored.Error = "checked";
+            store.Update(stored);
+            Assert.Equal("checked", store.GetResults(_projectId, _setup.Id).Single(r => r.Id == result.Id).Error);
+        }
+    }
+}
