@@ -59,13 +59,13 @@ namespace Alrinor.Scanning.Measurement
             }
             catch
             {
-                blobSliceStream.Dispose();
+                blobSliceStream?.Dispose();
                 throw;
             }
 
             if (decoder == null)
             {
-                blobSliceStream.Dispose();
+                blobSliceStream?.Dispose();
                 throw new NotSupportedException(string.Format("No {0} for binary type {1}", typeof(T).Name, type));
             }
 

@@ -164,8 +164,8 @@ namespace Alrinor.Scanning.Data
         public static Binding GetNamedPipeBinding()
         {
             var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
-            binding.TransferMode = TransferMode.Streamed;
             binding.MaxReceivedMessageSize = Bindings.MaxMessageSize;
+            binding.MaxBufferSize = Bindings.MaxMessageSize;
             binding.ReaderQuotas = Bindings.Quotas();
             Bindings.SetTimeouts(binding);
             return binding;
@@ -174,8 +174,8 @@ namespace Alrinor.Scanning.Data
         public static Binding GetHttpBinding()
         {
             var binding = new WebHttpBinding(WebHttpSecurityMode.None);
-            binding.TransferMode = TransferMode.Streamed;
             binding.MaxReceivedMessageSize = Bindings.MaxMessageSize;
+            binding.MaxBufferSize = Bindings.MaxMessageSize;
             binding.ReaderQuotas = Bindings.Quotas();
             Bindings.SetTimeouts(binding);
             return binding;
@@ -222,17 +222,20 @@ namespace Alrinor.Scanning.Data
     }
 
     /// <summary>
-    /// Shared binding settings: no security, streamed transfer, large messages, long timeouts.
+    /// Shared binding settings: no security, messages up to 2 GiB, long timeouts. Transfer is
+    /// buffered (a Stream reply is read whole into the message): Mono's net.tcp transport fails
+    /// every call after the first on a channel in streamed mode ("Preamble Ack Record is
+    /// expected"), and both ends must use the same mode.
     /// </summary>
     internal static class Bindings
     {
-        internal const long MaxMessageSize = long.MaxValue;
+        internal const int MaxMessageSize = int.MaxValue;
 
         internal static Binding NetTcp()
         {
             var binding = new NetTcpBinding(SecurityMode.None);
-            binding.TransferMode = TransferMode.Streamed;
             binding.MaxReceivedMessageSize = MaxMessageSize;
+            binding.MaxBufferSize = MaxMessageSize;
             binding.ReaderQuotas = Quotas();
             SetTimeouts(binding);
             return binding;
