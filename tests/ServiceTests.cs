@@ -20,6 +20,7 @@ namespace Alrinor.Scanning.Tests
         private readonly int _port;
         private readonly int _rpcPort;
         private ScanStoreServer _server;
+        private readonly System.Collections.Generic.List<ICommunicationObject> _factories = new System.Collections.Generic.List<ICommunicationObject>();
         private readonly Guid _projectId = Guid.NewGuid();
         private readonly Setup _setup;
         private readonly RangeScan _activity;
@@ -37,8 +38,16 @@ namespace Alrinor.Scanning.Tests
 
         public void Dispose()
         {
-            _server.Dispose();
+            Stop();
             try { Directory.Delete(_folder, true); } catch (IOException) { }
+        }
+
+        // Open client channels would hold the hosts' Close until it times out.
+        private void Stop()
+        {
+            _factories.ForEach(f => f.Abort());
+            _factories.Clear();
+            _server.Dispose();
         }
 
         private ScanStoreServer Start()
@@ -76,7 +85,9 @@ namespace Alrinor.Scanning.Tests
         private T Client<T>(Func<System.ServiceModel.Channels.Binding> binding, Func<int, System.ServiceModel.Channels.Binding, string> url, int port)
         {
             var b = binding();
-            return new ChannelFactory<T>(b, new EndpointAddress(url(port, b))).CreateChannel();
+            var factory = new ChannelFactory<T>(b, new EndpointAddress(url(port, b)));
+            _factories.Add(factory);
+            return factory.CreateChannel();
         }
 
         private IControlScanStore Control()
@@ -89,9 +100,24 @@ namespace Alrinor.Scanning.Tests
             return Client<IScanStore>(ScanStoreFactory.GetNetTcpBinding, (p, b) => ScanStoreFactory.GetServiceUrl("localhost", p, b), _port);
         }
 
+        // One line record of the scan-line stand-in (stubs/Scanner/DecompressedLine.cs): 4 points, 1 return.
         private static byte[] Line(int i)
         {
-            return Enumerable.Range(0, 40).Select(b => (byte)(b + i)).ToArray();
+            var data = new MemoryStream();
+            var w = new BinaryWriter(data);
+            w.Write(i);
+            w.Write(12 + 4 * 7);
+            w.Write(0);
+            w.Write(0.1f * i);
+            w.Write(-0.5f);
+            w.Write(0.25f);
+            for (var k = 0; k < 4; k++)
+            {
+                w.Write(5f + k);
+                w.Write((ushort)(10000 * k));
+                w.Write((byte)0);
+            }
+            return data.ToArray();
         }
 
         // Setup and activity over WCF, then a prepared range scan result.
@@ -99,7 +125,7 @@ namespace Alrinor.Scanning.Tests
         {
             Assert.True(control.InsertOrUpdate(_setup, new ActivityGroup("G1", new Activity[] { _activity }), true));
             Assert.True(control.HasSufficientDiskSpace(_projectId, new Activity[] { _activity }));
-            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = _setup.Id, ActivityId = _activity.Id, Name = "Scan", NumAz = NumLines, NumEl = 4, NumReturns = 1 };
+            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = _setup.Id, ActivityId = _activity.Id, Name = "Scan", NumAz = NumLines, NumEl = 4, NumReturns = 1, NumScannedLines = NumLines };
             result.Name = control.PrepareTaskResult(result, new[] { BinaryType.P20RangeMvm });
             return result;
         }
@@ -111,7 +137,7 @@ namespace Alrinor.Scanning.Tests
             for (var i = 0; i < NumLines; i++)
             {
                 var line = Line(i);
-                control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassRawXYZAmp, LineNumber = i, Size = line.Length, Data = new MemoryStream(line) });
+                control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassTimestamp, LineNumber = i, Size = line.Length, Data = new MemoryStream(line) });
             }
             control.FinalizeResult(result);
             return result;
@@ -119,7 +145,7 @@ namespace Alrinor.Scanning.Tests
 
         private byte[] ReadSlice(IScanStore store, Guid resultId)
         {
-            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassRawXYZAmp);
+            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassTimestamp);
             var bytes = new MemoryStream();
             store.GetBlobSliceStream(_projectId, slice.BlobSliceId).CopyTo(bytes);
             return bytes.ToArray();
@@ -134,7 +160,7 @@ namespace Alrinor.Scanning.Tests
         public void RangeScanAcquiredOverWcfIsReadBackAfterRestart()
         {
             var result = AcquireOverWcf();
-            _server.Dispose();
+            Stop();
             _server = Start();
 
             var store = Store();
@@ -157,7 +183,7 @@ namespace Alrinor.Scanning.Tests
         {
             var line = Line(i);
             w.Write(resultId.ToByteArray());
-            w.Write((int)BinaryType.RangePassRawXYZAmp);
+            w.Write((int)BinaryType.RangePassTimestamp);
             w.Write(0);
             w.Write(i);
             w.Write(0L);
@@ -199,13 +225,14 @@ namespace Alrinor.Scanning.Tests
                 stream.ReadTimeout = 5000;
                 Assert.Equal(0, stream.Read(new byte[8], 0, 8));
             }
-            Assert.Empty(Directory.GetFiles(_folder, "*.raw", SearchOption.AllDirectories));
+            Assert.Empty(Directory.GetFiles(_folder, result.Name + "_*", SearchOption.AllDirectories));
         }
 
         [Fact]
         public void EveryReadOfIScanStoreAnswersFromTheStore()
         {
             var result = AcquireOverWcf();
+            Assert.True(Control().InsertOrUpdate(_setup, new ActivityGroup("G1", new Activity[] { _activity }), true));
             var store = Store();
 
             Assert.Contains(store.GetProjects(), p => p.Id == _projectId);
@@ -223,7 +250,7 @@ namespace Alrinor.Scanning.Tests
             Assert.True(projectFile.Length > 0);
             Assert.Throws<FaultException<ScanStoreFault>>(() => store.GetBlobSliceStream(_projectId, Guid.NewGuid()));
 
-            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassRawXYZAmp);
+            var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassTimestamp);
             var file = new MemoryStream();
             store.GetFileStream(Path.Combine(P20ProjectFormat.GetProjectFolder(info.Name), slice.Path)).CopyTo(file);
             Assert.Equal(ReadSlice(store, result.Id), file.ToArray());

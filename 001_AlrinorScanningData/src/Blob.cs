@@ -89,10 +89,10 @@ namespace Alrinor.Scanning.Data
                     // Only IMAGE_RGB adds the result id, so same-named image results get separate
                     // folders. Example: station "S1", setup "A", image result "R" gives
                     // S1_A\Image_R_<id>.
-                    return string.Format(@"{0}_{1}\{2}_{3}_{4}", setup.StationPoint.Name, setup.Name, folderName, result.Name, result.Id);                
+                    return string.Format(@"{0}_{1}{5}{2}_{3}_{4}", setup.StationPoint.Name, setup.Name, folderName, result.Name, result.Id, System.IO.Path.DirectorySeparatorChar);                
                 default:
                     // Every other type shares one folder per result name, e.g. S1_A\Scan_R.
-                    return string.Format(@"{0}_{1}\{2}_{3}", setup.StationPoint.Name, setup.Name, folderName, result.Name);
+                    return string.Format(@"{0}_{1}{4}{2}_{3}", setup.StationPoint.Name, setup.Name, folderName, result.Name, System.IO.Path.DirectorySeparatorChar);
             }
         }
     }

@@ -250,7 +250,7 @@ namespace Alrinor.Scanning.Data
             var point = FindPoint(row.StationPoint);
             directoryName = point != null ? point.Name : string.Empty;
             name = row.Name;
-            foreach (var result in Live(_dataSet.Result).Where(r => !r.IsSetupIdNull() && r.SetupId == setupId).ToList())
+            foreach (var result in Live(_dataSet.Result).Where(r => Refers(r, "SetupId", setupId)).ToList())
             {
                 DeleteResult(result.ResultId, deleteUnusedCoordinates);
             }
@@ -272,7 +272,7 @@ namespace Alrinor.Scanning.Data
 
         public Backsight[] LoadBackSights(Guid setupId)
         {
-            return Live(_dataSet.BackSight).Where(b => !b.IsSetupIdNull() && b.SetupId == setupId).OrderBy(b => b.DataIndex).Select(b =>
+            return Live(_dataSet.BackSight).Where(b => Refers(b, "SetupId", setupId)).OrderBy(b => b.DataIndex).Select(b =>
             {
                 var measured = b.IsMeasuredCoordinateIdNull() ? null : ToCoordinate(FindCoordinate(b.MeasuredCoordinateId));
                 var nominal = b.IsOrgCoordinateIdNull() ? null : ToCoordinate(FindCoordinate(b.OrgCoordinateId));
@@ -280,7 +280,7 @@ namespace Alrinor.Scanning.Data
                 return new Backsight
                 {
                     Target = new Target { Id = b.TargetId, TypeName = b.TargetTypeName, FitType = (TargetFitType)b.TargetFitTypeId, Height = b.TargetHeight, TotalHeight = b.TargetHeight + b.TargetOffset, Diameter = b.TargetDiameter },
-                    Scan = new ResultReference { Id = b.TargetScanResultId },
+                    Scan = LoadResult(b.TargetScanResultId, false) as TargetScanResult ?? new TargetScanResult { Id = b.TargetScanResultId },
                     MeasuredCenter = measured,
                     Delta = delta,
                     DeltaHorizontalDistance = delta != null ? delta.HorizontalDistance : 0,
@@ -295,7 +295,7 @@ namespace Alrinor.Scanning.Data
         private void WriteBacksights(DataSetScanning.SetupRow setupRow, IEnumerable<Backsight> backsights)
         {
             var old = BacksightCoordinates(setupRow.SetupId);
-            foreach (var b in Live(_dataSet.BackSight).Where(b => !b.IsSetupIdNull() && b.SetupId == setupRow.SetupId).ToList())
+            foreach (var b in Live(_dataSet.BackSight).Where(b => Refers(b, "SetupId", setupRow.SetupId)).ToList())
             {
                 b.Delete();
             }
@@ -314,7 +314,7 @@ namespace Alrinor.Scanning.Data
 
         private List<Guid> BacksightCoordinates(Guid setupId)
         {
-            var rows = Live(_dataSet.BackSight).Where(b => !b.IsSetupIdNull() && b.SetupId == setupId).ToList();
+            var rows = Live(_dataSet.BackSight).Where(b => Refers(b, "SetupId", setupId)).ToList();
             return rows.Where(b => !b.IsOrgCoordinateIdNull()).Select(b => b.OrgCoordinateId)
                 .Concat(rows.Where(b => !b.IsMeasuredCoordinateIdNull()).Select(b => b.MeasuredCoordinateId)).ToList();
         }
@@ -756,6 +756,14 @@ namespace Alrinor.Scanning.Data
         private DataSetScanning.TargetFitTypeRow TargetFitTypeRow(int id)
         {
             return _dataSet.TargetFitType.First(r => r.TargetFitTypeId == id);
+        }
+
+        /// <summary>
+        /// True when the (nullable) column holds the id.
+        /// </summary>
+        private static bool Refers(DataRow row, string column, Guid id)
+        {
+            return !row.IsNull(column) && id.Equals(row[column]);
         }
 
         /// <summary>

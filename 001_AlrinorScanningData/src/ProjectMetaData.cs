@@ -115,7 +115,18 @@ namespace Alrinor.Scanning.Data
                 ProjectRow.ModificationIndex++;
             }
 
-            DataSetScanningSerializerFactory.Save(stream, _dataSet, fileFormatVersion);
+            // The serializers write every row of a table, so deleted rows are left out of a copy.
+            var copy = new DataSetScanning();
+            copy.EnforceConstraints = false;
+            foreach (DataTable table in _dataSet.Tables)
+            {
+                foreach (var row in Live(table.Rows.Cast<DataRow>()))
+                {
+                    copy.Tables[table.TableName].ImportRow(row);
+                }
+            }
+
+            DataSetScanningSerializerFactory.Save(stream, copy, fileFormatVersion);
 
             if (toFile)
             {
@@ -163,6 +174,13 @@ namespace Alrinor.Scanning.Data
                         row[column] = newId;
                     }
                 }
+            }
+
+            // The project's own environmental correction is keyed by the project id.
+            var correction = Live(_dataSet.EnvironmentalCorrection).FirstOrDefault(r => r.EnvironmentalCorrectionId == oldId);
+            if (correction != null)
+            {
+                correction.EnvironmentalCorrectionId = newId;
             }
 
             _dataSet.EnforceConstraints = enforce;

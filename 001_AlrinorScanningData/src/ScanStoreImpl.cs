@@ -488,7 +488,7 @@ namespace Alrinor.Scanning.Data
         /// </summary>
         public void FormatPartition(StorageLocation location, Progress progress)
         {
-            DetachLocation(location);
+            fileSystemManager.DetachLocation(location, !EnvironmentHelper.RunsOnScanner); // the simulator formats nothing: empty the location's folder
 
             var volumeName = GetStorageLocationRoot(location);
             var driveLetter = volumeName[0];
@@ -1176,7 +1176,7 @@ namespace Alrinor.Scanning.Data
         public bool CloneProject(ProjectInfo projectInfo, StorageLocation destination, bool cleanDestination, Progress progress, Progress subProgress, System.Threading.CancellationToken cancellationToken)
         {
             var diskInfo = GetDiskInfo(destination);
-            if (!diskInfo.Available) // cancel
+            if (!diskInfo.Available || cancellationToken.IsCancellationRequested) // cancel
                 return false;
 
             var sourceRoot = GetStorageLocationRoot(projectInfo.Location);
@@ -1315,6 +1315,8 @@ namespace Alrinor.Scanning.Data
                     return false;
                 }
             }
+            DetachLocation(destLocation); // re-attach indexes the imported project
+            fileSystemManager.LoadProjectInfos();
             return true;
         }
 

@@ -152,11 +152,11 @@ namespace Alrinor.Scanning.Data
         }
 
         /// <summary>
-        /// The decoded lines of a scan (face -1: all its blobs) or of one target face, in the
+        /// The decoded lines of a scan (data index -1: all its blobs) or of one target face, in the
         /// scanner frame and filtered by the configuration. Only an answer that E57Exporter's key
         /// gives for a handed-out challenge is served.
         /// </summary>
-        public IEnumerable<ScanLine> GetLines(ScanResult result, int face = -1, Tuple<bool, bool, MixedPixelFilterSetting> configuration = null, string challenge = null)
+        public IEnumerable<ScanLine> GetLines(ScanResult result, int dataIndex = -1, Tuple<bool, bool, MixedPixelFilterSetting> configuration = null, string challenge = null)
         {
             bool answered;
             lock (this.challenges)
@@ -172,10 +172,10 @@ namespace Alrinor.Scanning.Data
             var filter = configuration == null ? new FilterConfiguration(false, true, MixedPixelFilterSetting.Filter_Front) : new FilterConfiguration(configuration.Item1, configuration.Item2, configuration.Item3);
             // A target's plane is that of the face read (data index 0 is face I).
             var target = scanResult as TargetScanResult;
-            var center = target == null ? null : face == 1 ? target.MeasuredCenterFaceII : target.MeasuredCenterFaceI;
-            var normal = target == null ? null : face == 1 ? target.NormalVectorFaceII : target.NormalVectorFaceI;
+            var center = target == null ? null : dataIndex == 1 ? target.MeasuredCenterFaceII : target.MeasuredCenterFaceI;
+            var normal = target == null ? null : dataIndex == 1 ? target.NormalVectorFaceII : target.NormalVectorFaceI;
             var lines = new List<ScanLine>();
-            using (var cache = this.scanStoreImpl.CreateScanBlobCache(scanResult.ProjectId, scanResult.Id, face))
+            using (var cache = this.scanStoreImpl.CreateScanBlobCache(scanResult.ProjectId, scanResult.Id, dataIndex))
             {
                 IDecompressedLine decodedLine = null;
                 var numLines = Math.Max(scanResult.NumAz, scanResult.NumScannedLines);

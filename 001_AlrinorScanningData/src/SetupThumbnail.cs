@@ -36,10 +36,10 @@ namespace Alrinor.Scanning.Data
                 {
                     BlobSliceId = Guid.NewGuid(),
                     BinaryType = BinaryType.ImageFileBitmap,
-                    Path = string.Format(@"{0}\Thumbnail.bmp", P20ProjectFormat.GetSetupPath(setup.StationPoint.Name, setup.Name)),
                     Length = preview.Data.Length
                 }
             };
+            // The store names the file (InsertThumbnailBlob fills BlobData.Path); then it is written.
             scanStoreImpl.InsertOrUpdate(thumbnail);
             scanStoreImpl.InsertThumbnailBlob(thumbnail);
             using (var stream = scanStoreImpl.GetBlobSliceStream(setup.ProjectId, thumbnail.BlobData.BlobSliceId, false))

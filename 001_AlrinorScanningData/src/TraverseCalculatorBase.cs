@@ -37,13 +37,20 @@ namespace Alrinor.Scanning.Data
         protected abstract void StoreTraverseStations();
 
         /// <summary>
-        /// Reloads the stations and recalculates the unadjusted traverse. When any coordinate
-        /// changed, the stations are written back and true is returned.
+        /// Reloads the stations and recalculates the traverse (adjusted again when it was adjusted).
+        /// When a coordinate moved, the stations are written back and true is returned.
         /// </summary>
         public bool RecalculateTraverseResults()
         {
             InitializeTraverseStations();
-            bool changed = Calculate();
+            var before = AllPoints().Select(Coordinates).ToList();
+            Calculate();
+            if (Traverse.State == TraverseState.Adjusted)
+            {
+                Distribute();
+            }
+            var after = AllPoints().Select(Coordinates).ToList();
+            bool changed = before.Zip(after, Moved).Any(moved => moved);
             if (changed)
             {
                 StoreTraverseStations();
@@ -52,44 +59,16 @@ namespace Alrinor.Scanning.Data
         }
 
         /// <summary>
-        /// Distributes the misclosure over the stations before the closing one in proportion to the
-        /// traverse distance up to each (compass rule). Without a closing known point the values stay
-        /// unadjusted.
+        /// Recalculates the traverse and, when it closes on a known point, distributes the
+        /// misclosure. Without a closing known point the values stay unadjusted.
         /// </summary>
         public virtual void Adjust()
         {
             InitializeTraverseStations();
             Calculate();
-            if (_misclosure == null)
+            if (Distribute())
             {
-                return;
-            }
-
-            double total = _legs.Take(_closingIndex).Sum();
-            double run = 0;
-            for (int i = 1; i < _closingIndex && total > 0; i++)
-            {
-                run += _legs[i - 1];
-                double factor = run / total;
-                var station = Stations[i];
-                var point = station.StationPoint;
-                var corrected = new[]
-                {
-                    point.Easting - _misclosure[0] * factor,
-                    point.Northing - _misclosure[1] * factor,
-                    point.Height - _misclosure[2] * factor
-                };
-                Set(point, corrected);
-                Set(Stations[i - 1].Foresight, corrected);
-                foreach (var sideshot in station.Sideshots)
-                {
-                    Set(sideshot, new[]
-                    {
-                        sideshot.Easting - _misclosure[0] * factor,
-                        sideshot.Northing - _misclosure[1] * factor,
-                        sideshot.Height - _misclosure[2] * factor
-                    });
-                }
+                Traverse.State = TraverseState.Adjusted;
             }
         }
 
@@ -100,11 +79,54 @@ namespace Alrinor.Scanning.Data
         {
             InitializeTraverseStations();
             Calculate();
+            if (Traverse.State == TraverseState.Adjusted)
+            {
+                Traverse.State = TraverseState.Closed;
+            }
         }
 
-        private bool Calculate()
+        /// <summary>
+        /// Compass (Bowditch) rule: every station between the first and the closing one, with its
+        /// sideshots, is corrected by the misclosure times its traverse distance over the total.
+        /// </summary>
+        private bool Distribute()
         {
-            bool changed = false;
+            double total = _legs.Take(Math.Max(_closingIndex, 0)).Sum();
+            if (_misclosure == null || total <= 0)
+            {
+                return false;
+            }
+
+            double run = 0;
+            for (int i = 1; i < _closingIndex; i++)
+            {
+                run += _legs[i - 1];
+                double factor = run / total;
+                var station = Stations[i];
+                var corrected = Shifted(station.StationPoint, factor);
+                foreach (var sideshot in station.Sideshots)
+                {
+                    Set(sideshot, Shifted(sideshot, factor));
+                }
+                Set(station.StationPoint, corrected);
+                Set(Stations[i - 1].Foresight, corrected);
+            }
+            return true;
+        }
+
+        private double[] Shifted(Point point, double factor)
+        {
+            return new[]
+            {
+                point.Easting - _misclosure[0] * factor,
+                point.Northing - _misclosure[1] * factor,
+                point.Height - _misclosure[2] * factor
+            };
+        }
+
+        // The unadjusted traverse: station points, foresights and sideshots from the observations.
+        private void Calculate()
+        {
             _legs.Clear();
             _closingIndex = -1;
             _misclosure = null;
@@ -129,15 +151,15 @@ namespace Alrinor.Scanning.Data
                             _closingIndex = i + 1;
                             _misclosure = new[] { sighted[0] - known[0], sighted[1] - known[1], sighted[2] - known[2] };
                         }
-                        changed |= Set(station.Foresight, known);
+                        Set(station.Foresight, known);
                     }
                     else
                     {
                         if (next != null)
                         {
-                            changed |= Set(next.StationPoint, sighted);
+                            Set(next.StationPoint, sighted);
                         }
-                        changed |= Set(station.Foresight, sighted);
+                        Set(station.Foresight, sighted);
                     }
                 }
                 _legs.Add(leg);
@@ -147,15 +169,30 @@ namespace Alrinor.Scanning.Data
                     var point = station.Sideshots.FirstOrDefault(p => p.Name == scan.Name);
                     if (point != null)
                     {
-                        changed |= Set(point, Sight(station, orientation, scan));
+                        Set(point, Sight(station, orientation, scan));
                     }
                 }
             }
-            return changed;
+        }
+
+        private IEnumerable<Point> AllPoints()
+        {
+            foreach (var station in Stations)
+            {
+                yield return station.StationPoint;
+                if (station.Foresight != null)
+                {
+                    yield return station.Foresight;
+                }
+                foreach (var sideshot in station.Sideshots)
+                {
+                    yield return sideshot;
+                }
+            }
         }
 
         /// <summary>
-        /// Orientation (azimuth of the levelled frame's y axis) from the backsights: the first
+        /// Orientation (azimuth of the levelled frame's y axis, as Setup.Orientation) from the backsights: the first
         /// station uses its backsights on known points, every later one its backsight on the
         /// previous station. Several backsights give the mean direction.
         /// </summary>
@@ -174,48 +211,27 @@ namespace Alrinor.Scanning.Data
                 {
                     continue;
                 }
-                var v = Level(station.Setup, scan.MeasuredCenter);
+                var v = station.Setup.Level(scan.MeasuredCenter);
                 double orientation = Math.Atan2(target.Easting - here.Easting, target.Northing - here.Northing)
                                    - Math.Atan2(v[0], v[1]);
                 sin += Math.Sin(orientation);
                 cos += Math.Cos(orientation);
             }
-            if (sin == 0 && cos == 0)
-            {
-                throw new InvalidOperationException(string.Format("Traverse station {0} has no backsight to orient on", here.Name));
-            }
-            return Math.Atan2(sin, cos);
+            // Without a usable backsight the setup keeps the orientation it was calculated with.
+            return sin == 0 && cos == 0 ? station.Setup.Orientation : Math.Atan2(sin, cos);
         }
 
         /// <summary>
-        /// Ground point of a target: the station point, raised by the instrument height, plus the
-        /// oriented levelled vector to the target centre, lowered by the target height.
+        /// Ground point of a target: the station point plus the oriented levelled vector from the
+        /// station ground to the target ground (instrument and target heights applied).
         /// </summary>
         private static double[] Sight(ITraverseStation station, double orientation, TargetScanResult scan)
         {
-            var v = Level(station.Setup, scan.MeasuredCenter);
-            double azimuth = orientation + Math.Atan2(v[0], v[1]);
-            double distance = Math.Sqrt(v[0] * v[0] + v[1] * v[1]);
+            var v = scan.GetVectorToTargetGround(station.Setup, scan.MeasuredCenter, true, true);
+            double azimuth = orientation + Math.Atan2(v.X, v.Y);
+            double distance = Math.Sqrt(v.X * v.X + v.Y * v.Y);
             var p = station.StationPoint;
-            return new[]
-            {
-                p.Easting + distance * Math.Sin(azimuth),
-                p.Northing + distance * Math.Cos(azimuth),
-                p.Height + station.Setup.HeightOverPoint + v[2] - scan.Target.TotalHeight
-            };
-        }
-
-        /// <summary>
-        /// Scanner-frame vector into the levelled frame: rotation by Omega about x, then by Phi about y.
-        /// </summary>
-        private static double[] Level(Setup setup, SensorVector vector)
-        {
-            double co = Math.Cos(setup.Omega), so = Math.Sin(setup.Omega);
-            double cp = Math.Cos(setup.Phi), sp = Math.Sin(setup.Phi);
-            double x = vector.X;
-            double y = co * vector.Y - so * vector.Z;
-            double z = so * vector.Y + co * vector.Z;
-            return new[] { cp * x + sp * z, y, -sp * x + cp * z };
+            return new[] { p.Easting + distance * Math.Sin(azimuth), p.Northing + distance * Math.Cos(azimuth), p.Height + v.Z };
         }
 
         private static double HorizontalDistance(Point from, double[] to)
@@ -224,25 +240,24 @@ namespace Alrinor.Scanning.Data
             return Math.Sqrt(de * de + dn * dn);
         }
 
+        private static bool Moved(double[] before, double[] after)
+        {
+            return before.Zip(after, (a, b) => Math.Abs(a - b) > Tolerance || double.IsNaN(a) != double.IsNaN(b)).Any(moved => moved);
+        }
+
         private static double[] Coordinates(Point point)
         {
             return new[] { point.Easting, point.Northing, point.Height };
         }
 
-        // Sets the coordinates of a point and tells whether they moved.
-        private static bool Set(Point point, double[] coordinates)
+        private static void Set(Point point, double[] coordinates)
         {
-            if (point == null)
+            if (point != null)
             {
-                return false;
+                point.Easting = coordinates[0];
+                point.Northing = coordinates[1];
+                point.Height = coordinates[2];
             }
-            bool changed = Math.Abs(point.Easting - coordinates[0]) > Tolerance
-                        || Math.Abs(point.Northing - coordinates[1]) > Tolerance
-                        || Math.Abs(point.Height - coordinates[2]) > Tolerance;
-            point.Easting = coordinates[0];
-            point.Northing = coordinates[1];
-            point.Height = coordinates[2];
-            return changed;
         }
     }
 }

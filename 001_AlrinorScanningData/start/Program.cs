@@ -12,8 +12,8 @@ namespace Alrinor.Scanning.Data
         public static void Main(string[] args)
         {
             var dataFolder = args.Length > 0 ? args[0] : "Data";
-            var port = args.Length > 1 ? int.Parse(args[1]) : 8000;
-            var rpcPort = args.Length > 2 ? int.Parse(args[2]) : 8002;
+            var port = args.Length > 1 ? int.Parse(args[1]) : ScanStoreFactory.DefaultPort;
+            var rpcPort = args.Length > 2 ? int.Parse(args[2]) : 50103;
 
             using (new ScanStoreServer(dataFolder, port, rpcPort))
             {

@@ -57,6 +57,8 @@ namespace Alrinor.Scanning.View.Infrastructure
                 Station = ToPlotable(station.StationPoint?.Name, station.StationPoint?.Easting, station.StationPoint?.Northing),
             };
             item.Station.IsStationPoint = true;
+            // A station that may be opened stands on a known point.
+            item.Station.IsControlPoint = station.AllowOpen;
             // Only the last station's foresight is a point of its own (the traverse closes on it);
             // the other foresights are the next station.
             if (station.IsLastStation && station.Foresight != null)
