@@ -84,6 +84,7 @@ namespace Alrinor.Scanning.Data
         string GetTraverseReport(Guid projectId, Guid traverseId);
 
         [OperationContract]
+        [ServiceKnownType(typeof(TraverseStation))]
         IEnumerable<ITraverseStation> GetTraverseStations(Traverse traverse);
 
         /// <summary>
