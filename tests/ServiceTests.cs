@@ -157,6 +157,30 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void ServiceDebug()
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew(); var log = "";
+            var control = Control();
+            Assert.True(control.InsertOrUpdate(_setup, new ActivityGroup("G1", new Activity[] { _activity }), true)); log += " ins " + sw.ElapsedMilliseconds;
+            Assert.True(control.HasSufficientDiskSpace(_projectId, new Activity[] { _activity })); log += " space " + sw.ElapsedMilliseconds;
+            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = _setup.Id, ActivityId = _activity.Id, Name = "Scan", NumAz = NumLines, NumEl = 4, NumReturns = 1, NumScannedLines = NumLines };
+            result.Name = control.PrepareTaskResult(result, new[] { BinaryType.P20RangeMvm }); log += " prep " + sw.ElapsedMilliseconds;
+            for (var i = 0; i < NumLines; i++)
+            {
+                var line = Line(i);
+                control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassTimestamp, LineNumber = i, Size = line.Length, Data = new MemoryStream(line) });
+            log += " w " + sw.ElapsedMilliseconds;
+            }
+            control.FinalizeResult(result); log += " fin " + sw.ElapsedMilliseconds;
+            Stop(); log += " stop " + sw.ElapsedMilliseconds;
+            _server = Start(); log += " start " + sw.ElapsedMilliseconds;
+            var store = Store();
+            store.GetResults(_projectId, _setup.Id); log += " res " + sw.ElapsedMilliseconds;
+            ReadSlice(store, result.Id); log += " read " + sw.ElapsedMilliseconds;
+            throw new Exception(log);
+        }
+
+        [Fact]
         public void RangeScanAcquiredOverWcfIsReadBackAfterRestart()
         {
             var result = AcquireOverWcf();
