@@ -27,8 +27,8 @@ namespace Alrinor.Scanning.Tests
 
         public ServiceTests()
         {
-            _port = FreePort(2);
-            _rpcPort = FreePort(1);
+            _port = FreePort(3); // IScanStore, IControlScanStore (port + 1), binary RPC
+            _rpcPort = _port + 2;
             _server = Start();
             _server.Store.InsertOrUpdate(new Project { Id = _projectId, Name = "Svc", Location = StorageLocation.Internal });
             _server.Store.Commit();
@@ -92,12 +92,12 @@ namespace Alrinor.Scanning.Tests
 
         private IControlScanStore Control()
         {
-            return Client<IControlScanStore>(ControlScanStoreFactory.GetNetTcpBinding, (p, b) => ControlScanStoreFactory.GetServiceUrl("localhost", p, b), _port + 1);
+            return Client<IControlScanStore>(ControlScanStoreFactory.GetNetTcpBinding, (p, b) => ControlScanStoreFactory.GetServiceUrl("127.0.0.1", p, b), _port + 1);
         }
 
         private IScanStore Store()
         {
-            return Client<IScanStore>(ScanStoreFactory.GetNetTcpBinding, (p, b) => ScanStoreFactory.GetServiceUrl("localhost", p, b), _port);
+            return Client<IScanStore>(ScanStoreFactory.GetNetTcpBinding, (p, b) => ScanStoreFactory.GetServiceUrl("127.0.0.1", p, b), _port);
         }
 
         // One line record of the scan-line stand-in (stubs/Scanner/DecompressedLine.cs): 4 points, 1 return.
@@ -151,33 +151,13 @@ namespace Alrinor.Scanning.Tests
             return bytes.ToArray();
         }
 
-        private static bool Contains(byte[] data, byte[] part)
+        // The slice file ends with the lines in the order they came, then a 13-byte footer.
+        private static void AssertEndsWithTheLines(byte[] data)
         {
-            return Enumerable.Range(0, data.Length - part.Length + 1).Any(i => data.Skip(i).Take(part.Length).SequenceEqual(part));
-        }
-
-        [Fact]
-        public void ServiceDebug()
-        {
-            var sw = System.Diagnostics.Stopwatch.StartNew(); var log = "";
-            var control = Control();
-            Assert.True(control.InsertOrUpdate(_setup, new ActivityGroup("G1", new Activity[] { _activity }), true)); log += " ins " + sw.ElapsedMilliseconds;
-            Assert.True(control.HasSufficientDiskSpace(_projectId, new Activity[] { _activity })); log += " space " + sw.ElapsedMilliseconds;
-            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = _setup.Id, ActivityId = _activity.Id, Name = "Scan", NumAz = NumLines, NumEl = 4, NumReturns = 1, NumScannedLines = NumLines };
-            result.Name = control.PrepareTaskResult(result, new[] { BinaryType.P20RangeMvm }); log += " prep " + sw.ElapsedMilliseconds;
-            for (var i = 0; i < NumLines; i++)
-            {
-                var line = Line(i);
-                control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassTimestamp, LineNumber = i, Size = line.Length, Data = new MemoryStream(line) });
-            log += " w " + sw.ElapsedMilliseconds;
-            }
-            control.FinalizeResult(result); log += " fin " + sw.ElapsedMilliseconds;
-            Stop(); log += " stop " + sw.ElapsedMilliseconds;
-            _server = Start(); log += " start " + sw.ElapsedMilliseconds;
-            var store = Store();
-            store.GetResults(_projectId, _setup.Id); log += " res " + sw.ElapsedMilliseconds;
-            ReadSlice(store, result.Id); log += " read " + sw.ElapsedMilliseconds;
-            throw new Exception(log);
+            var lines = Enumerable.Range(0, NumLines).SelectMany(Line).ToArray();
+            var tail = new byte[lines.Length];
+            Array.Copy(data, data.Length - 13 - lines.Length, tail, 0, lines.Length);
+            Assert.Equal(lines, tail);
         }
 
         [Fact]
@@ -189,8 +169,7 @@ namespace Alrinor.Scanning.Tests
 
             var store = Store();
             Assert.Contains(store.GetResults(_projectId, _setup.Id), r => r.Id == result.Id && r.Name == result.Name);
-            var data = ReadSlice(store, result.Id);
-            Assert.All(Enumerable.Range(0, NumLines), i => Assert.True(Contains(data, Line(i))));
+            AssertEndsWithTheLines(ReadSlice(store, result.Id));
         }
 
         private static void WriteFrame(BinaryWriter writer, MethodType method, Action<BinaryWriter> payload, ulong magic = Magic)
@@ -234,8 +213,7 @@ namespace Alrinor.Scanning.Tests
             }
             control.FinalizeResult(result);
 
-            var data = ReadSlice(Store(), result.Id);
-            Assert.All(Enumerable.Range(0, NumLines), i => Assert.True(Contains(data, Line(i))));
+            AssertEndsWithTheLines(ReadSlice(Store(), result.Id));
         }
 
         [Fact]
@@ -277,7 +255,7 @@ namespace Alrinor.Scanning.Tests
             var slice = store.GetBlobSlices(_projectId).Single(s => s.BinaryType == BinaryType.RangePassTimestamp);
             var file = new MemoryStream();
             store.GetFileStream(Path.Combine(P20ProjectFormat.GetProjectFolder(info.Name), slice.Path)).CopyTo(file);
-            Assert.Equal(ReadSlice(store, result.Id), file.ToArray());
+            Assert.True(ReadSlice(store, result.Id).SequenceEqual(file.ToArray()));
             Assert.Throws<FaultException<ScanStoreFault>>(() => store.GetFileStream("missing.bin"));
 
             var stored = (RangeScanResult)store.GetResults(_projectId, _setup.Id).Single(r => r.Id == result.Id);

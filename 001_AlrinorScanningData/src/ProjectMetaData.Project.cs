@@ -359,6 +359,8 @@ namespace Alrinor.Scanning.Data
                 Omega = row.Omega,
                 Phi = row.Phi,
                 Kappa = row.UserDefinedOrientation,
+                // Scanner to world as Setup.ToWorld turns it: levelled by Omega and Phi, then turned by Orientation.
+                Quaternion = ToQuaternion(row.Omega, row.Phi, -row.Orientation),
                 ThumbnailId = row.IsThumbnailIdNull() ? Guid.Empty : row.ThumbnailId,
             };
         }

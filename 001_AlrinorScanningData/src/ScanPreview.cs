@@ -193,7 +193,8 @@ namespace Alrinor.Scanning.Data
 
                 var numOfLinesPerDeg = numOfNonOverlappingLines / scanWindow.DeltaAz;
 
-                for (int imgX = 0; imgX < imgWidth; imgX++)
+                // One step past the last column flushes the columns counted for the last line.
+                for (int imgX = 0; imgX <= imgWidth; imgX++)
                 {
                     var az = imgWindow.Left + imgX * deltaAzForImgWidth;
                     var azFracNum = (az - scanWindow.Left) * numOfLinesPerDeg;
@@ -218,6 +219,11 @@ namespace Alrinor.Scanning.Data
                         // Lines past the front face skip the overlapping front lines that sit
                         // between the two faces.
                         scanLine += (int)numOfOverlappingFrontLines;
+                    }
+
+                    if (imgX == imgWidth)
+                    {
+                        scanLine = -1;
                     }
 
                     // Neighbouring columns that hit the same scan line are counted. The line is

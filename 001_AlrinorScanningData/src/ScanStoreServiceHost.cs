@@ -62,7 +62,7 @@ namespace Alrinor.Scanning.Data
             _controlServiceHost.Open();
         }
 
-        public ScanStoreServiceHost(IScanStore scanStore, int scanStorePort, IControlScanStore controlScanStore)
+        public ScanStoreServiceHost(IScanStore scanStore, int scanStorePort, IControlScanStore controlScanStore, string host = "localhost")
         {
             if (scanStore == null)
             {
@@ -77,14 +77,14 @@ namespace Alrinor.Scanning.Data
             _serviceHost = new ServiceHost(scanStore);
             _serviceHost.Faulted += (c, e) => _trace.TraceEvent(TraceEventType.Warning, 0, "ScanStore WCF Service faulted");
             var binding = ScanStoreFactory.GetNetTcpBinding();
-            var tcpEndpointUrl = ScanStoreFactory.GetServiceUrl("localhost", scanStorePort, binding);
+            var tcpEndpointUrl = ScanStoreFactory.GetServiceUrl(host, scanStorePort, binding);
             _serviceHost.AddServiceEndpoint(typeof(IScanStore), binding, tcpEndpointUrl);
             _serviceHost.Opened += (c, e) => _trace.TraceInformation("ScanStore WCF Service is listening at " + tcpEndpointUrl);
 
             _controlServiceHost = new ServiceHost(controlScanStore);
             _controlServiceHost.Faulted += (c, e) => _trace.TraceEvent(TraceEventType.Warning, 0, "ControlScanStore WCF Service faulted");
             binding = ControlScanStoreFactory.GetNetTcpBinding();
-            var controlTcpEndpointUrl = ControlScanStoreFactory.GetServiceUrl("localhost", scanStorePort + 1, binding); // own port: Mono cannot share one between two hosts
+            var controlTcpEndpointUrl = ControlScanStoreFactory.GetServiceUrl(host, scanStorePort + 1, binding); // own port: Mono cannot share one between two hosts
             _controlServiceHost.AddServiceEndpoint(typeof(IControlScanStore), binding, controlTcpEndpointUrl);
             _controlServiceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
 

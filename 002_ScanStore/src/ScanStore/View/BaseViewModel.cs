@@ -111,6 +111,7 @@ namespace ScanStore.View
         /// </summary>
         public virtual void ResetScaleFactor()
         {
+            if (_items == null) return;
             foreach (var item in _items)
             {
                 item.ResetScaleFactor();

@@ -15,18 +15,9 @@ namespace ScanStore.View
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public class MainWindow : Window, System.Windows.Markup.IComponentConnector {
+    public partial class MainWindow : Window, System.Windows.Markup.IComponentConnector {
 
         #region Fields
-        internal MainWindow wnd;
-        internal System.Windows.Controls.Primitives.StatusBar sb;
-        internal System.Windows.Controls.TextBlock tbStatus;
-        internal System.Windows.Controls.TextBlock tb;
-        internal System.Windows.Controls.ProgressBar pb;
-        internal System.Windows.Controls.Label lb;
-        internal System.Windows.Controls.TreeView tv;
-        private bool _contentLoaded;
-
         protected TraceSource Tracer = new TraceSource("DataCopy");
         private readonly MainViewModel _viewModel = new MainViewModel();
         #endregion Fields
@@ -116,67 +107,5 @@ namespace ScanStore.View
         }
 
         #endregion Overrides of Window
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            #pragma warning disable 1591
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/PxxDataCopy;component/mainwindow.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\MainWindow.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-            #pragma warning restore 1591
-        }
-
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            int connectionIdint;
-            System.Int32.TryParse(connectionId.ToString(), out connectionIdint);
-            switch (connectionIdint)
-            {
-            case 1:
-            
-            #line 10 "..\..\MainWindow.xaml"
-            this.wnd = ((MainWindow)(target));
-            
-            #line default
-            #line hidden
-            return;
-            case 2:
-            this.sb = ((System.Windows.Controls.Primitives.StatusBar)(target));
-            return;
-            case 3:
-            this.tbStatus = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.tb = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 5:
-            this.pb = ((System.Windows.Controls.ProgressBar)(target));
-            return;
-            case 6:
-            this.lb = ((System.Windows.Controls.Label)(target));
-            return;
-            case 7:
-            this.tv = ((System.Windows.Controls.TreeView)(target));
-            
-            #line 98 "..\..\MainWindow.xaml"
-            this.tv.SelectedItemChanged += new System.Windows.RoutedPropertyChangedEventHandler<object>(this.OnSelectedTreeItemChanged);
-            
-            #line default
-            #line hidden
-            return;
-            }
-            this._contentLoaded = true;
-        }
     }
 }
