@@ -222,10 +222,20 @@ namespace Alrinor.Scanning.Tests
             var result = Prepare(Control());
             using (var client = new TcpClient("127.0.0.1", _rpcPort))
             {
+                // Sent in one piece: the server may close as soon as it has read the magic.
+                var frame = new MemoryStream();
+                WriteFrame(new BinaryWriter(frame), MethodType.WriteBinaryData, w => WriteLine(w, result.Id, 0), Magic + 1);
                 var stream = client.GetStream();
-                WriteFrame(new BinaryWriter(stream), MethodType.WriteBinaryData, w => WriteLine(w, result.Id, 0), Magic + 1);
+                stream.Write(frame.ToArray(), 0, (int)frame.Length);
                 stream.ReadTimeout = 5000;
-                Assert.Equal(0, stream.Read(new byte[8], 0, 8));
+                try
+                {
+                    Assert.Equal(0, stream.Read(new byte[8], 0, 8));
+                }
+                catch (IOException e) when (e.InnerException is SocketException && ((SocketException)e.InnerException).SocketErrorCode == SocketError.ConnectionReset)
+                {
+                    // closed with unread data
+                }
             }
             Assert.Empty(Directory.GetFiles(_folder, result.Name + "_*", SearchOption.AllDirectories));
         }
