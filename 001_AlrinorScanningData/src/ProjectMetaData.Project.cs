@@ -579,20 +579,7 @@ namespace Alrinor.Scanning.Data
         public BlobSliceData DeleteTag(Guid tagId)
         {
             var row = FindTag(tagId);
-            if (row == null)
-            {
-                return null;
-            }
-
-            var blobRow = row.BlobSliceRow;
-            var blob = ToBlob(blobRow);
-            row.Delete();
-            if (blobRow != null)
-            {
-                blobRow.Delete();
-            }
-
-            return blob;
+            return row == null ? null : DeleteWithBlob(row, row.BlobSliceRow);
         }
 
         private DataSetScanning.TagRow FindTag(Guid tagId)
@@ -632,12 +619,14 @@ namespace Alrinor.Scanning.Data
         public BlobSliceData DeleteThumbnail(Guid thumbnailId)
         {
             var row = FindThumbnail(thumbnailId);
-            if (row == null)
-            {
-                return null;
-            }
+            return row == null ? null : DeleteWithBlob(row, row.BlobSliceRow);
+        }
 
-            var blobRow = row.BlobSliceRow;
+        /// <summary>
+        /// Deletes a tag or thumbnail row with its blob row; the blob is returned so its file goes at commit.
+        /// </summary>
+        private BlobSliceData DeleteWithBlob(System.Data.DataRow row, DataSetScanning.BlobSliceRow blobRow)
+        {
             var blob = ToBlob(blobRow);
             row.Delete();
             if (blobRow != null)
