@@ -68,11 +68,6 @@ namespace ScanStore.View
             }
         }
 
-        public DataSource Source
-        {
-            get { return _source; }
-        }
-
         /// <summary>
         /// The local folder or the scanner address the tree shows.
         /// </summary>
@@ -132,7 +127,7 @@ namespace ScanStore.View
         /// <summary>
         /// The running job, if any.
         /// </summary>
-        internal Task Job { get; private set; }
+        public Task Job { get; private set; }
 
         #endregion Properties
 
@@ -161,7 +156,7 @@ namespace ScanStore.View
         /// <summary>
         /// Shows every project of the folder, over the back end's classes as its start joins them.
         /// </summary>
-        internal void OpenLocal(string folder)
+        public void OpenLocal(string folder)
         {
             var store = new ScanStoreService(OpenLocalStore(folder));
             SetSource(DataSource.Local, folder, new BaseViewModel[] { new ProjectFolderViewModel(Path.GetFileName(folder.TrimEnd(Path.DirectorySeparatorChar)), store, null) });
@@ -200,7 +195,7 @@ namespace ScanStore.View
         /// <summary>
         /// The scanner's IScanStore over net.tcp; the tree holds its projects and its log files.
         /// </summary>
-        internal void ConnectScanner(string address, int port)
+        public void ConnectScanner(string address, int port)
         {
             var binding = ScanStoreFactory.GetNetTcpBinding();
             var factory = new ChannelFactory<IScanStore>(binding, new EndpointAddress(ScanStoreFactory.GetServiceUrl(address, port, binding)));
@@ -237,7 +232,6 @@ namespace ScanStore.View
             _sourceName = source + ": " + name;
             _items = items;
             SelectedItem = null;
-            OnPropertyChanged("Source");
             OnPropertyChanged("SourceName");
             OnPropertyChanged("Items");
         }
@@ -365,17 +359,12 @@ namespace ScanStore.View
             });
         }
 
-        /// <summary>
-        /// Returns the file written, or null when the item has no report of that type.
-        /// </summary>
-        internal static string SaveReport(IPdfReportable item, ResultType? type, string folder)
+        private static void SaveReport(IPdfReportable item, ResultType? type, string folder)
         {
             var document = item.GeneratePdfReport(type);
-            if (document == null)
-                return null;
-            var path = Path.Combine(folder, item.Filename(type) + ".pdf");
-            document.Save(path);
-            return path;
+            // Null: the item has no report of that type.
+            if (document != null)
+                document.Save(Path.Combine(folder, item.Filename(type) + ".pdf"));
         }
 
         public bool OnCanResetScaleFactor()
@@ -405,7 +394,7 @@ namespace ScanStore.View
         /// The topmost checked items of type T (a checked item stands for its checked children),
         /// or else the selected item if it is a T.
         /// </summary>
-        internal List<T> Selected<T>() where T : class
+        private List<T> Selected<T>() where T : class
         {
             var found = new List<T>();
             Collect(_items, found);
@@ -521,7 +510,7 @@ namespace ScanStore.View
                     ShowProgress();
                     // Cleared here on the worker: MainWindow.OnClosed waits for it on the UI thread.
                     ShowCancelButton = false;
-                    dispatcher.BeginInvoke(new Action(RequeryCommands));
+                    dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(RequeryCommands));
                 }
             });
         }
