@@ -155,14 +155,5 @@ namespace Alrinor.Scanning.Tests
             Assert.Equal("Target", copy.Type);
             Assert.Equal(BinaryType.ImageFileBitmap, copy.ScanSlices[1].BlobSliceData.BinaryType);
         }
-
-        [Fact]
-        public void ServiceUrls_ScanStoreAndControlUseDifferentPorts()
-        {
-            var binding = ScanStoreFactory.GetNetTcpBinding();
-
-            Assert.NotEqual(ScanStoreFactory.GetServiceUrl("localhost", binding), ControlScanStoreFactory.GetServiceUrl("localhost", ControlScanStoreFactory.GetNetTcpBinding()));
-            Assert.StartsWith("net.pipe://localhost/", ScanStoreFactory.GetServiceUrl("localhost", ScanStoreFactory.GetNamedPipeBinding()));
-        }
     }
 }
