@@ -43,21 +43,7 @@ namespace Alrinor.Scanning.Data
             Backsight[] backsights = scanStoreImpl.GetBacksights ( projectId, setupId );
 
             StringBuilder reportBuilder = new StringBuilder (1024);
-            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
-            reportBuilder.AppendFormat  ( "{0} Setup Report\n", setup.InstrumentType );
-            reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
-            reportBuilder.AppendFormat  ( "Instrument Type:       \t {0}\n", setup.InstrumentType );
-            reportBuilder.AppendFormat  ( "Instrument Serial No.: \t {0}\n", setup.InstrumentSerialNr );
-            System.Version ver;
-            // The firmware line is written only when the firmware string parses as a version
-            // number. Otherwise it is left out entirely.
-            if ( System.Version.TryParse ( setup.InstrumentFirmware, out ver )) {
-                reportBuilder.AppendFormat ( "Instrument Firmware:   \t {0}\n", setup.InstrumentFirmware );
-            }
-            reportBuilder.AppendFormat  ( "Project:               \t {0}\n", project.Name );
-            reportBuilder.AppendFormat  ( "Station ID:            \t {0}\n", setup.StationPoint.Name );
-            reportBuilder.AppendFormat  ( "ScanWorld:             \t {0}\n", setup.Name );
-            reportBuilder.AppendFormat  ( "Date: {0}, Time: {1}\n", setup.TimeStamp.ToShortDateString(), setup.TimeStamp.ToLongTimeString() );
+            AppendReportHeader ( reportBuilder, "Setup Report", project, setup );
             // The GPS block is optional and is omitted when no position was recorded.
             if ( setup.LastGpsPosition != null ) {
                 reportBuilder.Append       ( "----------------------------------------------------\n" );
@@ -200,6 +186,7 @@ namespace Alrinor.Scanning.Data
 
             StringBuilder reportBuilder = new StringBuilder (1024);
             AppendReportHeader ( reportBuilder, "Target Report", project, setup );
+            reportBuilder.AppendFormat  ( "\n");
             reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
             reportBuilder.AppendFormat  ( "Target \"{0}\"\n", target.Name );
             reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
@@ -251,6 +238,7 @@ namespace Alrinor.Scanning.Data
 
             StringBuilder reportBuilder = new StringBuilder (1024);
             AppendReportHeader ( reportBuilder, "Traverse Report", project, setup );
+            reportBuilder.AppendFormat  ( "\n");
             reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
             reportBuilder.AppendFormat  ( "Traverse \"{0}\"\n", traverse.Name );
             reportBuilder.AppendFormat  ( "----------------------------------------------------\n" );
@@ -272,7 +260,7 @@ namespace Alrinor.Scanning.Data
         }
 
         /// <summary>
-        /// The head lines the setup report starts with; without a setup only the project is named.
+        /// The head lines every report starts with; without a setup only the project is named.
         /// </summary>
         private static void AppendReportHeader ( StringBuilder reportBuilder, string title, Project project, Setup setup )
         {
@@ -283,6 +271,8 @@ namespace Alrinor.Scanning.Data
                 reportBuilder.AppendFormat  ( "Instrument Type:       \t {0}\n", setup.InstrumentType );
                 reportBuilder.AppendFormat  ( "Instrument Serial No.: \t {0}\n", setup.InstrumentSerialNr );
                 System.Version ver;
+                // The firmware line is written only when the firmware string parses as a version
+                // number. Otherwise it is left out entirely.
                 if ( System.Version.TryParse ( setup.InstrumentFirmware, out ver )) {
                     reportBuilder.AppendFormat ( "Instrument Firmware:   \t {0}\n", setup.InstrumentFirmware );
                 }
@@ -293,7 +283,6 @@ namespace Alrinor.Scanning.Data
                 reportBuilder.AppendFormat  ( "ScanWorld:             \t {0}\n", setup.Name );
                 reportBuilder.AppendFormat  ( "Date: {0}, Time: {1}\n", setup.TimeStamp.ToShortDateString(), setup.TimeStamp.ToLongTimeString() );
             }
-            reportBuilder.AppendFormat  ( "\n");
         }
 
         /// <summary>
