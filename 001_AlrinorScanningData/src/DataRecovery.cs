@@ -66,9 +66,10 @@ namespace Alrinor.Scanning.Data
             }
         }
 
+        // A copy: Delete() takes a just-loaded (Added) row out of the table.
         private static List<DataRow> LiveRows(DataTable table)
         {
-            return table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToList();
+            return table.Rows.Cast<DataRow>().ToList();
         }
 
         private static string Key(DataRow row, DataColumn[] columns)

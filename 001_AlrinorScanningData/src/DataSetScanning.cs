@@ -15,36 +15,15 @@ namespace Alrinor.Scanning.Data
         public static readonly Version Version = new Version(3, 35, 0, 0);
 
         /// <summary>
-        /// Record type tags of the project file; the values equal DataSetScanningSerializerV1.ItemType.
+        /// Record type tags of the project file that the serializers name; the values equal DataSetScanningSerializerV1.ItemType.
         /// </summary>
         public enum ElementTypes : byte
         {
-            VersionHistory = 0,
-            Project = 1,
-            Coordinate = 2,
-            Point = 3,
-            Setup = 4,
-            PointCoordinate = 5,
             Result = 6,
             RangeData = 7,
             Picture = 8,
             TargetScan = 9,
             BackSight = 10,
-            Activity = 11,
-            ActivityGroup = 12,
-            ActivityGroupMember = 13,
-            ExtCameraParams = 14,
-            ExtCameraPicture = 15,
-            Traverse = 16,
-            TraverseSetup = 17,
-            UserIntensityMap = 18,
-            EnvironmentalCorrection = 19,
-            LwpoData = 20,
-            Tag = 21,
-            Link = 22,
-            Bundle = 23,
-            SetupPose = 24,
-            Thumbnail = 25,
         }
 
         // Ids of the small lookup tables (coordinate, setup, result state, target fit and scan

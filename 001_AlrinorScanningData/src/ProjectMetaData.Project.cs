@@ -211,23 +211,18 @@ namespace Alrinor.Scanning.Data
             var gpsMessage = gps == null ? string.Empty : string.Format(CultureInfo.InvariantCulture, "{0:R};{1:R};{2}", gps.Latitude, gps.Longitude, gps.Source);
             var gpsTime = gps == null ? DateTime.MinValue : gps.ReceivedTime;
             var row = FindSetup(setup.Id);
-            if (row == null)
-            {
-                _dataSet.Setup.AddSetupRow(setup.Id, ProjectRow, setup.InstrumentSerialNr ?? string.Empty, setup.InstrumentType ?? string.Empty, SetupType((int)setup.Method), pointRow,
-                    setup.HeightOverPoint, setup.Orientation, setup.Omega, setup.Phi, setup.TimeStamp, setup.Name ?? string.Empty, setup.Kappa, 0,
-                    setup.ThresholdPosition, setup.ThresholdHeight, setup.ThresholdOrientation, Guid.Empty, setup.InstrumentFirmware ?? string.Empty,
-                    gpsMessage, 0, gpsTime, 0u, setup.ThumbnailId);
-                return;
-            }
-
             var values = new object[]
             {
                 setup.Id, ProjectId, setup.InstrumentSerialNr ?? string.Empty, setup.InstrumentType ?? string.Empty, (int)setup.Method, pointRow.PointId,
-                setup.HeightOverPoint, setup.Orientation, setup.Omega, setup.Phi, setup.TimeStamp, setup.Name ?? string.Empty, setup.Kappa, row.CheckBackSightIndex,
-                setup.ThresholdPosition, setup.ThresholdHeight, setup.ThresholdOrientation, row.ResultID, setup.InstrumentFirmware ?? string.Empty,
-                gpsMessage, row.GpsPositionSource, gpsTime, row.ModificationIndex, setup.ThumbnailId,
+                setup.HeightOverPoint, setup.Orientation, setup.Omega, setup.Phi, setup.TimeStamp, setup.Name ?? string.Empty, setup.Kappa, row != null ? row.CheckBackSightIndex : 0,
+                setup.ThresholdPosition, setup.ThresholdHeight, setup.ThresholdOrientation, row != null ? row.ResultID : Guid.Empty, setup.InstrumentFirmware ?? string.Empty,
+                gpsMessage, row != null ? row.GpsPositionSource : (short)0, gpsTime, row != null ? row.ModificationIndex : 0u, setup.ThumbnailId,
             };
-            if (!values.SequenceEqual(row.ItemArray))
+            if (row == null)
+            {
+                _dataSet.Setup.Rows.Add(values);
+            }
+            else if (!values.SequenceEqual(row.ItemArray))
             {
                 row.ItemArray = values;
             }
@@ -255,7 +250,7 @@ namespace Alrinor.Scanning.Data
                 DeleteResult(result.ResultId, deleteUnusedCoordinates);
             }
 
-            var coordinates = BacksightCoordinates(setupId);
+            var coordinates = DeleteBacksights(setupId);
             foreach (var traverseSetup in Live(_dataSet.TraverseSetup).Where(t => t.SetupId == setupId).ToList())
             {
                 traverseSetup.Delete();
@@ -294,13 +289,7 @@ namespace Alrinor.Scanning.Data
         /// </summary>
         private void WriteBacksights(DataSetScanning.SetupRow setupRow, IEnumerable<Backsight> backsights)
         {
-            var old = BacksightCoordinates(setupRow.SetupId);
-            foreach (var b in Live(_dataSet.BackSight).Where(b => Refers(b, "SetupId", setupRow.SetupId)).ToList())
-            {
-                b.Delete();
-            }
-
-            DeleteUnusedCoordinates(old);
+            DeleteUnusedCoordinates(DeleteBacksights(setupRow.SetupId));
             var index = 0;
             foreach (var b in backsights ?? new Backsight[0])
             {
@@ -312,11 +301,16 @@ namespace Alrinor.Scanning.Data
             }
         }
 
-        private List<Guid> BacksightCoordinates(Guid setupId)
+        /// <summary>
+        /// Deletes the backsights of a setup; the ids of their coordinates come back.
+        /// </summary>
+        private List<Guid> DeleteBacksights(Guid setupId)
         {
             var rows = Live(_dataSet.BackSight).Where(b => Refers(b, "SetupId", setupId)).ToList();
-            return rows.Where(b => !b.IsOrgCoordinateIdNull()).Select(b => b.OrgCoordinateId)
+            var coordinates = rows.Where(b => !b.IsOrgCoordinateIdNull()).Select(b => b.OrgCoordinateId)
                 .Concat(rows.Where(b => !b.IsMeasuredCoordinateIdNull()).Select(b => b.MeasuredCoordinateId)).ToList();
+            rows.ForEach(b => b.Delete());
+            return coordinates;
         }
 
         private DataSetScanning.SetupRow FindSetup(Guid setupId)
@@ -506,8 +500,7 @@ namespace Alrinor.Scanning.Data
             var values = new object[] { id, ec.Temperature, ec.Pressure, ec.GroundHeight, ec.UserDefCorrection, ec.AtmosphericCorrection, ec.GeometricCorrection, ec.ApplyGeometricToScans };
             if (row == null)
             {
-                return _dataSet.EnvironmentalCorrection.AddEnvironmentalCorrectionRow(id, ec.Temperature, ec.Pressure, ec.GroundHeight, ec.UserDefCorrection,
-                    ec.AtmosphericCorrection, ec.GeometricCorrection, ec.ApplyGeometricToScans);
+                return (DataSetScanning.EnvironmentalCorrectionRow)_dataSet.EnvironmentalCorrection.Rows.Add(values);
             }
 
             if (!values.SequenceEqual(row.ItemArray))
@@ -545,12 +538,18 @@ namespace Alrinor.Scanning.Data
 
         public IEnumerable<Tag> LoadTags()
         {
-            return Live(_dataSet.Tag).Select(r => new Tag { Id = r.TagId, ProjectId = ProjectId, Blob = ToBlob(r.BlobSliceRow) }).ToList();
+            return Live(_dataSet.Tag).Select(ToTag).ToList();
         }
 
         public Tag LoadTag(Guid tagId)
         {
-            return LoadTags().FirstOrDefault(t => t.Id == tagId);
+            var row = FindTag(tagId);
+            return row == null ? null : ToTag(row);
+        }
+
+        private Tag ToTag(DataSetScanning.TagRow row)
+        {
+            return new Tag { Id = row.TagId, ProjectId = ProjectId, Blob = ToBlob(row.BlobSliceRow) };
         }
 
         public void Update(Tag tag)
@@ -589,12 +588,18 @@ namespace Alrinor.Scanning.Data
 
         public IEnumerable<Thumbnail> LoadThumbnails()
         {
-            return Live(_dataSet.Thumbnail).Select(r => new Thumbnail { Id = r.ThumbnailId, ProjectId = ProjectId, BlobData = ToBlob(r.BlobSliceRow) }).ToList();
+            return Live(_dataSet.Thumbnail).Select(ToThumbnail).ToList();
         }
 
         public Thumbnail LoadThumbnail(Guid thumbnailId)
         {
-            return LoadThumbnails().FirstOrDefault(t => t.Id == thumbnailId);
+            var row = FindThumbnail(thumbnailId);
+            return row == null ? null : ToThumbnail(row);
+        }
+
+        private Thumbnail ToThumbnail(DataSetScanning.ThumbnailRow row)
+        {
+            return new Thumbnail { Id = row.ThumbnailId, ProjectId = ProjectId, BlobData = ToBlob(row.BlobSliceRow) };
         }
 
         public void Update(Thumbnail thumbnail)
@@ -653,12 +658,12 @@ namespace Alrinor.Scanning.Data
 
         public Link LoadLink(Guid fromSetupId, Guid toSetupId)
         {
-            return LoadLinks().FirstOrDefault(l => l.FromSetupId == fromSetupId && l.ToSetupId == toSetupId);
+            return FindLinks(fromSetupId, toSetupId).Any() ? new Link { FromSetupId = fromSetupId, ToSetupId = toSetupId } : null;
         }
 
         public void Update(Link link)
         {
-            if (LoadLink(link.FromSetupId, link.ToSetupId) != null)
+            if (FindLinks(link.FromSetupId, link.ToSetupId).Any())
             {
                 return;
             }
@@ -675,25 +680,31 @@ namespace Alrinor.Scanning.Data
 
         public void DeleteLink(Guid fromSetupId, Guid toSetupId)
         {
-            foreach (var row in Live(_dataSet.Link).Where(r => r.FromSetupId == fromSetupId && r.ToSetupId == toSetupId).ToList())
+            foreach (var row in FindLinks(fromSetupId, toSetupId).ToList())
             {
                 row.Delete();
             }
         }
 
+        private IEnumerable<DataSetScanning.LinkRow> FindLinks(Guid fromSetupId, Guid toSetupId)
+        {
+            return Live(_dataSet.Link).Where(r => r.FromSetupId == fromSetupId && r.ToSetupId == toSetupId);
+        }
+
         public Bundle LoadBundle(Guid bundleId)
         {
-            return LoadBundles().FirstOrDefault(b => b.Id == bundleId);
+            var row = FindBundle(bundleId);
+            return row == null ? null : ToBundle(row);
         }
 
         public IEnumerable<Bundle> LoadBundles()
         {
-            return Live(_dataSet.Bundle).Select(r => new Bundle { Id = r.BundleId, ProjectId = r.ProjectId }).ToList();
+            return Live(_dataSet.Bundle).Select(ToBundle).ToList();
         }
 
         public void Update(Bundle bundle)
         {
-            if (LoadBundle(bundle.Id) == null)
+            if (FindBundle(bundle.Id) == null)
             {
                 _dataSet.Bundle.AddBundleRow(ProjectId, bundle.Id, string.Empty, DateTime.Now, 0u, Guid.Empty);
             }
@@ -701,11 +712,21 @@ namespace Alrinor.Scanning.Data
 
         public void DeleteBundle(Guid bundleId)
         {
-            var row = Live(_dataSet.Bundle).FirstOrDefault(r => r.BundleId == bundleId);
+            var row = FindBundle(bundleId);
             if (row != null)
             {
                 row.Delete();
             }
+        }
+
+        private DataSetScanning.BundleRow FindBundle(Guid bundleId)
+        {
+            return Live(_dataSet.Bundle).FirstOrDefault(r => r.BundleId == bundleId);
+        }
+
+        private static Bundle ToBundle(DataSetScanning.BundleRow row)
+        {
+            return new Bundle { Id = row.BundleId, ProjectId = row.ProjectId };
         }
 
         public SetupPose LoadSetupPose(Guid setupId)
@@ -738,11 +759,6 @@ namespace Alrinor.Scanning.Data
         }
 
         #endregion
-
-        private DataSetScanning.SetupTypeRow SetupType(int id)
-        {
-            return _dataSet.SetupType.First(r => r.SetupTypeId == id);
-        }
 
         private DataSetScanning.TargetFitTypeRow TargetFitTypeRow(int id)
         {
