@@ -1,15 +1,12 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace Alrinor.Scanning.Mathematics
 {
     /// <summary>
     /// A rotation quaternion with elements [0..3] = w, x, y, z.
     /// </summary>
-    [DataContract]
     public class Quaternion
     {
-        [DataMember]
         private double[] _wxyz;
 
         public Quaternion(double[] wxyz)

@@ -75,7 +75,6 @@ namespace Alrinor.Scanning.Data
         None = 0,
         Face1 = 1,
         Face2 = 2,
-        Front = Face1,
         Back = Face2,
         Both = Face1 | Face2,
     }

@@ -240,7 +240,6 @@ namespace Alrinor.Scanning.Data
         private PreviewRequest(Result result, int maxWidth, int maxHeight)
         {
             Result = result;
-            ProjectId = result.ProjectId;
             MaxWidth = maxWidth;
             MaxHeight = maxHeight;
             Zoom = 1;
@@ -249,8 +248,10 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public Result Result { get; set; }
 
-        [DataMember]
-        public Guid ProjectId { get; set; }
+        public Guid ProjectId
+        {
+            get { return Result.ProjectId; }
+        }
 
         /// <summary>
         /// Centre of the wanted view in the setup frame; null for the whole scan.

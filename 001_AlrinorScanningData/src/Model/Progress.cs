@@ -21,7 +21,6 @@ namespace Alrinor.Scanning
         private long _taskProgress;
         private long? _taskEnd;
         private string _info;
-        private ControlFlags _flags;
 
         public long TaskProgress
         {
@@ -40,11 +39,6 @@ namespace Alrinor.Scanning
         {
             get { lock (this) { return _info; } }
             set { lock (this) { _info = value; } }
-        }
-
-        public ControlFlags Flags
-        {
-            get { lock (this) { return _flags; } }
         }
 
         public void ResetProgress(long total, string info = null)
@@ -70,12 +64,9 @@ namespace Alrinor.Scanning
             Info = info;
         }
 
+        // No caller reads the flags back, so they are not kept.
         public void SetControlFlags(ControlFlags flags)
         {
-            lock (this)
-            {
-                _flags = flags;
-            }
         }
     }
 }
