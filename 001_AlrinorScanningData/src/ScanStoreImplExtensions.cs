@@ -252,7 +252,7 @@ namespace Alrinor.Scanning.Data
             reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", "Station ID", "Easting", "Northing", "Height", "Foresight", "Sideshots" );
             reportBuilder.AppendFormat  ( "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", "  ",         "[m]",     "[m]",      "[m]",    " ",         " " );
             foreach ( var station in scanStoreImpl.GetTraverseStations ( projectId, traverseId ) ) {
-                reportBuilder.AppendFormat ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", station.StationPoint.Name, station.StationPoint.Easting, station.StationPoint.Northing, station.StationPoint.Height, station.Foresight != null ? station.Foresight.Name : "---", station.Sideshots != null ? station.Sideshots.Count() : 0 );
+                reportBuilder.AppendFormat ( new DoubleFormatter(3), "{0,-11} \t {1,-11} \t {2,-11} \t {3,-11} \t {4,-11} \t {5}\n", station.StationPoint.Name, station.StationPoint.Easting, station.StationPoint.Northing, station.StationPoint.Height, station.Foresight != null ? station.Foresight.Name : "---", station.Sideshots.Count() );
             }
 
             reportBuilder.AppendFormat  ( "\n");

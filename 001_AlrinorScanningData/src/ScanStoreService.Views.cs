@@ -33,7 +33,7 @@ namespace Alrinor.Scanning.Data
             var setup = result == null ? null : this.scanStoreImpl.LoadSetup(request.ProjectId, result.SetupId);
             if (setup == null)
             {
-                throw new FaultException<ScanStoreFault>(new ScanStoreFault { Type = ScanStoreFaultType.NotFound }, string.Format("Result {0} of project {1} does not exist", request.Result.Id, request.ProjectId));
+                throw Missing(string.Format("Result {0} of project {1} does not exist", request.Result.Id, request.ProjectId));
             }
 
             var rangeScanResult = result as RangeScanResult;

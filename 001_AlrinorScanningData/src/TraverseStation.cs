@@ -35,7 +35,6 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public bool AllowOpen { get; private set; }
 
-        [DataMember]
         public List<Point> Backsights { get; set; }
 
         [DataMember]
@@ -44,13 +43,10 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public List<Point> Sideshots { get; set; }
 
-        [DataMember]
         public List<Backsight> BacksightResults { get; set; }
 
-        [DataMember]
         public TargetScanResult ForesightScan { get; set; }
 
-        [DataMember]
         public List<TargetScanResult> SideshotScans { get; set; }
 
         IEnumerable<Point> ITraverseStation.Sideshots
