@@ -20,24 +20,6 @@ namespace Alrinor.Scanning.Control
     /// </summary>
     public class SystemInfo
     {
-        public string Name { get; set; }
-        public string SerialNumber { get; set; }
-
-        public override bool Equals(object obj)
-        {
-            var other = obj as SystemInfo;
-            return other != null && other.Name == Name && other.SerialNumber == SerialNumber;
-        }
-
-        public override int GetHashCode()
-        {
-            return (Name ?? "").GetHashCode() ^ (SerialNumber ?? "").GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return string.Format("{0} ({1})", Name, SerialNumber);
-        }
     }
 
     public class Temperature

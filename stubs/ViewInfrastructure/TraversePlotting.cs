@@ -38,8 +38,6 @@ namespace Alrinor.Scanning.View.Infrastructure
     public class StationItem
     {
         public int StationIndex { get; set; }
-        public bool IsLastStation { get; set; }
-        public TraverseState TraverseState { get; set; }
         public PlotablePoint Station { get; set; }
         public PlotablePoint Foresight { get; set; }
         public List<PlotablePoint> Sideshots { get; set; } = new List<PlotablePoint>();
@@ -47,13 +45,12 @@ namespace Alrinor.Scanning.View.Infrastructure
 
     public static class StationItemExtensions
     {
+        // The plot does not show the traverse state.
         public static StationItem ToStationItem(this ITraverseStation station, TraverseState state)
         {
             var item = new StationItem
             {
                 StationIndex = station.StationIndex,
-                IsLastStation = station.IsLastStation,
-                TraverseState = state,
                 Station = ToPlotable(station.StationPoint?.Name, station.StationPoint?.Easting, station.StationPoint?.Northing),
             };
             item.Station.IsStationPoint = true;

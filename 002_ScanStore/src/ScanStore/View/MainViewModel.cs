@@ -44,7 +44,6 @@ namespace ScanStore.View
 
         private CancellationTokenSource _cancellation;
         private Progress _progress;
-        private Timer _progressTimer;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -159,6 +158,7 @@ namespace ScanStore.View
         public void OpenLocal(string folder)
         {
             var store = new ScanStoreService(OpenLocalStore(folder));
+            CloseScanner();
             SetSource(DataSource.Local, folder, new BaseViewModel[] { new ProjectFolderViewModel(Path.GetFileName(folder.TrimEnd(Path.DirectorySeparatorChar)), store, null) });
         }
 
@@ -226,8 +226,6 @@ namespace ScanStore.View
 
         private void SetSource(DataSource source, string name, BaseViewModel[] items)
         {
-            if (source == DataSource.Local)
-                CloseScanner();
             _source = source;
             _sourceName = source + ": " + name;
             _items = items;
@@ -420,30 +418,21 @@ namespace ScanStore.View
 
         #region Export folder and licences
 
-        public bool OnCanChooseExportFolder()
-        {
-            return !ShowCancelButton;
-        }
-
-        public void OnChooseExportFolder()
-        {
-            var folder = ChooseFolder("Export folder for E57 files and PDF reports");
-            if (folder == null)
-                return;
-            Settings.Default.ExportPath = folder;
-            Settings.Default.Save();
-        }
-
         /// <summary>
-        /// The export folder from the settings, asked for when it is not set or gone; null if the
-        /// user cancels.
+        /// The export folder from the settings, asked for (and saved) when it is not set or gone;
+        /// null if the user cancels.
         /// </summary>
-        private string ExportFolder()
+        private static string ExportFolder()
         {
             if (string.IsNullOrEmpty(Settings.Default.ExportPath) || !Directory.Exists(Settings.Default.ExportPath))
-                OnChooseExportFolder();
-            var folder = Settings.Default.ExportPath;
-            return string.IsNullOrEmpty(folder) || !Directory.Exists(folder) ? null : folder;
+            {
+                var folder = ChooseFolder("Export folder for E57 files and PDF reports");
+                if (folder == null)
+                    return null;
+                Settings.Default.ExportPath = folder;
+                Settings.Default.Save();
+            }
+            return Settings.Default.ExportPath;
         }
 
         public void OnLicenses()
@@ -491,7 +480,7 @@ namespace ScanStore.View
             _progress = null;
             ShowCancelButton = true;
             Status = name + " ...";
-            _progressTimer = new Timer(e => ShowProgress(), null, 250, 250);
+            var progressTimer = new Timer(e => ShowProgress(), null, 250, 250);
             Job = Task.Run(() =>
             {
                 try
@@ -506,7 +495,7 @@ namespace ScanStore.View
                 }
                 finally
                 {
-                    _progressTimer.Dispose();
+                    progressTimer.Dispose();
                     ShowProgress();
                     // Cleared here on the worker: MainWindow.OnClosed waits for it on the UI thread.
                     ShowCancelButton = false;
