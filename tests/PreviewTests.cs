@@ -88,7 +88,6 @@ namespace Alrinor.Scanning.Tests
                 Target = new Target { Id = "T1", TypeName = "Sphere", Height = 1.5, TotalHeight = 1.5, Diameter = 0.1 },
                 MeasuredCenterFaceI = new SensorVector(3, 4, 1.5), MeasuredCenterFaceII = new SensorVector(3.6, 4.8, 1.5)
             };
-            result.MeasuredCenter = result.MeasuredCenterFaceI;
             Acquire(result, BinaryType.TargetScanTimestampXYZ, Enumerable.Range(0, 2 * TargetLines).Select(i =>
                 Send(result.Id, BinaryType.TargetScanTimestampXYZ, i / TargetLines, i % TargetLines, Line(i % TargetLines, (float)(0.6235 + (i % TargetLines + 0.5) * 0.01), -0.015f, 0.0075f, 5, i < TargetLines ? 5f : 6f))));
             return result;
@@ -279,7 +278,7 @@ namespace Alrinor.Scanning.Tests
         public void ReportsNameTheirSetupTargetAndTraverse()
         {
             var target = _f.AcquireTargetScan();
-            var traverse = new Traverse { Id = Guid.NewGuid(), ProjectId = _f.ProjectId, Name = "TRV1", NoOfStations = 1, Date = DateTime.Now, TraverseSetups = new[] { new TraverseSetup { SetupId = _f.Setup.Id } } };
+            var traverse = new Traverse { Id = Guid.NewGuid(), ProjectId = _f.ProjectId, Name = "TRV1", Date = DateTime.Now, TraverseSetups = new[] { new TraverseSetup { SetupId = _f.Setup.Id } } };
             _f.Server.Store.InsertOrUpdate(traverse);
             _f.Server.Store.Commit();
             var service = _f.Service;

@@ -63,7 +63,7 @@ namespace Alrinor.Scanning.Tests
                 Id = Guid.NewGuid(), ProjectId = _projectId, SetupId = setup.Id, Name = target,
                 Target = new Target { Id = target, Height = ht, TotalHeight = ht },
                 TargetScanResultState = TargetScanResultState.Complete, Face = Face.Face1,
-                MeasuredCenter = v, MeasuredCenterFaceI = v,
+                MeasuredCenterFaceI = v,
             };
             _store.InsertOrUpdate(scan);
             return scan;

@@ -278,7 +278,6 @@ namespace Alrinor.Scanning.Data
                     Scan = LoadResult(b.TargetScanResultId, false) as TargetScanResult ?? new TargetScanResult { Id = b.TargetScanResultId },
                     MeasuredCenter = measured,
                     Delta = delta,
-                    DeltaHorizontalDistance = delta != null ? delta.HorizontalDistance : 0,
                     UsedForCalculation = b.UsedForCalculation,
                 };
             }).ToArray();
@@ -434,7 +433,6 @@ namespace Alrinor.Scanning.Data
                 Date = row.Timestamp,
                 State = (TraverseState)row.State,
                 LastStationIdx = row.CurrentStationIdx,
-                NoOfStations = setups.Count,
                 TraverseSetups = setups,
             };
         }

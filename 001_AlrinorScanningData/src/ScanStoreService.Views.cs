@@ -211,7 +211,6 @@ namespace Alrinor.Scanning.Data
             var scanLine = new ScanLine
             {
                 LineIndex = lineNumber,
-                NumElevations = n,
                 Az = new double[n],
                 El = new double[n],
                 Range = new double[n],

@@ -180,8 +180,10 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public string Name { get; set; }
 
-        [DataMember]
-        public int NoOfStations { get; set; }
+        public int NoOfStations
+        {
+            get { return _traverseSetups.Count; }
+        }
 
         [DataMember]
         public DateTime Date { get; set; }

@@ -204,8 +204,13 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public TargetScanResultState TargetScanResultState { get; set; }
 
-        [DataMember]
-        public SensorVector MeasuredCenter { get; set; }
+        /// <summary>
+        /// The measured centre of face I, or of face II when face I has none.
+        /// </summary>
+        public SensorVector MeasuredCenter
+        {
+            get { return MeasuredCenterFaceI ?? MeasuredCenterFaceII; }
+        }
 
         [DataMember]
         public SensorVector MeasuredCenterFaceI { get; set; }
@@ -494,8 +499,10 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public int LineIndex { get; set; }
 
-        [DataMember]
-        public int NumElevations { get; set; }
+        public int NumElevations
+        {
+            get { return Az.Length; }
+        }
 
         [DataMember]
         public double[] Az { get; set; }

@@ -318,8 +318,10 @@ namespace Alrinor.Scanning.Data
         [DataMember]
         public Coordinate Delta { get; set; }
 
-        [DataMember]
-        public double DeltaHorizontalDistance { get; set; }
+        public double DeltaHorizontalDistance
+        {
+            get { return Delta != null ? Delta.HorizontalDistance : 0; }
+        }
 
         [DataMember]
         public bool UsedForCalculation { get; set; }
