@@ -134,5 +134,22 @@ namespace Alrinor.Scanning.Tests
             Assert.False(scan.CanResetScaleFactor);
             Assert.Equal(EnvironmentalCorrection.LsaCorrection, Scans(LocalProject()).Single().ScanResult.EnvironmentalCorrection);
         }
+
+        [Fact]
+        public void ScansStoredWithoutACorrectionReadBackWithTheLsaCorrectionAndReset()
+        {
+            _f.AcquireRangeScan();
+            var remote = _f.Remote();
+            Assert.Equal(EnvironmentalCorrection.LsaCorrection, remote.GetResults(_f.ProjectId, _f.Setup.Id).Single().EnvironmentalCorrection);
+            ((System.ServiceModel.ICommunicationObject)remote).Abort();
+            CopyToPc();
+            var project = LocalProject();
+            _vm.SelectedItem = project;
+
+            _vm.OnResetScaleFactor();
+
+            Assert.Equal("Scale factor reset", _vm.Status);
+            Assert.Equal(EnvironmentalCorrection.LsaCorrection, Scans(project).Single().ScanResult.EnvironmentalCorrection);
+        }
     }
 }
