@@ -1,6 +1,7 @@
 // Stand-in for View.Infrastructure's ImageExControl (outside code): shows a Preview's bitmap
-// scaled to fit, and reports clicks, double-clicks and wheel turns in image-pixel coordinates
-// through commands (the command parameter is a System.Windows.Point).
+// scaled to fit, and reports clicks, double-clicks and wheel turns through commands. The command
+// parameter is a System.Windows.Point holding the position as a fraction (0 to 1) of the picture's
+// width and height, which the view models scale by the preview window's DeltaAz and DeltaEl.
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
@@ -58,32 +59,31 @@ namespace Alrinor.Scanning.View.Infrastructure
         }
 
         /// <summary>
-        /// Control position to image pixel, or null outside the image.
+        /// Control position to fraction of the image's width and height, or null outside the image.
         /// </summary>
-        private Point? ToImagePixel(Point position)
+        private Point? ToImageFraction(Point position)
         {
             if (_imageRect.IsEmpty || !_imageRect.Contains(position))
                 return null;
-            return new Point((position.X - _imageRect.X) * _bitmap.PixelWidth / _imageRect.Width,
-                (position.Y - _imageRect.Y) * _bitmap.PixelHeight / _imageRect.Height);
+            return new Point((position.X - _imageRect.X) / _imageRect.Width, (position.Y - _imageRect.Y) / _imageRect.Height);
         }
 
-        private static void Execute(ICommand command, Point? pixel)
+        private static void Execute(ICommand command, Point? position)
         {
-            if (command != null && pixel.HasValue && command.CanExecute(pixel.Value))
-                command.Execute(pixel.Value);
+            if (command != null && position.HasValue && command.CanExecute(position.Value))
+                command.Execute(position.Value);
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonDown(e);
-            Execute(e.ClickCount == 2 ? ViewDoubleClickCommand : ViewClickCommand, ToImagePixel(e.GetPosition(this)));
+            Execute(e.ClickCount == 2 ? ViewDoubleClickCommand : ViewClickCommand, ToImageFraction(e.GetPosition(this)));
         }
 
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             base.OnMouseWheel(e);
-            Execute(MouseWheelCommand, ToImagePixel(e.GetPosition(this)));
+            Execute(MouseWheelCommand, ToImageFraction(e.GetPosition(this)));
         }
     }
 }

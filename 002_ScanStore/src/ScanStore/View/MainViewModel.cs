@@ -481,7 +481,7 @@ namespace ScanStore.View
             ShowCancelButton = true;
             Status = name + " ...";
             var progressTimer = new Timer(e => ShowProgress(), null, 250, 250);
-            Job = Task.Run(() =>
+            Job = RunOnStaThread(() =>
             {
                 try
                 {
@@ -502,6 +502,19 @@ namespace ScanStore.View
                     dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(RequeryCommands));
                 }
             });
+        }
+
+        /// <summary>
+        /// Runs the job on a background STA thread: WPF creates UI elements only on STA threads,
+        /// and the traverse reports draw their plot with WPF shapes.
+        /// </summary>
+        private static Task RunOnStaThread(Action job)
+        {
+            var done = new TaskCompletionSource<object>();
+            var thread = new Thread(() => { job(); done.SetResult(null); }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return done.Task;
         }
 
         private void ShowProgress()
