@@ -34,17 +34,14 @@ namespace Alrinor.Scanning.Tests
             try { Directory.Delete(_local, true); } catch (IOException) { }
         }
 
-        // Copy to PC of the scanner's project; the scanner tree lists only display-folder projects,
-        // so the project is selected as the tree's project row would be.
+        // Copy to PC of the scanner's project, selected in the scanner tree: folder, project.
         private void CopyToPc()
         {
             _vm.OpenLocal(Path.Combine(_local, "data"));
             _vm.ConnectScanner("127.0.0.1", _f.Port);
-            var remote = _f.Remote();
-            _vm.SelectedItem = new ProjectViewModel(remote.GetProjectInfo(_f.ProjectId), remote);
+            _vm.SelectedItem = _vm.Items.OfType<ProjectFolderViewModel>().Single().Items.Cast<ProjectViewModel>().Single();
             _vm.OnCopyProjects();
             _vm.Job.Wait();
-            ((System.ServiceModel.ICommunicationObject)remote).Abort();
         }
 
         // The local tree after the copy: folder, project.
@@ -78,6 +75,29 @@ namespace Alrinor.Scanning.Tests
             // A second copy does not overwrite the project now on the PC.
             CopyToPc();
             Assert.StartsWith("Copy to PC failed: Not copied", _vm.Status);
+        }
+
+        [Fact]
+        public void TheScannerTreeListsTheLogFilesOfTheNamedFolder()
+        {
+            var logs = Path.Combine(_local, "logs");
+            Directory.CreateDirectory(logs);
+            File.WriteAllBytes(Path.Combine(logs, "a.log"), new byte[100]);
+            File.WriteAllBytes(Path.Combine(logs, "b.log"), new byte[250]);
+            Environment.SetEnvironmentVariable("ALRINOR_SCANNER_LOG_FOLDER", logs);
+            try
+            {
+                _vm.ConnectScanner("127.0.0.1", _f.Port);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ALRINOR_SCANNER_LOG_FOLDER", null);
+            }
+
+            var folder = _vm.Items.OfType<LogFolderViewModel>().Single();
+            Assert.Equal(2, folder.NumberOfLogfiles);
+            Assert.Equal(350, folder.SizeOfAllLogfiles);
+            Assert.Equal(new[] { "a.log", "b.log" }, folder.Items.Cast<LogFileViewModel>().Select(e => e.FileName).OrderBy(e => e));
         }
 
         [Fact]

@@ -16,10 +16,21 @@ namespace Alrinor.Scanning.Control
     }
 
     /// <summary>
-    /// A scanner found on the network; used as a dictionary key and shown in a ComboBox.
+    /// A scanner found on the network; used as a dictionary key and shown in a ComboBox by its host name.
     /// </summary>
     public class SystemInfo
     {
+        private readonly string _hostName;
+
+        public SystemInfo(string hostName)
+        {
+            _hostName = hostName;
+        }
+
+        public override string ToString()
+        {
+            return _hostName;
+        }
     }
 
     public class Temperature

@@ -60,9 +60,9 @@ namespace ScanStore.View
         {
             foreach (var projectInfo in this.ScanStore.GetProjects().ToArray())
             {
-                // When a scan control is present, only projects in the display folder are listed;
+                // When a scan control is present, projects in the display folder are not listed;
                 // without one, every project is listed.
-                if (this.ScanControl != null && projectInfo.Location != StorageLocation.DisplayFolder)
+                if (this.ScanControl != null && projectInfo.Location == StorageLocation.DisplayFolder)
                 {
                     continue;
                 }
