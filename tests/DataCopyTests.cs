@@ -156,6 +156,30 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void ARangeScanViewReadsItsRangeModeFirstAndSavesItsPreviewSettingIntoANewFolder()
+        {
+            var scan = new RangeScanViewModel(_f.AcquireRangeScan(), _f.Service);
+
+            // A binding may read HasRangeMode before anything has read FeatureTable.
+            Assert.True(scan.HasRangeMode);
+
+            // The tool's configuration file, in a folder nothing has created yet.
+            var file = Path.Combine(_local, "config", "DataCopy.config");
+            var name = typeof(Alrinor.Scanning.View.Model.DataCopyConfiguration).GetField("mfileNameConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            name.SetValue(null, file);
+            try
+            {
+                scan.IsMonochrome = !scan.IsMonochrome;
+                Assert.Contains("<MonochromePreview>" + scan.IsMonochrome.ToString().ToLowerInvariant() + "</MonochromePreview>", File.ReadAllText(file));
+            }
+            finally
+            {
+                name.SetValue(null, null);
+                scan.IsMonochrome = !scan.IsMonochrome;
+            }
+        }
+
+        [Fact]
         public void ScansStoredWithoutACorrectionReadBackWithTheLsaCorrectionAndReset()
         {
             _f.AcquireRangeScan();

@@ -72,9 +72,7 @@ namespace ScanStore.View
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
-                // Reads the cached field directly, so it throws if FeatureTable has not been read
-                // first.
-                return this.featureTable.MaxRangeMode != RangeScanMode.Range120Meter;
+                return this.FeatureTable.MaxRangeMode != RangeScanMode.Range120Meter;
             }
         }
 

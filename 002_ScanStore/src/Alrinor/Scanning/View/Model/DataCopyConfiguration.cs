@@ -170,7 +170,8 @@ namespace Alrinor.Scanning.View.Model
                 // a clone or on a replaced instance still stores what Instance holds now.
                 Serializer.WriteObject(ms, Instance);
 
-                // ..write serialized Instance of configuration to disk
+                // ..write serialized Instance of configuration to disk, creating its folder on first save
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(mfileNameConfiguration)));
                 File.WriteAllBytes(Path.GetFullPath(mfileNameConfiguration), ms.ToArray());
             }
             catch
