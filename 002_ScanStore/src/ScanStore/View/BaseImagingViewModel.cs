@@ -67,6 +67,7 @@ namespace ScanStore.View
             catch (System.Exception err)
             {
                 _preview = new Preview();
+                OnPropertyChanged("Preview");
                 MessageBox.Show(err.Message, "Error");
             }
         }

@@ -391,7 +391,7 @@ namespace ScanStore.View
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool OnCanViewClick()
         {
-            return Preview != null;
+            return Preview != null && Preview.Window != null;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -419,7 +419,7 @@ namespace ScanStore.View
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool OnCanMouseWheel()
         {
-            return Preview != null;
+            return Preview != null && Preview.Window != null;
         }
 
         public bool Preview3D
@@ -548,7 +548,7 @@ namespace ScanStore.View
             if (Result == null)
                 return false;
 
-            if (!Preview3D && Preview == null)
+            if (!Preview3D && (Preview == null || Preview.Window == null))
                 return false;
 
             if (Preview3D)
@@ -582,7 +582,7 @@ namespace ScanStore.View
             if (Result == null)
                 return false;
 
-            if (!Preview3D && Preview == null)
+            if (!Preview3D && (Preview == null || Preview.Window == null))
                 return false;
 
             if (Preview3D)
@@ -687,10 +687,10 @@ namespace ScanStore.View
             }
             catch (Exception ex)
             {
-                // On failure the field is replaced with an empty Preview without raising
-                // PropertyChanged, so bindings keep showing the old image while Preview reads as
-                // non-null.
+                // On failure the field is replaced with an empty Preview (no window, no image), so
+                // bindings drop the old image and Preview is not fetched again on every read.
                 this._preview = new Preview();
+                OnPropertyChanged("Preview");
                 MessageBox.Show(ex.Message, "Error");
             }
         }
