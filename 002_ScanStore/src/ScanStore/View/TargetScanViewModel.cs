@@ -74,9 +74,10 @@ namespace ScanStore.View
             }
             catch (Exception e)
             {
-                // The field is replaced without raising "Preview", so bindings keep the last image
-                // they received.
+                // The field is replaced with an empty Preview and "Preview" is raised, so bindings
+                // drop the last image they received.
                 this._preview = new Preview();
+                OnPropertyChanged("Preview");
                 MessageBox.Show(e.Message, "Error");
             }
         }
