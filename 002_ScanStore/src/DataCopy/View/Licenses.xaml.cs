@@ -19,6 +19,7 @@ namespace DataCopy.View
             var scrollTimer = new Timer(100);
             scrollTimer.Elapsed += scrollTimer_Elapsed;
             scrollTimer.Start();
+            this.Closed += (sender, e) => scrollTimer.Dispose();
         }
 
         private void scrollTimer_Elapsed(object sender, ElapsedEventArgs e)
