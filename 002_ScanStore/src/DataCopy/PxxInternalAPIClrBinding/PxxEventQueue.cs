@@ -84,6 +84,8 @@ namespace DataCopy.PxxInternalAPIClrBinding
             {
             lock ( this )
                 {
+                // A previous generator's subscriptions and handlers are released first.
+                StopListeningToEventsOfLookupTableGenerator();
                 this.LookupTableNotification += lookupTableGenerator.OnNotification;
                 // The handler is attached before the subscription handle is stored, so an event
                 // matched to this subscription finds a listener.
@@ -143,17 +145,21 @@ namespace DataCopy.PxxInternalAPIClrBinding
                     PxxObject.QueryLastError ();
                     // The event is routed by comparing its subscription handle with the stored
                     // ones; events from other subscriptions are dropped.
-                    if ( lookupTableSubscription != null && e.Subscription == lookupTableSubscription.Value )
+                    // Each field is read once, as StopListeningToEventsOfLookupTableGenerator may
+                    // clear it on another thread meanwhile.
+                    if ( e.Subscription == lookupTableSubscription )
                         {
-                        if ( LookupTableNotification != null )
+                        var notification = LookupTableNotification;
+                        if ( notification != null )
                             {
-                            LookupTableNotification ( (PxxLookupTableGenerationNotification)e );
+                            notification ( (PxxLookupTableGenerationNotification)e );
                             }
                         }
-                    else if ( progressSubscription != null && e.Subscription == progressSubscription.Value )
+                    else if ( e.Subscription == progressSubscription )
                         {
-                        if ( LookupTableProgress != null )
-                            LookupTableProgress ( (PxxLookupTableGenerationProgress)e );
+                        var progress = LookupTableProgress;
+                        if ( progress != null )
+                            progress ( (PxxLookupTableGenerationProgress)e );
                         }
                     }
                 }
