@@ -21,17 +21,16 @@ namespace DataCopy
     public static class PdfReportGenerator
     {
         /// <summary>
-        /// Fonts below are built from this value at type initialisation, so SetFontOptions does not
-        /// change the fonts already created.
+        /// Fonts below are built from this value at type initialisation and again by SetFontOptions.
         /// </summary>
         private static XPdfFontOptions pdfFontOptions = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
         private static readonly TrimMargins trimMargins = new TrimMargins();
-        private static readonly XFont arial = new XFont("Arial", 12, XFontStyleEx.Regular, pdfFontOptions);
+        private static XFont arial = new XFont("Arial", 12, XFontStyleEx.Regular, pdfFontOptions);
         /// <summary>
         /// Second column of a two-column line starts 5 cm from the left edge.
         /// </summary>
         private static XUnit secondColumnOffset = FromCentimeter(5);
-        private static readonly XFont arialBold = new XFont("Arial", 12, XFontStyleEx.Bold, pdfFontOptions);
+        private static XFont arialBold = new XFont("Arial", 12, XFontStyleEx.Bold, pdfFontOptions);
         private static double yOffset;
         private static XGraphicsState graphicsState;
 
@@ -44,6 +43,8 @@ namespace DataCopy
         public static void SetFontOptions(XPdfFontOptions fontOptions)
         {
             pdfFontOptions = fontOptions;
+            arial = new XFont("Arial", 12, XFontStyleEx.Regular, pdfFontOptions);
+            arialBold = new XFont("Arial", 12, XFontStyleEx.Bold, pdfFontOptions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -38,7 +38,7 @@ namespace NativeInterop
                 return;
 
             // A null input string leaves Handle at IntPtr.Zero, which has nothing to free.
-            if (explicitDisposing && Handle != IntPtr.Zero)
+            if (Handle != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(Handle);
                 GC.SuppressFinalize(this);

@@ -137,9 +137,8 @@ namespace ScanStore.View
             // filters.
             var rangeScans = results.Where(e => e is RangeScanResult && ((RangeScanResult)e).NumScannedLines > 0);
             NumberOfRangeScans = rangeScans.Count();
-            // Only ImageScanResult is checked, while the Images folder also holds
-            // ImageScanExtCamResult, so an external camera image alone leaves HasImages false.
-            var images = results.Where(e => e is ImageScanResult).OrderByDescending(e => e.End);
+            // Both image result types count, as the Images folder holds both.
+            var images = results.Where(e => e is ImageScanResult || e is ImageScanExtCamResult).OrderByDescending(e => e.End);
             HasImages = images.Any();
             var targetScans = results.Where(e => e is TargetScanResult && ((TargetScanResult)e).NumScannedLines > 0).OrderByDescending(e => e.End);
             NumberOfTargetScans = targetScans.Count();
