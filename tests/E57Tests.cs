@@ -93,6 +93,70 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void PicturesAreWrittenWholeWhenTheStoreHandsThemOverInPieces()
+        {
+            var jpeg = ScanFixture.Jpeg(40, 20, Color.Blue);
+            var image = _f.AcquireImage(jpeg, 40, 20);
+            // A PGD picture: a camera header, then the JPEG, so the stored blob is longer.
+            var pgd = _f.AcquireImage(new byte[64].Concat(jpeg).ToArray(), 40, 20);
+            var store = new TrickleStore(_f.Server.Store, results =>
+            {
+                results.OfType<ImageScanResult>().Single(r => r.Id == pgd.Id).Pictures[0].Blob.BinaryType = BinaryType.PGD;
+                var blob = results.OfType<ImageScanResult>().Single(r => r.Id == image.Id).Pictures[0].Blob;
+                var vcam = new float[23];
+                vcam[11] = vcam[12] = vcam[19] = 1;
+                var fishEye = new FishEyePicture { Blob = blob, Name = "F0", Width = 40, Height = 20, Model = new ExtCamFisheyeImageOrientation { VCam = new VCamModel { Params = vcam }, RKin = new Mathematics.Matrix { [0, 0] = 1, [1, 1] = 1, [2, 2] = 1 } } };
+                return results.Concat(new[] { new ImageScanExtCamResult { Id = Guid.NewGuid(), ProjectId = _f.ProjectId, SetupId = _f.Setup.Id, Begin = pgd.Begin.AddMinutes(1), Pictures = new[] { fishEye } } }).ToArray();
+            });
+
+            Export(store, _file, CancellationToken.None);
+
+            // JPG, PGD and external-camera picture: each the whole JPEG, no more.
+            var images = Records(_file).Where(r => r.Item1 == "IMGD").Select(r => r.Item2).ToList();
+            Assert.Equal(3, images.Count);
+            Assert.All(images, d => Assert.Equal(jpeg, d.Skip(16)));
+            Assert.All(images, d => Assert.Equal(jpeg.Length, BitConverter.ToInt64(d, 8)));
+        }
+
+        // The service with its results passed through a change, and blobs served 100 bytes per Read.
+        private sealed class TrickleStore : ScanStoreService, IScanStore
+        {
+            private readonly Func<Result[], Result[]> _change;
+
+            public TrickleStore(IScanStoreImpl impl, Func<Result[], Result[]> change) : base(impl)
+            {
+                _change = change;
+            }
+
+            public new Result[] GetResults(Guid projectId, Guid setupId)
+            {
+                return _change(base.GetResults(projectId, setupId));
+            }
+
+            public new Stream GetBlobSliceStream(Guid projectId, Guid blobSliceId)
+            {
+                var data = new MemoryStream();
+                using (var stream = base.GetBlobSliceStream(projectId, blobSliceId))
+                {
+                    stream.CopyTo(data);
+                }
+                return new TrickleStream(data.ToArray());
+            }
+        }
+
+        private sealed class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data, false)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, Math.Min(count, 100));
+            }
+        }
+
+        [Fact]
         public void CancelledExportStopsAfterTheCurrentLineAndClosesEachScan()
         {
             _f.AcquireRangeScan();

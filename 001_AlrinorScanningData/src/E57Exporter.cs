@@ -116,9 +116,9 @@ namespace Alrinor.Scanning.Data
                 var imageBuffer = new byte[pic.Blob.Length]; // same lenth 
                 using (var stream = m_scanStore.GetBlobSliceStream(result.ProjectId, pic.Blob.BlobSliceId))
                 {
-                    // A single Read call fills the buffer only as far as the stream returns data
-                    // in one call.
-                    stream.Read(imageBuffer, 0, imageBuffer.Length);
+                    // A stream may return less than asked in one Read call, so it is read until
+                    // the buffer is full or the stream ends.
+                    ReadFully(stream, imageBuffer);
                 }
                 E57Writer.WriteImageData(m_handle, E57Writer.Image2DProjection.FISHEYE, index, pic.Blob.Length, imageBuffer);
                 progressValue++;
@@ -173,16 +173,19 @@ namespace Alrinor.Scanning.Data
                     buffer = new byte[pic.Blob.Length]; // same lenth 
                     using (var stream = m_scanStore.GetBlobSliceStream(projectId, pic.Blob.BlobSliceId))
                     {
-                        stream.Read(buffer, 0, buffer.Length);
+                        ReadFully(stream, buffer);
                     }
                     break;
+                // The JPEG inside a PGD picture is shorter than the stored blob, so it is copied
+                // whole at its own length.
                 case BinaryType.PGD:
-                    buffer = new byte[pic.Blob.Length];
                     using (var stream = m_scanStore.GetBlobSliceStream(projectId, pic.Blob.BlobSliceId))
                     using (var decoder = BlobSliceDecoderFactory.Create<IImageBlobSliceDecoder>(stream, pic.Blob.BinaryType))
                     using (var jpgStream = decoder.GetJPEGStream())
+                    using (var jpg = new MemoryStream())
                     {
-                        jpgStream.Read(buffer, 0, buffer.Length);
+                        jpgStream.CopyTo(jpg);
+                        buffer = jpg.ToArray();
                     }
                     break;
                 // Raw DP data is decoded to pixels at the picture's width and height, then saved
@@ -206,6 +209,16 @@ namespace Alrinor.Scanning.Data
                     break;
             }
             return buffer;
+        }
+
+        private static void ReadFully(Stream stream, byte[] buffer)
+        {
+            var offset = 0;
+            int read;
+            while (offset < buffer.Length && (read = stream.Read(buffer, offset, buffer.Length - offset)) > 0)
+            {
+                offset += read;
+            }
         }
 
         /// <summary>
