@@ -37,6 +37,12 @@ namespace Alrinor.Scanning.Data
                     rangeBlobPreview = CreatePreview(blobSliceDecoders, center, request.Zoom, request.MaxWidth, request.MaxHeight, request.UserIntensityMap, rangeScanResult.Window, rangeScanResult.NumOfNonOverlappingFrontLines, rangeScanResult.NumOfOverlappingFrontLines, rangeScanResult.NumOfNonOverlappingBackLines, rangeScanResult.NumOfOverlappingBackLines, rangeScanResult.NumEl, rangeScanResult.NumReturns, request.IntensityColorMap, doubleScanFace);
                 }
 
+                // Nothing was drawn, e.g. for a zero width or height.
+                if (rangeBlobPreview == null)
+                {
+                    return null;
+                }
+
                 HxWindow window = setup.Transform(rangeBlobPreview.Window) ;
 
                 var rangeScan = scanStoreTransaction.LoadActivity(request.ProjectId, rangeScanResult.ActivityId) as RangeScan;
@@ -73,6 +79,12 @@ namespace Alrinor.Scanning.Data
                     rangeBlobPreview = CreatePreview(blobSliceDecoders, center, request.Zoom, request.MaxWidth, request.MaxHeight, request.UserIntensityMap, rangeScanResult.Window, rangeScanResult.NumOfNonOverlappingFrontLines, rangeScanResult.NumOfOverlappingFrontLines, rangeScanResult.NumOfNonOverlappingBackLines, rangeScanResult.NumOfOverlappingBackLines, rangeScanResult.NumEl, rangeScanResult.NumReturns, request.IntensityColorMap, doubleScanFace);
                 }
 
+                // Nothing was drawn, e.g. for a zero width or height.
+                if (rangeBlobPreview == null)
+                {
+                    return null;
+                }
+
                 var window = setup.Transform(rangeBlobPreview.Window);
 
                 var rangeScan = scanStoreImpl.LoadActivity(request.ProjectId, rangeScanResult.ActivityId) as RangeScan;
@@ -101,6 +113,7 @@ namespace Alrinor.Scanning.Data
             // expect it.
             if (blobSliceDecoders == null || imgWidth == 0 || imgHeight == 0)
             {
+                Thread.CurrentThread.Priority = ThreadPriority.Normal;
                 return null;
             }
 
@@ -177,6 +190,7 @@ namespace Alrinor.Scanning.Data
             {
                 // With no decoder for line 0 the picture is returned blank but with its window, so
                 // callers still get a valid view.
+                Thread.CurrentThread.Priority = ThreadPriority.Normal;
                 return new RangeBlobPreview() { Bmp = bmp.BitmapArray, Zoom = requestedZoom, Window = imgWindow };
             }
             var binType = lineDecoder.BlobBinaryType;
@@ -214,7 +228,7 @@ namespace Alrinor.Scanning.Data
                             scanLine += (int)numOfNonOverlappingFrontLines + (int)numOfOverlappingFrontLines;
                         }
                     }
-                    else if (scanLine > numOfNonOverlappingFrontLines)
+                    else if (scanLine >= numOfNonOverlappingFrontLines)
                     {
                         // Lines past the front face skip the overlapping front lines that sit
                         // between the two faces.

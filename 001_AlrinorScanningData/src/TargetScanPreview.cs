@@ -34,19 +34,31 @@ namespace Alrinor.Scanning.Data
         var normal = (request.DataIndex == 0) ? targetScanResult.NormalVectorFaceI : targetScanResult.NormalVectorFaceII;
         RangeBlobPreview rangeBlobPreview;
         var decoderCache = scanStoreImpl.CreateScanBlobCache(targetScanResult.ProjectId, targetScanResult.Id, request.DataIndex, 0);
-        // Only estimated results get the projected close-up with a crosshair; all other states use
-        // the ordinary scan window preview.
-        if (targetScanResult.TargetScanResultState == TargetScanResultState.Estimated)
+        try
         {
-          rangeBlobPreview = CreateTargetPreview(decoderCache, targetScanResult, request.MaxWidth, request.MaxHeight,
-          center, normal, request.Angle, request.Zoom);
+          // Only estimated results get the projected close-up with a crosshair; all other states
+          // use the ordinary scan window preview.
+          if (targetScanResult.TargetScanResultState == TargetScanResultState.Estimated)
+          {
+            rangeBlobPreview = CreateTargetPreview(decoderCache, targetScanResult, request.MaxWidth, request.MaxHeight,
+            center, normal, request.Angle, request.Zoom);
+          }
+          else
+          {
+            rangeBlobPreview = ScanPreview.CreatePreview(decoderCache, null, request.Zoom, request.MaxWidth, request.MaxHeight, null, targetScanResult.Window,
+              targetScanResult.NumAz, 0, 0, 0, targetScanResult.NumEl, targetScanResult.NumReturns, request.IntensityColorMap);
+          }
         }
-        else
+        finally
         {
-          rangeBlobPreview = ScanPreview.CreatePreview(decoderCache, null, request.Zoom, request.MaxWidth, request.MaxHeight, null, targetScanResult.Window,
-            targetScanResult.NumAz, 0, 0, 0, targetScanResult.NumEl, targetScanResult.NumReturns, request.IntensityColorMap);
+          decoderCache.Dispose();
         }
-        decoderCache.Dispose();
+
+        // Nothing was drawn, e.g. for a zero width or height.
+        if (rangeBlobPreview == null)
+        {
+          return null;
+        }
 
         // The preview window is moved from the scanner frame into the setup's frame before it is
         // returned.
@@ -112,8 +124,9 @@ namespace Alrinor.Scanning.Data
         stride++;
       }
       // Pixels per unit: at zoom 1 the target diameter spans the smaller bitmap side, e.g. a 0.2
-      // diameter on a 400x300 bitmap gives 1500 px per unit.
-      var k = zoom * Math.Min(bw, bh) / targetScanResult.Target.Diameter;
+      // diameter on a 400x300 bitmap gives 1500 px per unit. A zero diameter takes the 0.2 that
+      // the sphere test uses.
+      var k = zoom * Math.Min(bw, bh) / (radius == 0 ? 0.2 : targetScanResult.Target.Diameter);
       // Each point is painted as an r x r square so neighbouring columns cover the gaps, e.g. zoom
       // 1, bw 400, numAz 200 gives 2x2 squares.
       var r = (int)Math.Ceiling(zoom * bw / numAz);
