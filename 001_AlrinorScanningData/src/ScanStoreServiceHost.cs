@@ -59,7 +59,16 @@ namespace Alrinor.Scanning.Data
             _controlServiceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
 
             _serviceHost.Open();
-            _controlServiceHost.Open();
+            try
+            {
+                _controlServiceHost.Open();
+            }
+            catch
+            {
+                // No instance is handed out to dispose, so the open main host is aborted here.
+                _serviceHost.Abort();
+                throw;
+            }
         }
 
         public ScanStoreServiceHost(IScanStore scanStore, int scanStorePort, IControlScanStore controlScanStore, string host = "localhost")
@@ -89,20 +98,46 @@ namespace Alrinor.Scanning.Data
             _controlServiceHost.Opened += (c, e) => _trace.TraceInformation("ControlScanStore WCF Service is listening at " + controlTcpEndpointUrl);
 
             _serviceHost.Open();
-            _controlServiceHost.Open();
+            try
+            {
+                _controlServiceHost.Open();
+            }
+            catch
+            {
+                // No instance is handed out to dispose, so the open main host is aborted here.
+                _serviceHost.Abort();
+                throw;
+            }
         }
 
         public void Dispose()
         {
+            // A faulted host cannot be closed, only aborted.
             if (_serviceHost != null)
             {
-                _serviceHost.Close();
+                if (_serviceHost.State == CommunicationState.Faulted)
+                {
+                    _serviceHost.Abort();
+                }
+                else
+                {
+                    _serviceHost.Close();
+                }
+
                 _serviceHost = null;
             }
 
             if (_controlServiceHost != null)
             {
-                _controlServiceHost.Close();
+                if (_controlServiceHost.State == CommunicationState.Faulted)
+                {
+                    _controlServiceHost.Abort();
+                }
+                else
+                {
+                    _controlServiceHost.Close();
+                }
+
                 _controlServiceHost = null;
             }
         }
