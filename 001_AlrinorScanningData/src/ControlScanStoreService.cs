@@ -275,25 +275,28 @@ namespace Alrinor.Scanning.Data
                     var dir = Path.GetFullPath(@".\");
                     var filePath = Path.Combine(dir, @"ScanLineTool.exe");
                     // fileCount is static and shared by all callers, so each conversion writes a
-                    // distinct scan_N.ptx file in the working directory. The increment is not
-                    // atomic under concurrent calls.
-                    var outputFile = Path.Combine(dir, @"scan_" + (fileCount++) + ".ptx");
+                    // distinct scan_N.ptx file in the working directory. The increment is atomic,
+                    // so concurrent calls get distinct numbers too.
+                    var outputFile = Path.Combine(dir, @"scan_" + (System.Threading.Interlocked.Increment(ref fileCount) - 1) + ".ptx");
                     // The three tool stages are chained through cmd pipes: decode, filter, then
-                    // encode, with the final output redirected to the ptx file.
-                    var scriptCmdLine = string.Format(@"{0} decode p20bsl {1} | {0} convrt rrfilt | {0} encode ptxenc > {2}", filePath, args, outputFile);
+                    // encode, with the final output redirected to the ptx file. Tool and output
+                    // paths are quoted, as the working directory may contain spaces.
+                    var scriptCmdLine = string.Format(@"""{0}"" decode p20bsl {1} | ""{0}"" convrt rrfilt | ""{0}"" encode ptxenc > ""{2}""", filePath, args, outputFile);
 
-                    var proc = new System.Diagnostics.Process
+                    using (var proc = new System.Diagnostics.Process
                                    {
                                        StartInfo =
                                            {
                                                FileName = @"cmd",
                                                Arguments = string.Format(@"/C ""{0}""", scriptCmdLine)
                                            }
-                                   };
-
-                    // The process is started and not awaited, so FinalizeResult returns before the
-                    // conversion finishes and its exit code is not checked.
-                    proc.Start();
+                                   })
+                    {
+                        // The process is started and not awaited, so FinalizeResult returns before
+                        // the conversion finishes and its exit code is not checked. Disposing
+                        // releases only the handle; the conversion runs on.
+                        proc.Start();
+                    }
                 }
             }
         }
