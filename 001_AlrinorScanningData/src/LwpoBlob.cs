@@ -23,7 +23,7 @@ namespace Alrinor.Scanning.Data
         {
             this.setup = setup;
             // Only RangeScanResult is accepted here.
-            scanResult = (RangeScanResult)result;
+            scanResult = result as RangeScanResult;
             if (scanResult == null)
             {
                 throw new ArgumentException("Wrong result type");

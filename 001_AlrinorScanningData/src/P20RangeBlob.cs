@@ -27,7 +27,7 @@ namespace Alrinor.Scanning.Data
             // The result must be a ScanResult. Any other type is rejected here, before any slice
             // is created.
             this.setup = setup;
-            scanResult = (ScanResult)result;
+            scanResult = result as ScanResult;
             if (scanResult == null)
             {
                 throw new ArgumentException("Wrong result type");
