@@ -157,16 +157,39 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
-        public void CancelledExportStopsAfterTheCurrentLineAndClosesEachScan()
+        public void ExportCancelledDuringTheFirstScanClosesItAfterTheCurrentLineAndBeginsNoOtherResult()
         {
             _f.AcquireRangeScan();
             _f.AcquireTargetScan();
 
-            Export(_f.Service, _file, new CancellationToken(true));
+            using (var cancel = new CancellationTokenSource())
+            {
+                Export(new CancellingStore(_f.Server.Store, cancel), _file, cancel.Token);
+            }
 
             var records = Records(_file);
-            Assert.Equal(new[] { "SCAN", "LINE", "SEND", "SCAN", "LINE", "SEND" }, records.Select(r => r.Item1));
-            Assert.Equal(new[] { new[] { 0, 1 }, new[] { 1, 1 } }, records.Where(r => r.Item1 == "SEND").Select(r => Ints(r.Item2, 2)));
+            Assert.Equal(new[] { "SCAN", "LINE", "SEND" }, records.Select(r => r.Item1));
+            Assert.Equal(new[] { 0, 1 }, Ints(records[2].Item2, 2));
+        }
+
+        // The service, cancelling the export as soon as the first scan line is read.
+        private sealed class CancellingStore : ScanStoreService, IScanStore
+        {
+            private readonly CancellationTokenSource _cancel;
+
+            public CancellingStore(IScanStoreImpl impl, CancellationTokenSource cancel) : base(impl)
+            {
+                _cancel = cancel;
+            }
+
+            public new IEnumerable<ScanLine> GetLines(ScanResult result, int dataIndex = -1, Tuple<bool, bool, MixedPixelFilterSetting> configuration = null, string challenge = null)
+            {
+                foreach (var line in base.GetLines(result, dataIndex, configuration, challenge))
+                {
+                    _cancel.Cancel();
+                    yield return line;
+                }
+            }
         }
 
         [Fact]

@@ -77,6 +77,11 @@ namespace Alrinor.Scanning.Data
             var id = Guid.Empty;
             foreach (var r in results)
             {
+                // After a cancel the result being written is finished; no further result is begun.
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    break;
+                }
                 switch (r.Type)
                 {
                     case "Scan":
