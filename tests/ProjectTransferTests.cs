@@ -155,6 +155,21 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void FinalizeResultReportsAResultItCouldNotStore()
+        {
+            var store = Store("int");
+            var first = Acquire(store);
+            var control = new ControlScanStoreService(store);
+            var result = new RangeScanResult { Id = Guid.NewGuid(), ProjectId = first.ProjectId, SetupId = first.SetupId, ActivityId = first.ActivityId, Name = "Scan", NumAz = 3, NumEl = 4, NumReturns = 1 };
+            result.Name = control.PrepareTaskResult(result, new[] { BinaryType.P20RangePixiMvm });
+            control.WriteBinaryData(new BinaryData { ResultId = result.Id, BinaryType = BinaryType.RangePassRawXYZAmp, LineNumber = 0, Size = 40, Data = new MemoryStream(new byte[40]) });
+
+            store.DeleteProject(first.ProjectId, false); // by another client during the scan
+
+            Assert.ThrowsAny<Exception>(() => control.FinalizeResult(result));
+        }
+
+        [Fact]
         public void DeleteProjectRemovesItsFolder()
         {
             var store = Store("int");
@@ -213,11 +228,12 @@ namespace Alrinor.Scanning.Tests
         public void FormatPartitionEmptiesTheLocation()
         {
             var store = Store("int");
-            Acquire(store);
+            var result = Acquire(store);
             var progress = new Progress();
 
             store.FormatPartition(StorageLocation.Internal, progress);
 
+            Assert.Null(store.LoadProject(result.ProjectId));
             Assert.Empty(store.LoadProjectInfos());
             Assert.Empty(Directory.GetFileSystemEntries(Dir("int")));
             Assert.Equal(progress.TaskEnd, progress.TaskProgress);

@@ -221,6 +221,19 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void PointsAndBlobDataReadOnAFreshStore()
+        {
+            var f = Fill(Open());
+            var store = Open();
+
+            Assert.Contains(store.LoadPoints(_projectId, 0, 10), p => p.Id == f.Spare.Id);
+            Assert.Equal(0, store.GetBlobData(_projectId, Guid.NewGuid(), 0, 16).Length);
+            File.Delete(Path.Combine(ProjectPath(), f.Tag.Blob.Path));
+            Assert.Equal(0, store.GetBlobData(_projectId, f.Tag.Blob.BlobSliceId, 0, 16).Length);
+            Assert.Equal(3, store.GetBlobData(_projectId, f.Thumbnail.BlobData.BlobSliceId, 0, 16).Length);
+        }
+
+        [Fact]
         public void RollbackDeletesTheFilesOfAddedBlobs()
         {
             var f = Fill(Open());

@@ -165,7 +165,8 @@ namespace Alrinor.Scanning.Data
 
         public IEnumerable<Point> LoadPoints(Guid projectId, int startIndex, int count)
         {
-            return this.transaction.LoadPoints(projectId, startIndex, count);
+            var tx = GetTransaction(projectId);
+            return tx.LoadPoints(projectId, startIndex, count);
         }
 
         public Result[] LoadResults(Guid projectId, Guid setupId, bool writable = false)
@@ -401,6 +402,10 @@ namespace Alrinor.Scanning.Data
             {
                 using (var stream = GetBlobSliceStream(projectId, blobId, true))
                 {
+                    if (stream == null)
+                    {
+                        return data;
+                    }
                     var buffer = new byte[blockSize];
                     stream.Seek(offset, SeekOrigin.Begin);
                     var length = stream.Read(buffer, 0, blockSize);
@@ -504,6 +509,7 @@ namespace Alrinor.Scanning.Data
 
             AttachLocation(location);
             transaction = null; // needs to reload project info
+            transactionProjectId = Guid.Empty;
         }
 
         /// <summary>
@@ -923,11 +929,13 @@ namespace Alrinor.Scanning.Data
 
                 tx.InsertOrUpdate(result);
 
-                tx.Commit();
+                if (!tx.Commit())
+                    throw new IOException("The result could not be committed");
             }
             catch (Exception ex)
             {
                 Tracer.TraceException(ex);
+                throw;
             }
         }
 
