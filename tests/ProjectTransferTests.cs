@@ -88,6 +88,15 @@ namespace Alrinor.Scanning.Tests
             return P20ProjectFormat.GetProjectPath(store.GetStorageLocationRoot(info.Location), info.Name);
         }
 
+        // Opening each blob file exclusively fails while any stream on it is still open.
+        private static void AssertBlobFilesClosed(IScanStoreImpl store, Guid projectId)
+        {
+            foreach (var blob in store.GetBlobSlices(projectId))
+            {
+                File.Open(Path.Combine(ProjectPath(store, projectId), blob.Path), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            }
+        }
+
         [Fact]
         public void CloneHoldsTheSourceProjectAtTheOtherLocation()
         {
@@ -137,6 +146,7 @@ namespace Alrinor.Scanning.Tests
 
             Assert.True(dest.ImportProject(result.ProjectId, source, StorageLocation.Internal, false, new Progress(), CancellationToken.None));
 
+            if (!overNetTcp) AssertBlobFilesClosed(sourceStore, result.ProjectId); // Mono's service host does not dispose the streams it sends
             Assert.Equal(Content(sourceStore, result.ProjectId), Content(dest, result.ProjectId));
         }
 
@@ -150,8 +160,22 @@ namespace Alrinor.Scanning.Tests
 
             Assert.True(dest.ImportResults(source, source.GetResults(result.ProjectId, result.SetupId), new Progress(), CancellationToken.None));
 
+            AssertBlobFilesClosed(sourceStore, result.ProjectId);
             Assert.Equal(Content(sourceStore, result.ProjectId), Content(dest, result.ProjectId));
             Assert.IsType<RangeScan>(dest.LoadActivity(result.ProjectId, result.ActivityId));
+        }
+
+        [Fact]
+        public void ImportResultsFailsWhenABlobCannotBeWritten()
+        {
+            var sourceStore = Store("src");
+            var result = Acquire(sourceStore);
+            var source = new ScanStoreService(sourceStore);
+            var dest = Store("dst");
+            var blob = sourceStore.GetBlobSlices(result.ProjectId).First(b => b.BinaryType == BinaryType.RangePassRawXYZAmp);
+            Directory.CreateDirectory(Path.Combine(P20ProjectFormat.GetProjectPath(Dir("dst"), "P"), blob.Path)); // a folder in the file's place
+
+            Assert.Throws<UnauthorizedAccessException>(() => dest.ImportResults(source, source.GetResults(result.ProjectId, result.SetupId), new Progress(), CancellationToken.None));
         }
 
         [Fact]

@@ -1098,29 +1098,30 @@ namespace Alrinor.Scanning.Data
 
                 try
                 {
-                    var currentblobSliceStream = souceScanStore.GetBlobSliceStream(project.Id, blobSlice.BlobSliceId);
-
-                    var blobSlicePath = blobSlice.Path;
-
-                    Tracer.TraceEvent(TraceEventType.Verbose, 0, "Copy {0} ({1})", blobSlicePath, blobSlice.BinaryType);
-
-                    var root = GetStorageLocationRoot(project.Location);
-                    var path = P20ProjectFormat.GetProjectPath(root, project.Name);
-                    var targetfilePath = Path.Combine(path, blobSlicePath);
-
-                    if (progress != null)
+                    using (var currentblobSliceStream = souceScanStore.GetBlobSliceStream(project.Id, blobSlice.BlobSliceId))
                     {
-                        progress.SetInfo(blobSlicePath);
-                    }
+                        var blobSlicePath = blobSlice.Path;
 
-                    if (!WriteStreamToFile(currentblobSliceStream, targetfilePath, progress, cancellationToken,
-                        ref copied))
-                    {
-                        // canceled
-                        return false;
+                        Tracer.TraceEvent(TraceEventType.Verbose, 0, "Copy {0} ({1})", blobSlicePath, blobSlice.BinaryType);
+
+                        var root = GetStorageLocationRoot(project.Location);
+                        var path = P20ProjectFormat.GetProjectPath(root, project.Name);
+                        var targetfilePath = Path.Combine(path, blobSlicePath);
+
+                        if (progress != null)
+                        {
+                            progress.SetInfo(blobSlicePath);
+                        }
+
+                        if (!WriteStreamToFile(currentblobSliceStream, targetfilePath, progress, cancellationToken,
+                            ref copied))
+                        {
+                            // canceled
+                            return false;
+                        }
                     }
                 }
-                catch
+                catch (FaultException<ScanStoreFault>)
                 {
                     Tracer.TraceEvent(TraceEventType.Warning, 0, "Blob {0} ({1}) does not exist", blobSlice.Path, blobSlice.BinaryType);
                 }
@@ -1231,6 +1232,7 @@ namespace Alrinor.Scanning.Data
             var storeStream = sourceScanStore.GetBlobSliceStream(projectId, Guid.Empty);
             var activeMemoryStream = new MemoryStream();
             storeStream.CopyTo(activeMemoryStream);
+            storeStream.Dispose();
             activeMemoryStream.Position = 0;
             storeStream = activeMemoryStream;
             storeStream.Position = 0;
@@ -1270,13 +1272,15 @@ namespace Alrinor.Scanning.Data
             {
                 try
                 {
-                    var currentFileStream = sourceScanStore.GetFileStream(relativeFilePath);
-                    if (currentFileStream != null)
+                    using (var currentFileStream = sourceScanStore.GetFileStream(relativeFilePath))
                     {
-                        var memoryStream = new MemoryStream();
-                        currentFileStream.CopyTo(memoryStream);
-                        memoryStream.Seek(0, SeekOrigin.Begin);
-                        WriteStreamToFile(memoryStream, Path.Combine(root, relativeFilePath), null, cancellationToken, ref copied);
+                        if (currentFileStream != null)
+                        {
+                            var memoryStream = new MemoryStream();
+                            currentFileStream.CopyTo(memoryStream);
+                            memoryStream.Seek(0, SeekOrigin.Begin);
+                            WriteStreamToFile(memoryStream, Path.Combine(root, relativeFilePath), null, cancellationToken, ref copied);
+                        }
                     }
                 }
                 catch (FaultException<ScanStoreFault> ex)
@@ -1308,19 +1312,22 @@ namespace Alrinor.Scanning.Data
                     continue; // Blob did not exist, continue with next blob.
                 }
 
-                targetfilePath = Path.Combine(projectPath, blob.Path);
-
-                Tracer.TraceEvent(TraceEventType.Verbose, 0, "Copy {0} ({1})", blob.Path, blob.BinaryType);
-
-                if (progress != null)
+                using (currentblobSliceStream)
                 {
-                    progress.SetInfo(blob.Path);
-                }
+                    targetfilePath = Path.Combine(projectPath, blob.Path);
 
-                if (!WriteStreamToFile(currentblobSliceStream, targetfilePath, progress, cancellationToken, ref copied))
-                {
-                    // canceled
-                    return false;
+                    Tracer.TraceEvent(TraceEventType.Verbose, 0, "Copy {0} ({1})", blob.Path, blob.BinaryType);
+
+                    if (progress != null)
+                    {
+                        progress.SetInfo(blob.Path);
+                    }
+
+                    if (!WriteStreamToFile(currentblobSliceStream, targetfilePath, progress, cancellationToken, ref copied))
+                    {
+                        // canceled
+                        return false;
+                    }
                 }
             }
             DetachLocation(destLocation); // re-attach indexes the imported project
