@@ -194,6 +194,25 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void ATransactionReleasesItsScanBlobsAndKeepsADeletedProjectOnRollback()
+        {
+            var manager = new FileSystemManager();
+            var store = new ScanStoreImpl(manager);
+            store.InitDataPath(StorageLocation.Internal, Dir("int"));
+            store.LoadProjectInfos();
+            var result = Acquire(store);
+            var tx = new ScanStoreTransaction(manager);
+
+            Assert.Equal(0, tx.GetBlobData(result.ProjectId, Guid.NewGuid(), 0, 16).Length);
+            tx.OpenScanBlob(result.ProjectId, result.Id);
+            tx.DeleteProject(result.ProjectId, false);
+            tx.Dispose();
+
+            Assert.NotNull(store.GetProjectInfo(result.ProjectId));
+            AssertBlobFilesClosed(store, result.ProjectId);
+        }
+
+        [Fact]
         public void DeleteProjectRemovesItsFolder()
         {
             var store = Store("int");

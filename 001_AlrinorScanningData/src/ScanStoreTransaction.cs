@@ -173,6 +173,8 @@ namespace Alrinor.Scanning.Data
                     var deleted = P20ProjectFormat.DeleteBinaries(storageLocationRoot, projectMetaData.ProjectName);
                     if (deleted)
                     {
+                        // The index entry goes with the binaries, so a rollback keeps the project.
+                        this.fileSystemManager.RemoveProjectInfo(projectId);
                         this.OnDataChanged(projectId, DataChange.Delete);
                     }
                     else
@@ -265,6 +267,11 @@ namespace Alrinor.Scanning.Data
             this.projectCache.Clear();
             this.removedProjects.Clear();
             this.removedSetups.Clear();
+            foreach (var scan in this.scans.Values)
+            {
+                scan.Dispose();
+            }
+
             this.scans.Clear();
             this.removedResults.Clear();
             return true;
@@ -303,6 +310,11 @@ namespace Alrinor.Scanning.Data
             this.projectCache.Clear();
             this.removedProjects.Clear();
             this.removedSetups.Clear();
+            foreach (var scan in this.scans.Values)
+            {
+                scan.Dispose();
+            }
+
             this.scans.Clear();
             this.removedResults.Clear();
 
@@ -801,6 +813,11 @@ namespace Alrinor.Scanning.Data
 
             using (var stream = this.GetBlobSliceStream(projectId, blobId, true))
             {
+                if (stream == null)
+                {
+                    return blobData;
+                }
+
                 // The buffer is always blockSize long; only the first length bytes are valid. For
                 // example, a 5000-byte blob with offset 4096 and blockSize 4096 gives length 904.
                 // An offset at or past the end gives length 0.
@@ -1031,9 +1048,6 @@ namespace Alrinor.Scanning.Data
             // HasChanges reports true for the current project, so the project is moved into the
             // cache before any switch or commit.
             this.removedProjects.Add(projectId);
-            // The index entry is removed at once, ahead of Commit; only the binaries wait for the
-            // commit.
-            this.fileSystemManager.RemoveProjectInfo(projectId);
         }
 
         /// <summary>
