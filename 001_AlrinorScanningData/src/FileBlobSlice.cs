@@ -176,9 +176,10 @@ namespace Alrinor.Scanning.Data
         }
 
         /// <summary>
-        /// Both fields are cleared before closing, so calling this again does nothing. Flush and
-        /// close errors are swallowed so that Dispose and the finalizer never throw. Closing the
-        /// writer also closes its stream.
+        /// Both fields are cleared before closing, so calling this again does nothing. The writer is
+        /// closed even when the flush fails; flush and close errors reach the caller of Close or
+        /// Delete, while Dispose and the finalizer swallow them. Closing the writer also closes its
+        /// stream.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -191,12 +192,12 @@ namespace Alrinor.Scanning.Data
                 try
                 {
                     writer.Flush();
-                    writer.Close();
                 }
-                catch
+                finally
                 {
+                    writer.Close();
+                    GC.SuppressFinalize(stream);
                 }
-                GC.SuppressFinalize(stream);
             }
         }
 
