@@ -408,10 +408,9 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void OnDiskInfoChanged(DiskInfoChangedEventArgs e)
         {
-            // The handler is read once for the null check and again for the call. If the last
-            // subscriber leaves between the two reads, the call can throw NullReferenceException.
-            if (DiskInfoChanged != null)
-                DiskInfoChanged(this, e);
+            // The handler is read once, so a subscriber leaving on another thread cannot null it
+            // between the check and the call.
+            DiskInfoChanged?.Invoke(this, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
