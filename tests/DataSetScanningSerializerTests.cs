@@ -118,6 +118,19 @@ namespace Alrinor.Scanning.Tests
             Assert.All(loaded.Tables.Cast<DataTable>(), t => Assert.Equal(t.Rows.Count, upgraded.Tables[t.TableName].Rows.Count));
         }
 
+        // An activity without a white balance loads without one, in every format that stores it.
+        [Theory]
+        [InlineData(3, 12)] [InlineData(3, 34)] [InlineData(3, 35)]
+        public void NullWhiteBalanceStaysNull(int major, int minor)
+        {
+            var ds = CreateProject();
+            ds.Activity.Single().SetPictureWhiteBalanceNull();
+
+            var loaded = SaveAndLoad(ds, new Version(major, minor, 0, 0));
+
+            Assert.True(loaded.Activity.Single().IsPictureWhiteBalanceNull());
+        }
+
         // A reference to a row the file does not hold (here the activity's point) is cleared on
         // load, so that the constraints can be switched on again.
         [Fact]

@@ -403,7 +403,7 @@ namespace Alrinor.Scanning.Data
             StreamWriter.Write(row.IsTargetTypeNameNull() ? "" : row.TargetTypeName);
             StreamWriter.Write(row.IsUserFieldOfViewTypeNull() ? -1 : row.UserFieldOfViewType);
             StreamWriter.Write(row.IsUserResolutionTypeNull() ? -1 : row.UserResolutionType);
-            StreamWriter.Write(row.IsPictureWhiteBalanceNull() ? 0 : row.PictureWhiteBalance);
+            StreamWriter.Write(row.IsPictureWhiteBalanceNull() ? -1 : row.PictureWhiteBalance);
         }
     }
 }
