@@ -302,6 +302,19 @@ namespace Alrinor.Scanning.Tests
         }
 
         [Fact]
+        public void ACorruptProjectFileWithoutBackupLoadsAsNoProject()
+        {
+            Fill(Open());
+            var file = Path.Combine(ProjectPath(), "Project.prj");
+            File.Delete(file + ".old");
+            var bytes = File.ReadAllBytes(file);
+            Array.Resize(ref bytes, bytes.Length / 2);
+            File.WriteAllBytes(file, bytes);
+
+            Assert.Null(Open().LoadProject(_projectId));
+        }
+
+        [Fact]
         public void AttachAndDetachAStorageLocation()
         {
             var source = Open();

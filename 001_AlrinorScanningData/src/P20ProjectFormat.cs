@@ -290,6 +290,10 @@ namespace Alrinor.Scanning.Data
         {
           trace.TraceEvent(TraceEventType.Error, 0, "The backup project file {0} was also corrupted.", projectFile);
         }
+        catch (Exception e)
+        {
+          trace.TraceEvent(TraceEventType.Error, 0, "The backup project file {0} cannot be read. Exception Message: {1}", projectFile, e.Message);
+        }
       }
       catch (Exception e)
       {
