@@ -458,14 +458,23 @@ namespace Alrinor.Scanning.Data
             destStream = new FileStream(destFileName, FileMode.Create, FileAccess.ReadWrite);
 
             var count = 0;
-            do
+            try
             {
-              count = srcStream.Read(buffer, 0, buffer.Length);
-              destStream.Write(buffer, 0 , count);
-              subProgress.SetTaskProgress(subProgress.TaskProgress + count);
-              // Locked because the background tasks also update progress.
-              lock (progress) progress.SetTaskProgress(progress.TaskProgress + count);
-            } while (count == buffer.Length);
+              do
+              {
+                count = srcStream.Read(buffer, 0, buffer.Length);
+                destStream.Write(buffer, 0 , count);
+                subProgress.SetTaskProgress(subProgress.TaskProgress + count);
+                // Locked because the background tasks also update progress.
+                lock (progress) progress.SetTaskProgress(progress.TaskProgress + count);
+              } while (count > 0);
+            }
+            catch
+            {
+              // No task is started for this file, so the stream is closed here.
+              destStream.Close();
+              throw;
+            }
           }
 
           // start a task in background that updates the info of copied files
