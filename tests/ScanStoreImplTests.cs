@@ -314,6 +314,42 @@ namespace Alrinor.Scanning.Tests
             Assert.Null(Open().LoadProject(_projectId));
         }
 
+        // A copy of a project (same id) whose file is damaged cannot be attached; the projects
+        // after it in the folder are still listed.
+        [Fact]
+        public void AProjectThatCannotBeAttachedDoesNotHideTheOthers()
+        {
+            var root = Path.Combine(_folder, "int");
+            foreach (var folder in new[] { "A", "B", "C" })
+            {
+                Directory.CreateDirectory(Path.Combine(root, folder));
+            }
+            // In the order the manager meets them: the project, its damaged copy, another project.
+            var names = P20ProjectFormat.ProjectNames(root).ToList();
+            var other = Guid.NewGuid();
+            for (var i = 0; i < 3; i++)
+            {
+                var ds = new DataSetScanning();
+                ds.LoadEnumValues();
+                ds.Project.AddProjectRow(i < 2 ? _projectId : other, names[i], "me", "d", DateTime.UtcNow, 0, 3u, "S{0}", Guid.Empty);
+                using (var stream = new MemoryStream())
+                {
+                    DataSetScanningSerializerFactory.Save(stream, ds);
+                    var bytes = stream.ToArray();
+                    if (i == 1)
+                    {
+                        bytes[bytes.Length - 1] ^= 0xFF;
+                    }
+                    File.WriteAllBytes(Path.Combine(root, names[i], "Project.prj"), bytes);
+                }
+            }
+
+            var ids = Open().LoadProjectInfos().Select(p => p.Id).ToList();
+
+            Assert.Contains(_projectId, ids);
+            Assert.Contains(other, ids);
+        }
+
         [Fact]
         public void AttachAndDetachAStorageLocation()
         {

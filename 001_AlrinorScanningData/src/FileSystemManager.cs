@@ -109,10 +109,9 @@ namespace Alrinor.Scanning.Data
                 {
                     m_TraceSource.TraceEvent(TraceEventType.Warning, 0, "Project {0}.{1} could not be attached", location, projectName);
                     m_TraceSource.TraceException(ex);
-                    // One project that throws stops the whole scan and returns false. The location
-                    // stays in _attachedLocations, projects indexed so far stay in _projectInfos,
-                    // and neither event is raised for this call.
-                    return false;
+                    // A project that throws is skipped like one that cannot be read, so the
+                    // remaining projects of the location are still indexed.
+                    continue;
                 }
             }
 
