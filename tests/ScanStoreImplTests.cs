@@ -378,6 +378,23 @@ namespace Alrinor.Scanning.Tests
             Assert.Single(store.LoadProjectInfos());
         }
 
+        // The external folder is set up after the poll timer has looked at both locations.
+        [Fact]
+        public void AnExternalLocationSetUpAfterThePollIsAttached()
+        {
+            Directory.CreateDirectory(Path.Combine(_folder, "int"));
+            Directory.CreateDirectory(Path.Combine(_folder, "ext"));
+            var manager = new FileSystemManager();
+            var polled = new System.Threading.ManualResetEventSlim();
+            manager.DiskInfoChanged += (s, e) => { if (e.Location == StorageLocation.External) polled.Set(); };
+            manager.InitDataPath(StorageLocation.Internal, Path.Combine(_folder, "int"));
+            Assert.True(polled.Wait(TimeSpan.FromSeconds(10)));
+
+            manager.InitDataPath(StorageLocation.External, Path.Combine(_folder, "ext"));
+
+            Assert.Contains(StorageLocation.External, manager.GetAttachedLocations());
+        }
+
         [Fact]
         public void HasSufficientDiskSpaceSumsTheBatch()
         {

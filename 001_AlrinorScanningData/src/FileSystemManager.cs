@@ -247,8 +247,12 @@ namespace Alrinor.Scanning.Data
                     throw new System.NotSupportedException();
             }
 
-            // Add throws if InitDataPath is called twice for the same location.
-            m_DiskInfos.Add(storageLocation, GetDiskInfo(storageLocation));
+            // The poll timer may already have cached this location, so the entry is replaced.
+            var diskInfo = GetDiskInfo(storageLocation);
+            lock (m_DiskInfos)
+            {
+                m_DiskInfos[storageLocation] = diskInfo;
+            }
             // Polling starts, or restarts, two seconds after each call and then repeats every two
             // seconds.
             m_DiskInfoTimer.Change(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2));
@@ -633,20 +637,23 @@ namespace Alrinor.Scanning.Data
           {
             if (location != StorageLocation.Internal && location != StorageLocation.External) continue; // DisplayFolder has no disk
             DiskInfo diskInfo = this.GetDiskInfo(location);
-            if (m_DiskInfos.ContainsKey(location))
+            lock (m_DiskInfos)
             {
-              // DiskInfoChanged fires only when DiskInfo.Equals reports a difference from the last
-              // cached value, so unchanged polls stay silent.
-              if( !m_DiskInfos[location].Equals(diskInfo))
+              if (m_DiskInfos.ContainsKey(location))
               {
-                m_DiskInfos[location] = diskInfo;
-                OnDiskInfoChanged(location, diskInfo);
+                // DiskInfoChanged fires only when DiskInfo.Equals reports a difference from the last
+                // cached value, so unchanged polls stay silent.
+                if( !m_DiskInfos[location].Equals(diskInfo))
+                {
+                  m_DiskInfos[location] = diskInfo;
+                  OnDiskInfoChanged(location, diskInfo);
+                }
               }
-            }
-            else
-            {
-              m_DiskInfos.Add(location, diskInfo);
-              this.OnDiskInfoChanged(location, diskInfo);
+              else
+              {
+                m_DiskInfos.Add(location, diskInfo);
+                this.OnDiskInfoChanged(location, diskInfo);
+              }
             }
           }
         }
