@@ -79,18 +79,24 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AttachLocation(StorageLocation location)
         {
-            if (_attachedLocations.Contains(location))
-                return false; // Already attached
+            string projectPath;
+            // The check and the add are one step under the lock, so the poll timer and a caller
+            // cannot both attach the same location.
+            lock (_projectInfos)
+            {
+                if (_attachedLocations.Contains(location))
+                    return false; // Already attached
 
-            string projectPath = GetStorageLocationRoot(location);
-            
-            if (projectPath == null)
-                return false; // Project folder not initialized
+                projectPath = GetStorageLocationRoot(location);
 
-            // The location is marked attached before its projects are read. GetDiskInfo below
-            // calls back into AttachLocation, and that call has to return early here instead of
-            // indexing the same folder a second time.
-            _attachedLocations.Add(location);
+                if (projectPath == null)
+                    return false; // Project folder not initialized
+
+                // The location is marked attached before its projects are read. GetDiskInfo below
+                // calls back into AttachLocation, and that call has to return early here instead of
+                // indexing the same folder a second time.
+                _attachedLocations.Add(location);
+            }
 
             foreach (string projectName in P20ProjectFormat.ProjectNames(projectPath))
             {
@@ -166,8 +172,11 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DetachLocation(StorageLocation location, bool deleteBinaries = false)
         {
-            if (!_attachedLocations.Contains(location))
-                return false; // Location not attached!
+            lock (_projectInfos)
+            {
+                if (!_attachedLocations.Contains(location))
+                    return false; // Location not attached!
+            }
 
             ProjectInfo[] projects;
             lock (_projectInfos)
@@ -190,7 +199,10 @@ namespace Alrinor.Scanning.Data
 
             // The location is removed only after its projects are gone. The GetDiskInfo call that
             // follows may call DetachLocation again, which then returns false at the check above.
-            _attachedLocations.Remove(location);
+            lock (_projectInfos)
+            {
+                _attachedLocations.Remove(location);
+            }
 
             OnDiskInfoChanged(location, GetDiskInfo(location));
             OnLocationDetached(location);
@@ -201,7 +213,10 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public List<StorageLocation> GetAttachedLocations()
 		{
-			return _attachedLocations;
+			lock(_projectInfos) {
+				// A copy, so the caller can enumerate it while the poll timer attaches or detaches.
+				return _attachedLocations.ToList();
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -382,25 +397,26 @@ namespace Alrinor.Scanning.Data
 		public IEnumerable<Guid> GetProjectIds()
 		{
 			lock(_projectInfos) {
-				return _projectInfos.Keys;
+				return _projectInfos.Keys.ToList();
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsLocationAvailable(StorageLocation location)
 		{
-			return _attachedLocations.Contains(location);
+			lock(_projectInfos) {
+				return _attachedLocations.Contains(location);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IEnumerable<Guid> FindProjectInfos(Func<ProjectInfo, bool> predicate)
 		{
 			lock(_projectInfos) {
-				// The query runs lazily, so the predicate runs when the caller enumerates the
-				// result, after the lock has been released.
-				return from r in _projectInfos
+				// The query runs inside the lock; the caller gets the list of matching ids.
+				return (from r in _projectInfos
 						 where predicate(r.Value)
-						 select r.Key;
+						 select r.Key).ToList();
 			}
 		}
 
