@@ -27,6 +27,7 @@ namespace Alrinor.Scanning.Data
 		private readonly List<StorageLocation> _attachedLocations = new List<StorageLocation>();
 		private readonly Dictionary<StorageLocation, DiskInfo> m_DiskInfos = new Dictionary<StorageLocation, DiskInfo>();
 		private bool m_DiskInfoExternalAvailable;
+		private bool m_DiskInfoExternalCanWrite;
 		private readonly bool m_IsRuntimeEnvironment;
 
 		#endregion
@@ -500,6 +501,8 @@ namespace Alrinor.Scanning.Data
                         this.ExternalDataDrive = null;
                         this.ExternalVolumeLabel = null;
                         driveInfoExternal = null;
+                        // A medium found next is probed for write access again.
+                        m_DiskInfoExternalAvailable = false;
 
                         DetachLocation(StorageLocation.External);
                     }
@@ -535,12 +538,13 @@ namespace Alrinor.Scanning.Data
                 {
                     AttachLocation(StorageLocation.External);
 
-                    bool canWrite = true;
+                    bool canWrite = m_DiskInfoExternalCanWrite;
                     // The write probe runs only when the drive changes from unavailable to ready.
-                    // On later polls canWrite stays true and is not checked again.
+                    // Later polls report the result of that probe.
                     if (driveInfoExternal.IsReady != m_DiskInfoExternalAvailable) //only check write access if driveInfo changes, otherwise let m_DiskInfoExternalAvailable cache the result
                     {
                         canWrite = !IsExternalDriveReadOnly(driveInfoExternal.RootDirectory.ToString());
+                        m_DiskInfoExternalCanWrite = canWrite;
                     }
                     // This records that the drive was ready, so the next poll skips the write
                     // probe.
