@@ -46,8 +46,8 @@ namespace Alrinor.Scanning.Data
       StreamWriter.Write((byte)DataSetScanningSerializerV1.ItemType.RANGEDATA);
       StreamWriter.Write(row.ResultId.ToByteArray());
       StreamWriter.Write(row.DataIndex);
-      // Session is written before pass, but LoadRangeData reads pass before session. Changing
-      // either side changes which field gets which value.
+      // Session (int) is written before pass (short); LoadRangeData reads them in this order,
+      // although its locals name the two the other way round.
       StreamWriter.Write(row.Session);
       StreamWriter.Write(row.Pass);
       // With no blob slice only the empty Guid is written, and the binary type and path that would
