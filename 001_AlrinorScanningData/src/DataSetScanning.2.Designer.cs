@@ -315,8 +315,8 @@ namespace Alrinor.Scanning.Data {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowDeleted(e);
-                if ((this.ee != null)) {
-                    this.ee(this, new PointRowChangeEvent(((PointRow)(e.Row)), e.Action));
+                if ((this.PointRowDeleted != null)) {
+                    this.PointRowDeleted(this, new PointRowChangeEvent(((PointRow)(e.Row)), e.Action));
                 }
             }
             
@@ -325,8 +325,8 @@ namespace Alrinor.Scanning.Data {
             [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
                 base.OnRowDeleting(e);
-                if ((this.ed != null)) {
-                    this.ed(this, new PointRowChangeEvent(((PointRow)(e.Row)), e.Action));
+                if ((this.PointRowDeleting != null)) {
+                    this.PointRowDeleting(this, new PointRowChangeEvent(((PointRow)(e.Row)), e.Action));
                 }
             }
             

@@ -700,8 +700,8 @@ namespace Alrinor.Scanning.Data {
         public partial class PointDataTable : TypedTableBase<PointRow> {
 
             // Raised by OnRowDeleted / OnRowDeleting in DataSetScanning.2.Designer.cs.
-            public event PointRowChangeEventHandler ee;
-            public event PointRowChangeEventHandler ed;
+            public event PointRowChangeEventHandler PointRowDeleted;
+            public event PointRowChangeEventHandler PointRowDeleting;
             public PointDataTable() {
                 this.TableName = "Point";
                 this.BeginInit();
