@@ -1,5 +1,5 @@
 // Typed tables and rows of DataSetScanning, written in the style of the designer files
-// (DataSetScanning.Designer.cs, DataSetScanning.2.Designer.cs) with only the members the
+// (DataSetScanning.Designer.cs, DataSetScanning.TraverseSetupAndPoint.Designer.cs) with only the members the
 // serializers use. The DataSet class itself is in DataSetScanning.Relations.cs and DataSetScanning.cs.
 namespace Alrinor.Scanning.Data {
     using System;
@@ -699,7 +699,7 @@ namespace Alrinor.Scanning.Data {
         [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedTableSchema")]
         public partial class PointDataTable : TypedTableBase<PointRow> {
 
-            // Raised by OnRowDeleted / OnRowDeleting in DataSetScanning.2.Designer.cs.
+            // Raised by OnRowDeleted / OnRowDeleting in DataSetScanning.TraverseSetupAndPoint.Designer.cs.
             public event PointRowChangeEventHandler PointRowDeleted;
             public event PointRowChangeEventHandler PointRowDeleting;
             public PointDataTable() {
