@@ -27,8 +27,7 @@ namespace Alrinor.Scanning.Data
         }
 
         // Ids of the small lookup tables (coordinate, setup, result state, target fit and scan
-        // mode types). Their original value lists are not part of this code; the enums stored in
-        // these columns all lie in this range.
+        // mode types); the enums stored in these columns all lie in this range.
         private const int LookupIdCount = 10;
 
         /// <summary>
