@@ -942,25 +942,25 @@ namespace Alrinor.Scanning.Data
         /// <summary>
         /// Import result from source scan store to this scan store
         /// </summary>
-        /// <param name="souceScanStore">The source scan store</param>
+        /// <param name="sourceScanStore">The source scan store</param>
         /// <param name="sourceResult">The Result to import</param>
         /// <param name="progress">ProgressBar, if null, no progress will be displayed</param>
         /// <param name="cancellationToken">CancellationToken</param>
         /// <returns>true if import was success, false on failed</returns>
-        public bool ImportResult(IScanStore souceScanStore, Result sourceResult, Progress progress, System.Threading.CancellationToken cancellationToken)
+        public bool ImportResult(IScanStore sourceScanStore, Result sourceResult, Progress progress, System.Threading.CancellationToken cancellationToken)
         {
-            return ImportResults(souceScanStore, new[] { sourceResult }, progress, cancellationToken);
+            return ImportResults(sourceScanStore, new[] { sourceResult }, progress, cancellationToken);
         }
 
         /// <summary>
         /// Import results from source scan store to this scan store
         /// </summary>
-        /// <param name="souceScanStore">The source scan store</param>
+        /// <param name="sourceScanStore">The source scan store</param>
         /// <param name="sourceResults">The Results to import</param>
         /// <param name="progress">ProgressBar, if null, no progress will be displayed</param>
         /// <param name="cancellationToken">CancellationToken</param>
         /// <returns>true if import was success, false on failed</returns>
-        public bool ImportResults(IScanStore souceScanStore, IEnumerable<Result> sourceResults, Progress progress, System.Threading.CancellationToken cancellationToken)
+        public bool ImportResults(IScanStore sourceScanStore, IEnumerable<Result> sourceResults, Progress progress, System.Threading.CancellationToken cancellationToken)
         {
             if (sourceResults == null || sourceResults.Count() == 0)
             {
@@ -969,7 +969,7 @@ namespace Alrinor.Scanning.Data
 
             var blobSlices = new List<Tuple<BlobSliceData, ProjectInfo>>();
 
-            var oUIMs = souceScanStore.GetUserIntensityMaps(sourceResults.First().ProjectId);
+            var oUIMs = sourceScanStore.GetUserIntensityMaps(sourceResults.First().ProjectId);
             foreach (var sourceResult in sourceResults)
             {
                 var projectInfo = LoadProjectInfo(sourceResult.ProjectId);
@@ -977,7 +977,7 @@ namespace Alrinor.Scanning.Data
                 // Falls das Projekt noch nicht vorhanden ist, dieses aber erstellen.
                 if (projectInfo == null)
                 {
-                    var project = souceScanStore.GetProject(sourceResult.ProjectId);
+                    var project = sourceScanStore.GetProject(sourceResult.ProjectId);
                     // Die Setups werden gelöscht weil diese bereits mit dem Projekt kopiert wurden
                     // Sollte sich zu einem späteren Zeitpunkt herausstellen, dass Ergebnisse ohne Statio-
                     // Daten importiert werden sollen, dann müssen hier die Setups gelöscht und danach
@@ -998,17 +998,17 @@ namespace Alrinor.Scanning.Data
                     // Neues Setup kopieren falls nicht vorhanden
 
                     // Setup und Berechnungsergebnis kopieren
-                    var nominalsSetup = souceScanStore.GetSetup(sourceResult.ProjectId, sourceResult.SetupId);
+                    var nominalsSetup = sourceScanStore.GetSetup(sourceResult.ProjectId, sourceResult.SetupId);
                     InsertOrUpdate(nominalsSetup);
 
                     // das letzte Berechnungsergebnis zu dem Setup gibt es im gewählten Projekt
-                    var calculateSetupResult = souceScanStore.GetResults(sourceResult.ProjectId, sourceResult.SetupId).OfType<CalculateSetupResult>().LastOrDefault();
+                    var calculateSetupResult = sourceScanStore.GetResults(sourceResult.ProjectId, sourceResult.SetupId).OfType<CalculateSetupResult>().LastOrDefault();
                     if (calculateSetupResult != null)
                     {
                         InsertOrUpdate(calculateSetupResult);
                     }
 
-                    var thumbnail = souceScanStore.GetThumbnail(nominalsSetup.ProjectId, nominalsSetup.ThumbnailId);
+                    var thumbnail = sourceScanStore.GetThumbnail(nominalsSetup.ProjectId, nominalsSetup.ThumbnailId);
                     if (thumbnail != null)
                     {
                         InsertOrUpdate(thumbnail);                      // Thumbnail in Datenbank
@@ -1027,7 +1027,7 @@ namespace Alrinor.Scanning.Data
 
                     tx.InsertOrUpdate(sourceResult);
 
-                    var activity = souceScanStore.GetActivity(sourceResult.ProjectId, sourceResult.ActivityId);
+                    var activity = sourceScanStore.GetActivity(sourceResult.ProjectId, sourceResult.ActivityId);
                     tx.InsertOrUpdate(sourceResult.ProjectId, new ActivityGroup(sourceResult.Name, new[] { activity }));
 
 
@@ -1091,14 +1091,14 @@ namespace Alrinor.Scanning.Data
                 progress.SetControlFlags(Progress.ControlFlags.Cancelable);
             }
 
-            foreach (Tuple<BlobSliceData, ProjectInfo> blobSlioceTuple in blobSlices)
+            foreach (Tuple<BlobSliceData, ProjectInfo> blobSliceTuple in blobSlices)
             {
-                var blobSlice = blobSlioceTuple.Item1;
-                var project = blobSlioceTuple.Item2;
+                var blobSlice = blobSliceTuple.Item1;
+                var project = blobSliceTuple.Item2;
 
                 try
                 {
-                    using (var currentblobSliceStream = souceScanStore.GetBlobSliceStream(project.Id, blobSlice.BlobSliceId))
+                    using (var currentblobSliceStream = sourceScanStore.GetBlobSliceStream(project.Id, blobSlice.BlobSliceId))
                     {
                         var blobSlicePath = blobSlice.Path;
 

@@ -327,18 +327,18 @@ namespace Alrinor.Scanning.Data
                     // Uses the newest CalculateSetupResult of the setup. Enumerable.Last throws if
                     // the setup has none, so every traverse setup is expected to have been
                     // calculated.
-                    var calulateResultHeader = allResults.OfType<CalculateSetupResult>().Last();
-                    var calulateResult       = scanStoreImpl.LoadResult ( calulateResultHeader.ProjectId, calulateResultHeader.Id, true ) as CalculateSetupResult;
+                    var calculateResultHeader = allResults.OfType<CalculateSetupResult>().Last();
+                    var calculateResult       = scanStoreImpl.LoadResult ( calculateResultHeader.ProjectId, calculateResultHeader.Id, true ) as CalculateSetupResult;
                     if ( setupId == traverseSetup.SetupId ) {
-                        System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1} => {2}", calulateResult.Setup.StationPoint.Name, calulateResult.Setup.HeightOverPoint, newHeightOverPoint );
-                        calulateResult.ChangeInstrumentHeight ( newHeightOverPoint );
+                        System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1} => {2}", calculateResult.Setup.StationPoint.Name, calculateResult.Setup.HeightOverPoint, newHeightOverPoint );
+                        calculateResult.ChangeInstrumentHeight ( newHeightOverPoint );
                     } else {
-                        System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1}", calulateResult.Setup.StationPoint.Name, calulateResult.Setup.HeightOverPoint );
+                        System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1}", calculateResult.Setup.StationPoint.Name, calculateResult.Setup.HeightOverPoint );
                         // Passing the setup's own height is how the station is recalculated
                         // without changing its height.
-                        calulateResult.ChangeInstrumentHeight ( calulateResult.Setup.HeightOverPoint );
+                        calculateResult.ChangeInstrumentHeight ( calculateResult.Setup.HeightOverPoint );
                     }
-                    scanStoreImpl.InsertOrUpdate ( calulateResult );
+                    scanStoreImpl.InsertOrUpdate ( calculateResult );
                     recalcTraverse = true;
 
                     var targetScanResults = allResults.OfType<TargetScanResult>();
@@ -346,11 +346,11 @@ namespace Alrinor.Scanning.Data
                         // Backsight scans are skipped here. Only foresight and sideshot scans have
                         // their target results re-derived from the updated setup, each with its
                         // unchanged target height.
-                        bool isBacksight = calulateResult.Backsights.Any ( x => x.Scan.Id == targetScanResultHeader.Id );
+                        bool isBacksight = calculateResult.Backsights.Any ( x => x.Scan.Id == targetScanResultHeader.Id );
                         if ( !isBacksight ) {
                             var targetScanResult = scanStoreImpl.LoadResult ( targetScanResultHeader.ProjectId, targetScanResultHeader.Id, true ) as TargetScanResult;
-                            System.Console.WriteLine ("ChangeTargetHeight {0}: Instrument Height {1} TargetHeight {2}", targetScanResultHeader.Target.Id, calulateResult.Setup.HeightOverPoint, targetScanResult.Target.Height );
-                            targetScanResult.ChangeTargetHeight ( calulateResult.Setup, targetScanResult.Target.Height );
+                            System.Console.WriteLine ("ChangeTargetHeight {0}: Instrument Height {1} TargetHeight {2}", targetScanResultHeader.Target.Id, calculateResult.Setup.HeightOverPoint, targetScanResult.Target.Height );
+                            targetScanResult.ChangeTargetHeight ( calculateResult.Setup, targetScanResult.Target.Height );
                             scanStoreImpl.InsertOrUpdate ( targetScanResult );
                         }
                     }
@@ -383,11 +383,11 @@ namespace Alrinor.Scanning.Data
             bool recalcTraverse = false;
             foreach ( var traverseSetup in traverse.TraverseSetups ) {
                 var allResults           = scanStoreImpl.LoadResults ( projectId, traverseSetup.SetupId, false );
-                var calulateResultHeader = allResults.OfType<CalculateSetupResult>().Last();
+                var calculateResultHeader = allResults.OfType<CalculateSetupResult>().Last();
                 // Matching is by scan id against both the backsight list and the foresight id. The
                 // same scan could therefore match more than one setup, and each match reloads and
                 // updates it again.
-                if ( calulateResultHeader.Backsights.Any(x=>x.Scan.Id == targetScanResultId) || traverseSetup.ForesightResultId == targetScanResultId ) {
+                if ( calculateResultHeader.Backsights.Any(x=>x.Scan.Id == targetScanResultId) || traverseSetup.ForesightResultId == targetScanResultId ) {
                     var scanResult = scanStoreImpl.LoadResult ( projectId, targetScanResultId, true ) as TargetScanResult;
                     // The target height change needs the setup that owns the scan. That setup is
                     // not necessarily the traverse setup being iterated.
@@ -397,18 +397,18 @@ namespace Alrinor.Scanning.Data
                     scanStoreImpl.InsertOrUpdate ( scanResult );
                     recalcTraverse = true;
                 } else if ( recalcTraverse ) {
-                    var calulateResult = scanStoreImpl.LoadResult    ( calulateResultHeader.ProjectId, calulateResultHeader.Id, true ) as CalculateSetupResult;
-                    System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1}", calulateResult.Setup.StationPoint.Name, calulateResult.Setup.HeightOverPoint );
-                    calulateResult.ChangeInstrumentHeight ( calulateResult.Setup.HeightOverPoint );
-                    scanStoreImpl.InsertOrUpdate ( calulateResult );
+                    var calculateResult = scanStoreImpl.LoadResult    ( calculateResultHeader.ProjectId, calculateResultHeader.Id, true ) as CalculateSetupResult;
+                    System.Console.WriteLine ("ChangeInstrumentHeight {0}: HeightOverPoint {1}", calculateResult.Setup.StationPoint.Name, calculateResult.Setup.HeightOverPoint );
+                    calculateResult.ChangeInstrumentHeight ( calculateResult.Setup.HeightOverPoint );
+                    scanStoreImpl.InsertOrUpdate ( calculateResult );
 
                     var targetScanResults = allResults.OfType<TargetScanResult>();
                     foreach ( var targetScanResultHeader in targetScanResults ) {
-                        bool isBacksight = calulateResult.Backsights.Any(x=>x.Scan.Id == targetScanResultHeader.Id );
+                        bool isBacksight = calculateResult.Backsights.Any(x=>x.Scan.Id == targetScanResultHeader.Id );
                         if ( !isBacksight ) {
                             var targetScanResult = scanStoreImpl.LoadResult ( targetScanResultHeader.ProjectId, targetScanResultHeader.Id, true ) as TargetScanResult;
-                            System.Console.WriteLine ("ChangeTargetHeight {0}: Instrument Height {1} TargetHeight {2}", targetScanResultHeader.Target.Id, calulateResult.Setup.HeightOverPoint, targetScanResult.Target.Height );
-                            targetScanResult.ChangeTargetHeight ( calulateResult.Setup, targetScanResult.Target.Height );
+                            System.Console.WriteLine ("ChangeTargetHeight {0}: Instrument Height {1} TargetHeight {2}", targetScanResultHeader.Target.Id, calculateResult.Setup.HeightOverPoint, targetScanResult.Target.Height );
+                            targetScanResult.ChangeTargetHeight ( calculateResult.Setup, targetScanResult.Target.Height );
                             scanStoreImpl.InsertOrUpdate ( targetScanResult );
                         }
                     }
