@@ -591,7 +591,7 @@ namespace Alrinor.Scanning.Data
         {
             // This is a probe file in the drive root. The finally block deletes it whether or not
             // the write succeeded.
-            string fileSystemError = rootDirPath + "\\dummy.txt";
+            string probeFilePath = rootDirPath + "\\dummy.txt";
 
             try
             {
@@ -599,7 +599,7 @@ namespace Alrinor.Scanning.Data
                 // exception leaves this method.
                 DirectoryInfo ddi = Directory.CreateDirectory(rootDirPath);
                 
-                FileStream fs = File.Create(fileSystemError);
+                FileStream fs = File.Create(probeFilePath);
                 byte[] info = new System.Text.UTF8Encoding(true).GetBytes("");
                 fs.Write(info, 0, info.Length);
                 fs.Close();
@@ -614,8 +614,8 @@ namespace Alrinor.Scanning.Data
             }
             finally
             {
-                if (File.Exists(fileSystemError))
-                    File.Delete(fileSystemError);
+                if (File.Exists(probeFilePath))
+                    File.Delete(probeFilePath);
             }
             return false;
         }

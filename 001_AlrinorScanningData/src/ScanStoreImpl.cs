@@ -434,15 +434,15 @@ namespace Alrinor.Scanning.Data
         /// <returns>Stream with results line data</returns>
         public Guid OpenScanBlob(Guid projectId, Guid resultId)
         {
-            var blob = Guid.NewGuid();
-            if (!scanStoreDecoderCaches.ContainsKey(blob))
+            var blobHandle = Guid.NewGuid();
+            if (!scanStoreDecoderCaches.ContainsKey(blobHandle))
             {
-                scanStoreDecoderCaches.Add(blob, new ScanBlobDecoderCache());
+                scanStoreDecoderCaches.Add(blobHandle, new ScanBlobDecoderCache());
             }
 
-            scanStoreDecoderCaches[blob]= CreateScanBlobCache(projectId, resultId);
+            scanStoreDecoderCaches[blobHandle]= CreateScanBlobCache(projectId, resultId);
 
-            return blob;
+            return blobHandle;
         }
 
         public Stream GetLineStream(Guid blobHandle, int lineNumber)
@@ -826,10 +826,10 @@ namespace Alrinor.Scanning.Data
 
         private static string IncreaseNumber(string name)
         {
-            var separators = name.Split('-');
-            var nr = Convert.ToInt32(separators[separators.Length - 1]) + 1;
-            separators[separators.Length - 1] = nr.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            return string.Join("-", separators);
+            var parts = name.Split('-');
+            var nr = Convert.ToInt32(parts[parts.Length - 1]) + 1;
+            parts[parts.Length - 1] = nr.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return string.Join("-", parts);
         }
 
         /// <summary>
@@ -969,7 +969,7 @@ namespace Alrinor.Scanning.Data
 
             var blobSlices = new List<Tuple<BlobSliceData, ProjectInfo>>();
 
-            var oUIMs = sourceScanStore.GetUserIntensityMaps(sourceResults.First().ProjectId);
+            var userIntensityMaps = sourceScanStore.GetUserIntensityMaps(sourceResults.First().ProjectId);
             foreach (var sourceResult in sourceResults)
             {
                 var projectInfo = LoadProjectInfo(sourceResult.ProjectId);
@@ -1034,10 +1034,10 @@ namespace Alrinor.Scanning.Data
                     // Kopieren der Messergebnisse und Blobs
                     if (sourceResult is ScanResult)
                     {
-                        var oUIM = oUIMs.FirstOrDefault(c => (c.Id == sourceResult.Id));
-                        if (oUIM != null)
+                        var userIntensityMap = userIntensityMaps.FirstOrDefault(c => (c.Id == sourceResult.Id));
+                        if (userIntensityMap != null)
                         {
-                            tx.InsertOrUpdate(projectInfo.Id, oUIM);
+                            tx.InsertOrUpdate(projectInfo.Id, userIntensityMap);
                         }
 
                         var scanResult = sourceResult as ScanResult;
@@ -1454,9 +1454,9 @@ namespace Alrinor.Scanning.Data
 
             protected virtual void Dispose(bool disposing)
             {
-                foreach (Blob result in blobs.Values)
+                foreach (Blob blob in blobs.Values)
                 {
-                    result.Dispose();
+                    blob.Dispose();
                 }
 
                 //  Free any other managed objects here.

@@ -472,7 +472,7 @@ namespace Alrinor.Scanning.Data
                 var backsights     = scanStoreImpl.GetBacksights ( setup.ProjectId, setup.Id ).ToList ();
                 // Only scans in the Complete state are sorted into backsights, foresight and
                 // sideshots. Any other scan is ignored.
-                var scanBacksights = scanStoreImpl.LoadResults   ( setup.ProjectId, setup.Id, false )
+                var completedScans = scanStoreImpl.LoadResults   ( setup.ProjectId, setup.Id, false )
                                                   .OfType<TargetScanResult>()
                                                   .Where ( x=>x.TargetScanResultState == TargetScanResultState.Complete )
                                                   .ToList ();
@@ -485,7 +485,7 @@ namespace Alrinor.Scanning.Data
                 var allSideshots    = new List<Point> ();
                 var sideshotScans   = new List<TargetScanResult> ();
 
-                foreach ( var result in scanBacksights ) {
+                foreach ( var result in completedScans ) {
                     // A scan counts as a backsight when a stored backsight refers to it by id.
                     // That is checked before the foresight id, so a scan that is both is listed as
                     // a backsight.

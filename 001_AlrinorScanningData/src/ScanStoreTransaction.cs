@@ -1132,18 +1132,18 @@ namespace Alrinor.Scanning.Data
 
             // Null means the result id was unknown. Blob entries without a path have no file to
             // delete and are skipped.
-            var blobPaths = projectMetaData.DeleteResult(resultId, deleteUnusedCoordinates);
-            if (blobPaths == null)
+            var blobs = projectMetaData.DeleteResult(resultId, deleteUnusedCoordinates);
+            if (blobs == null)
             {
                 ScanStoreTransaction.workflowTraceSource.TraceInformation("Invalid id for deleting result ({0})", resultId);
                 return;
             }
 
-            foreach (var blobPath in blobPaths)
+            foreach (var blob in blobs)
             {
-                if (blobPath.Path != null)
+                if (blob.Path != null)
                 {
-                    this.removedResults.Add(new RemovedResult(projectId, blobPath.Path));
+                    this.removedResults.Add(new RemovedResult(projectId, blob.Path));
                 }
             }
         }
@@ -1198,10 +1198,10 @@ namespace Alrinor.Scanning.Data
 
             // Tag blobs are queued as RemovedResult entries, so Commit deletes them like result
             // blobs.
-            var blobPath = projectMetaData.DeleteTag(tagId);
-            if (blobPath != null && blobPath.Path != null)
+            var blob = projectMetaData.DeleteTag(tagId);
+            if (blob != null && blob.Path != null)
             {
-                this.removedResults.Add(new RemovedResult(projectId, blobPath.Path));
+                this.removedResults.Add(new RemovedResult(projectId, blob.Path));
             }
         }
 
@@ -1219,10 +1219,10 @@ namespace Alrinor.Scanning.Data
                 return;
             }
 
-            var blobPath = projectMetaData.DeleteThumbnail(thumbnailId);
-            if (blobPath != null && blobPath.Path != null)
+            var blob = projectMetaData.DeleteThumbnail(thumbnailId);
+            if (blob != null && blob.Path != null)
             {
-                this.removedResults.Add(new RemovedResult(projectId, blobPath.Path));
+                this.removedResults.Add(new RemovedResult(projectId, blob.Path));
             }
         }
 
@@ -1920,9 +1920,9 @@ namespace Alrinor.Scanning.Data
                 return;
             }
 
-            foreach (var result in slices)
+            foreach (var slice in slices)
             {
-                projectMetaData.ImportRangeScanSlice(result);
+                projectMetaData.ImportRangeScanSlice(slice);
             }
         }
 
@@ -1942,9 +1942,9 @@ namespace Alrinor.Scanning.Data
                 return;
             }
 
-            foreach (var result in slices)
+            foreach (var lwpo in slices)
             {
-                projectMetaData.ImportLwpoSlice(result);
+                projectMetaData.ImportLwpoSlice(lwpo);
             }
         }
 
