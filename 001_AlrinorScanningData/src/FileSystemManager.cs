@@ -597,7 +597,7 @@ namespace Alrinor.Scanning.Data
             {
                 // Only IOException and UnauthorizedAccessException count as read-only; any other
                 // exception leaves this method.
-                DirectoryInfo ddi = Directory.CreateDirectory(rootDirPath);
+                Directory.CreateDirectory(rootDirPath);
                 
                 FileStream fs = File.Create(probeFilePath);
                 byte[] info = new System.Text.UTF8Encoding(true).GetBytes("");

@@ -29,9 +29,7 @@ namespace Alrinor.Scanning.Data
             {
                 tracer.TraceEvent(TraceEventType.Information, 0, "FileSystemManager: LoadMetaData...");
 
-                var result = P20ProjectFormat.LoadMetaData(location, dataRoot, projectName);
-
-                return result;
+                return P20ProjectFormat.LoadMetaData(location, dataRoot, projectName);
             }
         }
     }

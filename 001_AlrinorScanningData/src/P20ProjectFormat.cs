@@ -197,9 +197,7 @@ namespace Alrinor.Scanning.Data
         yield break;
       foreach (var dir in Directory.GetDirectories(dataRoot))
       {
-        var path = dir;
-        var name = Path.GetFileName(path);
-        yield return name;
+        yield return Path.GetFileName(dir);
       }
     }
 

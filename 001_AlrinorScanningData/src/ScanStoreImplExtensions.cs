@@ -588,11 +588,9 @@ namespace Alrinor.Scanning.Data
                 return null;
             }
 
-            var intensityMap = scanStoreImpl
+            return scanStoreImpl
                 .LoadUserIntensityMaps ( scanResult.ProjectId )
                 .FirstOrDefault        ( x => x.Id == scanResult.Id );
-
-            return intensityMap;
         }
     }
 }

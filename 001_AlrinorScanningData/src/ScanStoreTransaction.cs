@@ -762,7 +762,7 @@ namespace Alrinor.Scanning.Data
                         // Lwpos is optional on a scan result, so it is added only when present.
                         if (scanResult.Lwpos != null)
                         {
-                            blobs.AddRange(((ScanResult)result).Lwpos.Values.Select(x => x.BlobSliceData));
+                            blobs.AddRange(scanResult.Lwpos.Values.Select(x => x.BlobSliceData));
                         }
                     }
                     else if (result is ImageScanResult)
@@ -1874,9 +1874,7 @@ namespace Alrinor.Scanning.Data
 
             // Returns a fresh instance on each call. Commit uses such a copy only as the source of
             // a merge.
-            var metaData = this.fileSystemManager.LoadMetaData(info.Location, storageLocationRoot, info.Name);
-
-            return metaData;
+            return this.fileSystemManager.LoadMetaData(info.Location, storageLocationRoot, info.Name);
         }
 
         /// <summary>
