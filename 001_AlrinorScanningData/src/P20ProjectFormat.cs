@@ -100,7 +100,7 @@ namespace Alrinor.Scanning.Data
     public static long GetResultSize(string dataRoot, string projectName, Setup setup, Result result)
     {
       var projectPath = GetProjectPath(dataRoot, projectName);
-      var resultPath = Blob.GetResultRelativePath(setup, result, (BinaryType)0);
+      var resultPath = Blob.GetResultRelativePath(setup, result, BinaryType.None);
       var path = Path.Combine(projectPath, resultPath);
       // Returns 0 when the result folder does not exist.
       return GetStorageSize(path);
