@@ -551,18 +551,18 @@ namespace Alrinor.Scanning.Data
       string projectPath = GetProjectPath(dataRoot, projectName);
       string setupPath = GetSetupPath(stationName, setupName);
 
-      var BackupPath = Path.Combine(projectPath, setupPath);
+      var backupPath = Path.Combine(projectPath, setupPath);
 
-      if (!Directory.Exists(BackupPath))
+      if (!Directory.Exists(backupPath))
       {
-        Directory.CreateDirectory(BackupPath);
+        Directory.CreateDirectory(backupPath);
       }
 
       if (File.Exists(Path.Combine(projectPath, ProjectFileName)))
       {
         // Overwrites an earlier backup. The setup folder is created even when there is no project
         // file to copy.
-        File.Copy(Path.Combine(projectPath, ProjectFileName), Path.Combine(BackupPath, ProjectFileName), true);
+        File.Copy(Path.Combine(projectPath, ProjectFileName), Path.Combine(backupPath, ProjectFileName), true);
       }
     }
 
