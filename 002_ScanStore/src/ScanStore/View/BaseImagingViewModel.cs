@@ -56,11 +56,11 @@ namespace ScanStore.View
         {
             try
             {
-                var retVal=GetImagePreview();
+                var preview=GetImagePreview();
                 // Preview is raised only when a different object comes back.
-                if (!ReferenceEquals(retVal,_preview))
+                if (!ReferenceEquals(preview,_preview))
                 {
-                    _preview = retVal;
+                    _preview = preview;
                     OnPropertyChanged("Preview");
                 }
             }

@@ -136,9 +136,9 @@ namespace ScanStore.View
 
             int count = pdfDocument.PageCount;
 
-            for (int interNum = 0; interNum < count; interNum++)
+            for (int pageIndex = 0; pageIndex < count; pageIndex++)
             {
-                PdfPage page = pdfDocument.Pages[interNum];
+                PdfPage page = pdfDocument.Pages[pageIndex];
                 targetDocument.AddPage(page);
             }
             File.Delete(tempPath);

@@ -52,12 +52,12 @@ namespace ScanStore.View
             var photo = ImageScanExtCamResult.Pictures[SelectedPicture];
             // Index is the photo's own Index, not its position in Pictures. The preview is
             // requested at 640 x 480.
-            var retVal = new PreviewRequest(ImageScanExtCamResult, photo.Index,640,480);
+            var previewRequest = new PreviewRequest(ImageScanExtCamResult, photo.Index,640,480);
 
             // Raised here so bound fields refresh whenever a new picture's preview is fetched.
             OnPropertyChanged("ExposureTime");
             OnPropertyChanged("CenterDirection");
-            return ScanStore.GetPreview(retVal);
+            return ScanStore.GetPreview(previewRequest);
         }
 
         private ImageScanExtCamResult ImageScanExtCamResult

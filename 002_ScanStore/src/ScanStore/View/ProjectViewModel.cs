@@ -179,10 +179,10 @@ namespace ScanStore.View
                     var targetResults = results.Where(e => e.Type == "Target");
                     foreach (var res in targetResults)
                     {
-                        var responseBlobId = this.ScanStore.GetResultReport(this.Project.Id, sws.Id, res.Id);
+                        var reportText = this.ScanStore.GetResultReport(this.Project.Id, sws.Id, res.Id);
 
-                        var diskName = string.Format("{0}: Target Report", res.Name);
-                        var doc = PdfReportGenerator.GeneratePdfDocument(diskName, responseBlobId);
+                        var reportTitle = string.Format("{0}: Target Report", res.Name);
+                        var doc = PdfReportGenerator.GeneratePdfDocument(reportTitle, reportText);
                         BaseViewModel.MergePdfDocumentInto(doc, projectDoc);
                     }
                 }
@@ -212,16 +212,16 @@ namespace ScanStore.View
             {
                 foreach (var sws in ws.ScanWorlds)
                 {
-                    string responseBlobId = this.ScanStore.GetSetupReport(Project.Id, sws.Id);
-                    var diskName = string.Format("{0}: Setup Report", sws.Name);
-                    var doc = PdfReportGenerator.GeneratePdfDocument(diskName, responseBlobId);
+                    string reportText = this.ScanStore.GetSetupReport(Project.Id, sws.Id);
+                    var reportTitle = string.Format("{0}: Setup Report", sws.Name);
+                    var doc = PdfReportGenerator.GeneratePdfDocument(reportTitle, reportText);
                     BaseViewModel.MergePdfDocumentInto(doc, projectDoc);
                 }
             }
             return projectDoc;
         }
 
-        private string DescribeProject(ResultType e)
+        private string DescribeProject(ResultType reportType)
         {
             // Treats a null station list as zero stations so the cover page still renders.
             var stations = this.Project.Stations != null ? (int)this.Project.Stations.Count() : 0;
@@ -230,7 +230,7 @@ namespace ScanStore.View
 
             var sb = new StringBuilder();
             sb.AppendFormat("----------------------------------------------------\n");
-            sb.AppendFormat("Project '{0}' {1} Reports\n", this.Project.Name, e);
+            sb.AppendFormat("Project '{0}' {1} Reports\n", this.Project.Name, reportType);
             sb.AppendFormat("----------------------------------------------------\n");
             sb.AppendFormat("Description:        \t {0}\n", this.Project.Description);
             sb.AppendFormat("Creator:            \t {0}\n", this.Project.Creator);

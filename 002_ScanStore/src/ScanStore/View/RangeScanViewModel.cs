@@ -25,7 +25,7 @@ namespace ScanStore.View
 
         private Direction viewDirection;
 
-        private Setup setup2;
+        private Setup setup;
 
         private IFeatureTable featureTable;
 
@@ -53,14 +53,14 @@ namespace ScanStore.View
             {
                 // Setup and feature table are loaded once on first access and cached, and the
                 // setup must exist before the scanner type can be found.
-                if (this.setup2 == null)
+                if (this.setup == null)
                 {
-                    this.setup2 = this.ScanStore.GetSetup(this.RangeScanResult.ProjectId, this.RangeScanResult.SetupId);
+                    this.setup = this.ScanStore.GetSetup(this.RangeScanResult.ProjectId, this.RangeScanResult.SetupId);
                 }
 
                 if (this.featureTable == null)
                 {
-                    var type = FeatureTableHelper.GetScannerType(this.setup2.InstrumentType);
+                    var type = FeatureTableHelper.GetScannerType(this.setup.InstrumentType);
                     this.featureTable = FeatureTableHelper.Get(type);
                 }
                 return this.featureTable;
@@ -141,10 +141,10 @@ namespace ScanStore.View
                 var res = new AngularResolution(Distance.FromMeters(RangeScanActivity.AzResolution), Distance.FromMeters(RangeScanActivity.Distance));
                 // The angular resolution is scaled to its spacing at 10 m, which is what the
                 // quality lookup expects.
-                var res10mm = res.ReprojectDistance(Distance.FromMeters(10));
+                var res10m = res.ReprojectDistance(Distance.FromMeters(10));
 
                 var qualityCalcs = QualityCalulationsFactory.Create(FeatureTable.ScannerType);
-                var qualityLevel = qualityCalcs.GetQualityIndex(quality, res10mm.DistanceStep.Meters, RangeScanActivity.RangeScanMode);
+                var qualityLevel = qualityCalcs.GetQualityIndex(quality, res10m.DistanceStep.Meters, RangeScanActivity.RangeScanMode);
 
                 if (FeatureTable.HasSensitivity)
                 {
@@ -703,9 +703,9 @@ namespace ScanStore.View
 
             // The constant turns the window's angular width into pixels, and the extra 20 pixels
             // are added to the width only, not to the height.
-            var nPixPerDeg = (int)Math.Round(407.4366543152521 * RangeScanResult.Window.DeltaAz) + 20;
+            var width = (int)Math.Round(407.4366543152521 * RangeScanResult.Window.DeltaAz) + 20;
             var height = (int)Math.Round(407.4366543152521 * RangeScanResult.Window.DeltaEl);
-            var request = new PreviewRequest(RangeScanResult, center, nPixPerDeg, height);
+            var request = new PreviewRequest(RangeScanResult, center, width, height);
             var preview = ScanStore.GetPreview(request);
             BubblePreview = preview;
         }

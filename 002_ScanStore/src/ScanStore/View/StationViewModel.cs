@@ -52,7 +52,7 @@ namespace ScanStore.View
         /// True when at least one result of any scan world has an environmental correction other
         /// than LsaCorrection.
         /// </summary>
-        public override bool CanResetScaleFactor { get { return Station.ScanWorlds.Any(IsLsa); } }
+        public override bool CanResetScaleFactor { get { return Station.ScanWorlds.Any(HasNonLsaCorrection); } }
         public override bool HasScaleFactor { get { return true; } }
         public override bool IsTargetReporter { 
             get
@@ -224,7 +224,7 @@ namespace ScanStore.View
             return Station.ScanWorlds.Sum( sw => this.ScanStore.GetResults(sw.ProjectId, sw.Id).Sum(r => E57Exporter.EstimateProgressTotal ( r )) );
             }
 
-        bool IsLsa(Setup sw)
+        bool HasNonLsaCorrection(Setup sw)
             {
             var foo = this.ScanStore.GetResults ( sw.ProjectId, sw.Id ).Any ( r => !EnvironmentalCorrection.LsaCorrection.Equals ( r.EnvironmentalCorrection ) );
             return foo;
