@@ -88,15 +88,15 @@ namespace DataCopy
             pdfDocument.Info.Title = title;
             // Only "\n" splits lines, so a "\r" from CRLF input stays at the end of each line and
             // is drawn with it.
-            var result = report.Split(new[] { "\n" }, StringSplitOptions.None);
+            var lines = report.Split(new[] { "\n" }, StringSplitOptions.None);
             var graphics = CreatePage(pdfDocument);
-            for (int i = 0; i < result.Length;)
+            for (int i = 0; i < lines.Length;)
             {
                 // A "----" line, a name line and another "----" line form a section header,
                 // rendered as a topic and consuming three lines.
-                if (result[i].StartsWith("----") && i + 2 < result.Length && result[i + 2].StartsWith("----"))
+                if (lines[i].StartsWith("----") && i + 2 < lines.Length && lines[i + 2].StartsWith("----"))
                 {
-                    var testName = result[i + 1].Trim();
+                    var testName = lines[i + 1].Trim();
                     // Starts a new page when the whole header would not fit below the current
                     // position.
                     if (yOffset + headLineSpace > graphics.PageSize.Height)
@@ -110,17 +110,17 @@ namespace DataCopy
                 {
                     // Tab-separated fields become columns; empty fields from repeated tabs are
                     // dropped.
-                    var text = result[i].Split(new[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
+                    var text = lines[i].Split(new[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
                     if (text.Length == 1)
                     {
                         // A single field with exactly one colon is split into label and value;
                         // more colons keep it as one field.
-                        var array = result[i].Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                        if (array.Length == 2)
+                        var labelAndValue = lines[i].Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                        if (labelAndValue.Length == 2)
                         {
                             // Split removes the colon, so it is put back on the label.
-                            array[0] = array[0] + ":";
-                            text = array;
+                            labelAndValue[0] = labelAndValue[0] + ":";
+                            text = labelAndValue;
                         }
                     }
                     switch (text.Length)
@@ -128,15 +128,15 @@ namespace DataCopy
                         case 1:
                             // A line followed by a "----" line is a bold heading; the dashed line
                             // itself is skipped and not drawn.
-                            if (i + 1 < result.Length && result[i + 1].StartsWith("----"))
+                            if (i + 1 < lines.Length && lines[i + 1].StartsWith("----"))
                             {
-                                graphics.DrawString(result[i], arialBold, XBrushes.Black, new XPoint(0, yOffset));
+                                graphics.DrawString(lines[i], arialBold, XBrushes.Black, new XPoint(0, yOffset));
                                 i += 2;
                                 yOffset += 1.5 * LineSpacing * arialBold.Size;
                             }
                             else
                             {
-                                graphics.DrawString(result[i], arial, XBrushes.Black, new XPoint(0, yOffset));
+                                graphics.DrawString(lines[i], arial, XBrushes.Black, new XPoint(0, yOffset));
                                 i++;
                                 yOffset += LineSpacing * arial.Size;
                             }
@@ -215,16 +215,16 @@ namespace DataCopy
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void DrawTwoColumns(this XGraphics graphics, string[] result)
+        private static void DrawTwoColumns(this XGraphics graphics, string[] texts)
         {
-            graphics.DrawString(result[0].Trim(), arial, XBrushes.Black, new XPoint(0, yOffset));
-            graphics.DrawString(result[1].Trim(), arial, XBrushes.Black, new XPoint(secondColumnOffset.Point, yOffset));
+            graphics.DrawString(texts[0].Trim(), arial, XBrushes.Black, new XPoint(0, yOffset));
+            graphics.DrawString(texts[1].Trim(), arial, XBrushes.Black, new XPoint(secondColumnOffset.Point, yOffset));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static XGraphics CreatePage(this PdfDocument page)
+        private static XGraphics CreatePage(this PdfDocument pdfDocument)
         {
-            var leadPage = page.AddPage();
+            var leadPage = pdfDocument.AddPage();
             leadPage.Orientation = PageOrientation.Portrait;
             leadPage.Size = PageSize.A4;
             leadPage.TrimMargins = trimMargins;
