@@ -29,8 +29,8 @@ namespace Alrinor.Scanning.View.Model
 
             // With SpecialFolderOption.Create the common application data folder is created if it
             // does not exist yet.
-            var localApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData, Environment.SpecialFolderOption.Create);
-            Instance.UserConfigFolder = localApplicationData + "\\Alrinor.Scanning\\Config";
+            var commonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData, Environment.SpecialFolderOption.Create);
+            Instance.UserConfigFolder = commonApplicationData + "\\Alrinor.Scanning\\Config";
         }
 
         /// <summary>
