@@ -127,7 +127,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
             UInt64 tableHandle;
             // The managed and native temperature enums are separate types, so each value is mapped
             // by name and not by a numeric cast.
-            var temp = ReinterpretEnum(temperature);
+            var temp = ToNativeTemperature(temperature);
             // The ANSI serial buffer lives only during the native call and is freed once this
             // block ends.
             using (var serial = new NullTerminatedAnsiStringRaw(serialNumber))
@@ -142,7 +142,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
             return table;
         }
 
-        private LookupTable_Temperature ReinterpretEnum(LookupTableTemperature value)
+        private LookupTable_Temperature ToNativeTemperature(LookupTableTemperature value)
         {
             switch (value)
             {

@@ -8,9 +8,9 @@ namespace DataCopy.PxxInternalAPIClrBinding
     {
         internal Pxx_KinematicsParametersRaw raw;
 
-        public Pxx_KinematicsParameters(Pxx_KinematicsParametersRaw obj)
+        public Pxx_KinematicsParameters(Pxx_KinematicsParametersRaw rawParameters)
         {
-            raw = obj;
+            raw = rawParameters;
         }
 
         /// <summary>

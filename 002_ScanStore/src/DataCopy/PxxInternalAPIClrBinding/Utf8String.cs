@@ -10,13 +10,13 @@ namespace DataCopy.PxxInternalAPIClrBinding
     internal class Utf8String : PxxObject
     {
         [DllImport("PxxInternalAPI.dll", EntryPoint = "Pxx_Utf8String_New", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern ulong Utf8StringNew(IntPtr p0);
+        public static extern ulong Utf8StringNew(IntPtr utf8);
         [DllImport("PxxInternalAPI.dll", EntryPoint = "Pxx_Utf8String_Release", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern void Utf8StringRelease(ulong p0);
+        public static extern void Utf8StringRelease(ulong handle);
         [DllImport("PxxInternalAPI.dll", EntryPoint = "Pxx_Utf8String_Data", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern IntPtr Utf8StringData(ulong p0);
+        public static extern IntPtr Utf8StringData(ulong handle);
         [DllImport("PxxInternalAPI.dll", EntryPoint = "Pxx_Utf8String_SizeInBytes", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int Utf8StringSizeInBytes(ulong p0);
+        public static extern int Utf8StringSizeInBytes(ulong handle);
 
         /// <summary>
         /// The caller owns the returned buffer and must release it with FreeUnmanaged. For "é" it
@@ -42,13 +42,13 @@ namespace DataCopy.PxxInternalAPIClrBinding
         /// Reads exactly size bytes, so embedded zero bytes are kept. The added terminator decodes
         /// to one final char that is then trimmed off.
         /// </summary>
-        private static string FromUnmanagedUtf8(IntPtr p0, int size)
+        private static string FromUnmanagedUtf8(IntPtr utf8, int size)
         {
             var data = new byte[size + 1];
 
             for (var i = 0; i < size; ++i)
             {
-                data[i] = Marshal.ReadByte(p0, i);
+                data[i] = Marshal.ReadByte(utf8, i);
             }
             data[data.Length - 1] = 0; // '\0'
 
