@@ -43,8 +43,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Error GetLastError()
         {
-            Error ret = Pxx_Api_GetLastError();
-            return ret;
+            return Pxx_Api_GetLastError();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

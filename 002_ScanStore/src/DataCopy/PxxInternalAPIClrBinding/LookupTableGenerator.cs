@@ -138,8 +138,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
                 PxxObject.CheckLastError();
             }
             // The returned table owns the new native handle.
-            var table = new LookupTable(tableHandle, resolution, temperature);
-            return table;
+            return new LookupTable(tableHandle, resolution, temperature);
         }
 
         private LookupTable_Temperature ToNativeTemperature(LookupTableTemperature value)

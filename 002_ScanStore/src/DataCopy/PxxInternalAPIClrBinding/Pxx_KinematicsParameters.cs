@@ -117,13 +117,11 @@ namespace DataCopy.PxxInternalAPIClrBinding
             {
                 fixed (Pxx_KinematicsParametersRaw* pThis = &raw)
                 {
-                    Pxx_TemperatureDependentParameter[] 
-                        ret =new Pxx_TemperatureDependentParameter[3] {
+                    return new Pxx_TemperatureDependentParameter[3] {
                             pThis->L0,
                             pThis->L1,
                             pThis->L2,
                     };
-                    return ret;
                 }
             }
             set

@@ -54,8 +54,7 @@ namespace DataCopy.PxxInternalAPIClrBinding
 
             char[] nativeUTF8 = Encoding.UTF8.GetChars(data);
             // remove ending character '\0'
-            string result = new string(nativeUTF8, 0, nativeUTF8.Length - 1);
-            return result;
+            return new string(nativeUTF8, 0, nativeUTF8.Length - 1);
         }
 
         public Utf8String(string str)

@@ -33,30 +33,25 @@ namespace ScanStore.View
             {
                 if (result is TargetScanResult)
                 {
-                    var targetresult = new TargetScanViewModel((TargetScanResult)result, ScanStore);
-                    yield return targetresult;
+                    yield return new TargetScanViewModel((TargetScanResult)result, ScanStore);
                 }
                 else if (result is RangeScanResult)
                 {
-                    var rangeResult = new RangeScanViewModel((RangeScanResult)result, ScanStore);
-                    yield return rangeResult;
+                    yield return new RangeScanViewModel((RangeScanResult)result, ScanStore);
                 }
                 else if (result is ImageScanResult)
                 {
-                    var imageResult = new ImagingViewModel((ImageScanResult)result, ScanStore);
-                    yield return imageResult;
+                    yield return new ImagingViewModel((ImageScanResult)result, ScanStore);
                 }
                 else if (result is ImageScanExtCamResult)
                 {
-                    var imageResult = new ImagingExtCamViewModel((ImageScanExtCamResult)result, ScanStore);
-                    yield return imageResult;
+                    yield return new ImagingExtCamViewModel((ImageScanExtCamResult)result, ScanStore);
                 }
                 else
                 {
                     // Any result type not listed falls back to the generic view model, so every
                     // result yields exactly one item.
-                    var resultViewModel = new ResultViewModel(result, ScanStore);
-                    yield return resultViewModel;
+                    yield return new ResultViewModel(result, ScanStore);
                 }
             }
         }

@@ -40,8 +40,7 @@ namespace ScanStore.View
                 if (null == ImageScanExtCamResult)
                     return "----";
                 var photo = ImageScanExtCamResult.Pictures[SelectedPicture];
-                var centerString = photo.Center.ToString();
-                return string.Format("{0}", centerString);
+                return string.Format("{0}", photo.Center.ToString());
             }
         }
 

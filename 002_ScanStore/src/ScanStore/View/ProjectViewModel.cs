@@ -239,8 +239,7 @@ namespace ScanStore.View
             sb.AppendFormat("Size on Disc:       \t {0:F1} MB\n", size);
             sb.AppendFormat("Scanner Type:       \t {0}\n", this.ProjectInfo.ScannerType);
 
-            var projectDescription = sb.ToString();
-            return projectDescription;
+            return sb.ToString();
         }
         /// <summary>
         /// Progress is reset to the whole project's total before any station exports, so each

@@ -412,8 +412,7 @@ namespace ScanStore.View
                 az -= Math.PI;
             }
 
-            Direction dir = new Direction(az, el);
-            UpdatePreview2D(dir, Zoom2D);
+            UpdatePreview2D(new Direction(az, el), Zoom2D);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -663,8 +662,7 @@ namespace ScanStore.View
             // the canvas when the centre elevation is large.
             int y = (int)Math.Round(canvasHeight * 0.5 - BubblePreview.Height * yCenter);
 
-            var img = ImageUtils.MergeImageInCanvas(BubblePreview.Data, x, y, canvasWidth, canvasHeight, true, marginLeft, marginLeft);
-            return img;
+            return ImageUtils.MergeImageInCanvas(BubblePreview.Data, x, y, canvasWidth, canvasHeight, true, marginLeft, marginLeft);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -706,8 +704,7 @@ namespace ScanStore.View
             var width = (int)Math.Round(407.4366543152521 * RangeScanResult.Window.DeltaAz) + 20;
             var height = (int)Math.Round(407.4366543152521 * RangeScanResult.Window.DeltaEl);
             var request = new PreviewRequest(RangeScanResult, center, width, height);
-            var preview = ScanStore.GetPreview(request);
-            BubblePreview = preview;
+            BubblePreview = ScanStore.GetPreview(request);
         }
     }
 }

@@ -165,9 +165,7 @@ namespace ScanStore.View
             if ( forExport ) fileName += ".TMP";
             var folder = DataCopy.Properties.Settings.Default.ExportPath;
 
-            var fileNamePath = Path.Combine ( folder, fileName );
-
-            return fileNamePath;
+            return Path.Combine ( folder, fileName );
             }
 
         public void ExportE57(Progress progress, CancellationToken cancellationToken)
@@ -226,8 +224,7 @@ namespace ScanStore.View
 
         bool HasNonLsaCorrection(Setup sw)
             {
-            var foo = this.ScanStore.GetResults ( sw.ProjectId, sw.Id ).Any ( r => !EnvironmentalCorrection.LsaCorrection.Equals ( r.EnvironmentalCorrection ) );
-            return foo;
+            return this.ScanStore.GetResults ( sw.ProjectId, sw.Id ).Any ( r => !EnvironmentalCorrection.LsaCorrection.Equals ( r.EnvironmentalCorrection ) );
             }
         #endregion
         }

@@ -200,13 +200,11 @@ namespace Alrinor.Scanning.View.Model
         {
             // Both members are bool, so a field copy is complete whatever cloneRef says; event
             // subscribers are not carried over.
-            var ret = new DataCopyConfiguration()
+            return new DataCopyConfiguration()
             {
                 MonochromePreview = MonochromePreview,
                 Preview3D = Preview3D
             };
-
-            return ret;
         }
 
         /// <summary>
