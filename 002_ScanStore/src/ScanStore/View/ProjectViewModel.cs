@@ -69,7 +69,7 @@ namespace ScanStore.View
         /// <summary>
         /// Reflects only the station folder, so traverses never enable a scale factor reset.
         /// </summary>
-        public override bool CanResetScaleFactor { get { return this._stations != null && this._stations.Items.Any(e => ((BaseViewModel)e).CanResetScaleFactor); } }
+        public override bool CanResetScaleFactor { get { return this._stations != null && this._stations.Items.Any(e => e.CanResetScaleFactor); } }
         public override bool HasScaleFactor { get { return true; } }
         #endregion // public properties
 
@@ -224,7 +224,7 @@ namespace ScanStore.View
         private string DescribeProject(ResultType reportType)
         {
             // Treats a null station list as zero stations so the cover page still renders.
-            var stations = this.Project.Stations != null ? (int)this.Project.Stations.Count() : 0;
+            var stations = this.Project.Stations != null ? this.Project.Stations.Count() : 0;
             // Converts bytes to mebibytes, for example 5242880 bytes gives 5.0 MB.
             var size = this.ProjectInfo.Size / (1024.0 * 1024.0);
 
