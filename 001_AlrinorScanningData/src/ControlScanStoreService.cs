@@ -76,7 +76,7 @@ namespace Alrinor.Scanning.Data
                         // them in the same order.
                         var blob = new BinaryData
                         {
-                            ResultId = new Guid(dataStreamReader.ReadBytes(16)),
+                            ResultId = new Guid(dataStreamReader.ReadBytes(Const.LengthGuid)),
                             BinaryType = (BinaryType)dataStreamReader.ReadInt32(),
                             Session = dataStreamReader.ReadInt32(),
                             LineNumber = dataStreamReader.ReadInt32(),
