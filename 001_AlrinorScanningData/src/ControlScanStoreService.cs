@@ -102,15 +102,15 @@ namespace Alrinor.Scanning.Data
                             // Read may return fewer bytes than requested, so the loop keeps
                             // reading until exactly Size bytes are copied; e.g. Size 200000 takes
                             // at least three reads of up to 81920 bytes.
-                            var j = dataStreamReader.Read(buffer, 0, Math.Min(buffer.Length, remaining));
+                            var bytesRead = dataStreamReader.Read(buffer, 0, Math.Min(buffer.Length, remaining));
                             // A zero return means the stream ended early; failing here stops a
                             // truncated blob from being stored as if complete.
-                            if (j <= 0)
+                            if (bytesRead <= 0)
                             {
                                 throw new EndOfStreamException("WriteBinaryData: Stream ended before all binary data was received.");
                             }
-                            data.Write(buffer, 0, j);
-                            remaining -= j;
+                            data.Write(buffer, 0, bytesRead);
+                            remaining -= bytesRead;
                         }
                         
                         blob.Data = data;
