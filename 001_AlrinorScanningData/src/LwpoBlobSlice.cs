@@ -28,9 +28,9 @@ namespace Alrinor.Scanning.Data
             Session = 0;
             DataIndex = 0;
 
-            var deleteWithEmptyStream = false;
+            var allowRecreate = false;
 
-            CreateBlobSliceFile(projectPath, resultPathSubPath, filename, deleteWithEmptyStream);
+            CreateBlobSliceFile(projectPath, resultPathSubPath, filename, allowRecreate);
         }
 
         /// <summary>

@@ -28,10 +28,10 @@ namespace Alrinor.Scanning.Data
             DataIndex = dataIndex;
             ResultId = resultId;
 
-            // False keeps the file even if nothing is written to it.
-            var deleteWithEmptyStream = false;
+            // False refuses to replace a file that already exists.
+            var allowRecreate = false;
 
-            CreateBlobSliceFile(projectPath, resultPathSubPath, fileName, deleteWithEmptyStream);
+            CreateBlobSliceFile(projectPath, resultPathSubPath, fileName, allowRecreate);
         }
 	}
 }

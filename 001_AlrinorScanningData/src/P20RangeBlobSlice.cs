@@ -32,8 +32,8 @@ namespace Alrinor.Scanning.Data
             this.NumEl = numEl;
             this.NumRet = numReturns;
 
-            bool create = false;
-            base.CreateBlobSliceFile(projectPath, resultPathSubPath, fileName, create);
+            bool allowRecreate = false;
+            base.CreateBlobSliceFile(projectPath, resultPathSubPath, fileName, allowRecreate);
 
             CreateHeader();
         }
