@@ -10,7 +10,7 @@ namespace Alrinor.Scanning.Data
     {
         private static TraceSource tracer = new TraceSource("SCANSTORE");
 
-        private readonly string imageBlobFilename;
+        private readonly string relativePath;
         readonly Guid resultId;
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Alrinor.Scanning.Data
 			}
 
             // Every slice of this blob is written under this one result-relative folder.
-            imageBlobFilename = Blob.GetResultRelativePath(setup, result, type);
+            relativePath = Blob.GetResultRelativePath(setup, result, type);
         }
 
         public override void WriteBinaryData(BinaryData binaryData)
@@ -64,7 +64,7 @@ namespace Alrinor.Scanning.Data
 
             // The slice is added before the copy, so a failed copy still leaves it in BlobSlices
             // to be closed on commit or rollback.
-            var image = new P20ImageBlobSlice(ProjectPath, imageBlobFilename, filename, lineNr, binaryData.Session, resultId);
+            var image = new P20ImageBlobSlice(ProjectPath, relativePath, filename, lineNr, binaryData.Session, resultId);
 
             BlobSlices.Add(image);
 
