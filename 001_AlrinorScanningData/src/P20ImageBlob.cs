@@ -21,12 +21,12 @@ namespace Alrinor.Scanning.Data
         {
             if (result is ImageScanResult)
             {
-            	resultId = ((ImageScanResult)result).Id;
+            	resultId = result.Id;
             }
 
 			if (result is ImageScanExtCamResult)
 			{
-				resultId = ((ImageScanExtCamResult)result).Id;
+				resultId = result.Id;
 			}
 
             // Every slice of this blob is written under this one result-relative folder.
