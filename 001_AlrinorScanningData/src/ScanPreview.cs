@@ -14,14 +14,14 @@ namespace Alrinor.Scanning.Data
     public static class ScanPreview
     {
         private static readonly TraceSource tracer = new TraceSource("SCANSTORE");
-        private static object rangeBlobDecompresslock = new object();
+        private static object rangeBlobDecompressLock = new object();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Preview CreateRangeScanPreview( IScanStoreTransaction scanStoreTransaction, PreviewRequest request, Setup setup, RangeScanResult rangeScanResult, Face doubleScanFace = Face.Both)
         {
             // One lock is shared by both overloads, so only one preview is decoded at a time
             // across the whole process, whichever store type the caller uses.
-            lock (rangeBlobDecompresslock)
+            lock (rangeBlobDecompressLock)
             {
                 var center = request.Center == null ? null : setup.Transform(request.Center);
 
@@ -64,7 +64,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Preview CreateRangeScanPreview(IScanStoreImpl scanStoreImpl, PreviewRequest request, Setup setup, RangeScanResult rangeScanResult, Face doubleScanFace = Face.Both)
         {
-            lock (rangeBlobDecompresslock)
+            lock (rangeBlobDecompressLock)
             {
                 var center = request.Center == null ? null : setup.Transform(request.Center);
 
@@ -329,17 +329,17 @@ namespace Alrinor.Scanning.Data
 
                             // Intensity is taken as 0..1 and scaled to a palette index 0..255. For
                             // example 0.5 becomes 128.
-                            byte intensity2 = (byte)Math.Ceiling(255 * decodedLine.Intensity[arrayPos]);
+                            byte paletteIndex = (byte)Math.Ceiling(255 * decodedLine.Intensity[arrayPos]);
                             if (1 == curLineCount)
                             {
-                                bmp.DrawPixel(imgLeftMostPixel, imgY, intensityMap_red[intensity2], intensityMap_green[intensity2], intensityMap_blue[intensity2]);
+                                bmp.DrawPixel(imgLeftMostPixel, imgY, intensityMap_red[paletteIndex], intensityMap_green[paletteIndex], intensityMap_blue[paletteIndex]);
                             }
                             else
                             {
                                 var bmpIndex = bmp.GetPixelOffset(imgLeftMostPixel, imgY);
                                 for (int j = curLineCount; 0 < j; j--)
                                 {
-                                    bmp.DrawPixel(bmpIndex, intensityMap_red[intensity2], intensityMap_green[intensity2], intensityMap_blue[intensity2]);
+                                    bmp.DrawPixel(bmpIndex, intensityMap_red[paletteIndex], intensityMap_green[paletteIndex], intensityMap_blue[paletteIndex]);
                                     // Pixels are 3 bytes each, so this steps to the next column in
                                     // the same row.
                                     bmpIndex += 3;
