@@ -147,26 +147,26 @@ namespace Alrinor.Scanning.Data
           var decompressor = (ILineDecompressor)line;
           decompressor.ReadLine(stream);
           decompressor.DecodeLine(false);
-          var az2 = line.Az; // Az array for a certain line  
-          var el2 = line.El;
-          var ra2 = line.Range; // Range array for a certian line
+          var azimuths = line.Az; // Az array for a certain line  
+          var elevations = line.El;
+          var ranges = line.Range; // Range array for a certian line
 
-          var inte = line.Intensity;
+          var intensities = line.Intensity;
 
           // Points of one line are painted in parallel. Overlapping squares may be written by
           // several threads, so the colour that ends up in a shared pixel is whichever is written
           // last.
-          Parallel.For(0, el2.Length, idx =>
+          Parallel.For(0, elevations.Length, idx =>
           {
-            if (ra2[idx] <= 0)
+            if (ranges[idx] <= 0)
               return;
 
-            var slantedRange = Math.Cos(el2[idx]) * ra2[idx];
-            var x0 = Math.Sin(az2[idx]) * slantedRange;
-            var y0 = Math.Cos(az2[idx]) * slantedRange;
-            var z0 = Math.Sin(el2[idx]) * ra2[idx];
+            var slantedRange = Math.Cos(elevations[idx]) * ranges[idx];
+            var x0 = Math.Sin(azimuths[idx]) * slantedRange;
+            var y0 = Math.Cos(azimuths[idx]) * slantedRange;
+            var z0 = Math.Sin(elevations[idx]) * ranges[idx];
 
-            var intensity = inte[idx];
+            var intensity = intensities[idx];
 
             var x = x0 - cx;
             var y = y0 - cy;
@@ -208,7 +208,7 @@ namespace Alrinor.Scanning.Data
             var cbx = (int)Math.Round(k * u + bw * 0.5f);
             var cby = (int)Math.Round(k * v + bh * 0.5f);
 
-            var cinte = (byte)(255 * intensity);
+            var paletteIndex = (byte)(255 * intensity);
             for (var bx = 0; bx < r; bx++)
             {
               for (var by = 0; by < r; by++)
@@ -220,9 +220,9 @@ namespace Alrinor.Scanning.Data
                   // 54 skips the bitmap file and info headers that precede the pixel rows; rows
                   // are stored bottom-up, so my = 0 is the lowest row and larger v moves upwards.
                   var pp = ((my * stride) + (mx * 3)) + 54;
-                  intImg[pp++] = ImageUtils.IntensityMapBlue[cinte];
-                  intImg[pp++] = ImageUtils.IntensityMapGreen[cinte];
-                  intImg[pp] = ImageUtils.IntensityMapRed[cinte];
+                  intImg[pp++] = ImageUtils.IntensityMapBlue[paletteIndex];
+                  intImg[pp++] = ImageUtils.IntensityMapGreen[paletteIndex];
+                  intImg[pp] = ImageUtils.IntensityMapRed[paletteIndex];
                 }
               }
             }
@@ -235,23 +235,23 @@ namespace Alrinor.Scanning.Data
       }
       // The crosshair spans half the bitmap height, centred on the bitmap. The grey lines beside
       // the white ones outline it so it stays visible on bright points.
-      var sx = bh / 2;
-      var sy = bw / 2;
-      var sz = bh / 2;
-      var fx1 = sy - (sx / 2);
-      var fx2 = sy + (sx / 2);
-      var fy1 = sz - (sx / 2);
-      var fy2 = sz + (sx / 2);
-      DrawLine(fx1, sz, fx2, sz, stride, intImg, 255, 255, 255);
-      DrawLine(sy, fy1, sy, fy2, stride, intImg, 255, 255, 255);
-      DrawLine(fx1, sz - 1, sy - 1, sz - 1, stride, intImg, 127, 127, 127);
-      DrawLine(sy + 1, sz - 1, fx2, sz - 1, stride, intImg, 127, 127, 127);
-      DrawLine(fx1, sz + 1, sy - 1, sz + 1, stride, intImg, 127, 127, 127);
-      DrawLine(sy + 1, sz + 1, fx2, sz + 1, stride, intImg, 127, 127, 127);
-      DrawLine(sy - 1, fy1, sy - 1, sz - 1, stride, intImg, 127, 127, 127);
-      DrawLine(sy - 1, sz + 1, sy - 1, fy2, stride, intImg, 127, 127, 127);
-      DrawLine(sy + 1, fy1, sy + 1, sz - 1, stride, intImg, 127, 127, 127);
-      DrawLine(sy + 1, sz + 1, sy + 1, fy2, stride, intImg, 127, 127, 127);
+      var crossSize = bh / 2;
+      var midX = bw / 2;
+      var midY = bh / 2;
+      var fx1 = midX - (crossSize / 2);
+      var fx2 = midX + (crossSize / 2);
+      var fy1 = midY - (crossSize / 2);
+      var fy2 = midY + (crossSize / 2);
+      DrawLine(fx1, midY, fx2, midY, stride, intImg, 255, 255, 255);
+      DrawLine(midX, fy1, midX, fy2, stride, intImg, 255, 255, 255);
+      DrawLine(fx1, midY - 1, midX - 1, midY - 1, stride, intImg, 127, 127, 127);
+      DrawLine(midX + 1, midY - 1, fx2, midY - 1, stride, intImg, 127, 127, 127);
+      DrawLine(fx1, midY + 1, midX - 1, midY + 1, stride, intImg, 127, 127, 127);
+      DrawLine(midX + 1, midY + 1, fx2, midY + 1, stride, intImg, 127, 127, 127);
+      DrawLine(midX - 1, fy1, midX - 1, midY - 1, stride, intImg, 127, 127, 127);
+      DrawLine(midX - 1, midY + 1, midX - 1, fy2, stride, intImg, 127, 127, 127);
+      DrawLine(midX + 1, fy1, midX + 1, midY - 1, stride, intImg, 127, 127, 127);
+      DrawLine(midX + 1, midY + 1, midX + 1, fy2, stride, intImg, 127, 127, 127);
       var rangeBlobPreview = new RangeBlobPreview();
       rangeBlobPreview.Bmp = intImg;
       rangeBlobPreview.Zoom = zoom;
