@@ -230,29 +230,29 @@ namespace Alrinor.Scanning.Data
         /// Metadata for a spherical picture. The quaternion is taken in w, x, y, z order, and the
         /// focal length is written as a positive value whatever its stored sign.
         /// </summary>
-        private static E57Writer.ImageMetaData GetMetaData(Picture c, Setup e)
+        private static E57Writer.ImageMetaData GetMetaData(Picture pic, Setup setup)
         {
-            var size = c.Blob.Length;
-            var quat = c.Outer.Quaternion;
-            var timestamp = new DateTime(c.Timestamp);
+            var size = pic.Blob.Length;
+            var quat = pic.Outer.Quaternion;
+            var timestamp = new DateTime(pic.Timestamp);
             var data = new E57Writer.ImageMetaData
             {
-                Name = c.Name,
-                ImageGuid = c.Blob.BlobSliceId.ToString(),
+                Name = pic.Name,
+                ImageGuid = pic.Blob.BlobSliceId.ToString(),
                 SensorVendor = SensorVendor,
-                SensorSerialNr = e.InstrumentSerialNr,
-                SensorModel = e.InstrumentType,
+                SensorSerialNr = setup.InstrumentSerialNr,
+                SensorModel = setup.InstrumentType,
                 AcquisitionTime = E57Writer.GetSecondsSinceEpoch(timestamp),
                 Rotation = { w = quat[0], x = quat[1], y = quat[2], z = quat[3] },
-                Translation = { x = c.Outer.LocationEasting, y = c.Outer.LocationNorthing, z = c.Outer.LocationHeight },
+                Translation = { x = pic.Outer.LocationEasting, y = pic.Outer.LocationNorthing, z = pic.Outer.LocationHeight },
                 ImageSize = size,
-                FocalLength = Math.Abs(c.Inner.FocalLength),
-                Height = c.Height,
-                Width = c.Width,
-                PixelHeight = c.Inner.PixelSize,
-                PixelWidth = c.Inner.PixelSize,
-                PrincipalPointX = c.Inner.PrincipalPointX,
-                PrincipalPointY = c.Inner.PrincipalPointY
+                FocalLength = Math.Abs(pic.Inner.FocalLength),
+                Height = pic.Height,
+                Width = pic.Width,
+                PixelHeight = pic.Inner.PixelSize,
+                PixelWidth = pic.Inner.PixelSize,
+                PrincipalPointX = pic.Inner.PrincipalPointX,
+                PrincipalPointY = pic.Inner.PrincipalPointY
             };
             return data;
         }
@@ -318,37 +318,37 @@ namespace Alrinor.Scanning.Data
             return matResult;
         }
 
-        private static E57Writer.ScanMetaData GetMetaData(ScanResult s, Setup e)
+        private static E57Writer.ScanMetaData GetMetaData(ScanResult scanResult, Setup setup)
         {
             // The description gives the grid size as lines by elevations, for example "1200 x
             // 600".
             const string description = "{0} x {1}";
-            var q = e.Quaternion;
+            var q = setup.Quaternion;
             var assemblyName = Assembly.GetExecutingAssembly().GetName().Version;
 
             var data = new E57Writer.ScanMetaData
             {
-                Name = s.Name,
-                Description = string.Format(description, s.NumScannedLines, s.NumEl),
-                AcquisitionTime = E57Writer.GetSecondsSinceEpoch(s.Begin),
-                ScanGuid = s.Id.ToString(),
+                Name = scanResult.Name,
+                Description = string.Format(description, scanResult.NumScannedLines, scanResult.NumEl),
+                AcquisitionTime = E57Writer.GetSecondsSinceEpoch(scanResult.Begin),
+                ScanGuid = scanResult.Id.ToString(),
                 SensorVendor = SensorVendor,
-                SensorSerialNr = e.InstrumentSerialNr,
-                SensorModel = e.InstrumentType,
-                FirmwareVersion = e.InstrumentFirmware,
+                SensorSerialNr = setup.InstrumentSerialNr,
+                SensorModel = setup.InstrumentType,
+                FirmwareVersion = setup.InstrumentFirmware,
                 SoftwareVersion = assemblyName.ToString(),
                 Rotation = { w = q[0], x = q[1], y = q[2], z = q[3] },
-                Translation = { x = e.StationPoint.Easting, y = e.StationPoint.Northing, z = e.StationPoint.Height },
-                NumAz = s.NumScannedLines,
-                NumEl = s.NumEl
+                Translation = { x = setup.StationPoint.Easting, y = setup.StationPoint.Northing, z = setup.StationPoint.Height },
+                NumAz = scanResult.NumScannedLines,
+                NumEl = scanResult.NumEl
             };
             return data;
         }
 
-        private void ExportScan(ScanResult s, Setup e, Progress p, CancellationToken r)
+        private void ExportScan(ScanResult scanResult, Setup setup, Progress progress, CancellationToken cancellationToken)
         {
-            long taskValue = p != null ? p.TaskProgress : 0;
-            var data = GetMetaData(s, e);
+            long taskValue = progress != null ? progress.TaskProgress : 0;
+            var data = GetMetaData(scanResult, setup);
 
             var scanIndex = E57Writer.WriteScanHeader(m_handle, data);
 
@@ -358,7 +358,7 @@ namespace Alrinor.Scanning.Data
             // The flat-surface flag is ignored here, so points projected onto the back or middle
             // wall are kept.
             var filter = new FilterConfiguration(true, true, MixedPixelFilterSetting.Filter_Front); // ignore isFlat to get points projected against back/middle wall
-            var lines = m_scanStore.GetLines(s, configuration: filter.GetTuple(), challenge: challenge);
+            var lines = m_scanStore.GetLines(scanResult, configuration: filter.GetTuple(), challenge: challenge);
             foreach (var line in lines)
             {
                 var x = line.X();
@@ -369,11 +369,11 @@ namespace Alrinor.Scanning.Data
                 E57Writer.WriteScanLineData(m_handle, line.LineIndex, line.NumElevations, x, y, z, intensity);
                 
                 taskValue++;
-                if (p != null)
+                if (progress != null)
                 {
-                    p.SetTaskProgress(taskValue);
+                    progress.SetTaskProgress(taskValue);
                 }
-                if (r.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                 {
                     break;
                 }
@@ -383,9 +383,9 @@ namespace Alrinor.Scanning.Data
             E57Writer.FinalizeScanLineData(m_handle, scanIndex);
         }
 
-        private void ExportTarget( TargetScanResult target, Setup setup, Progress p, CancellationToken r)
+        private void ExportTarget( TargetScanResult target, Setup setup, Progress progress, CancellationToken cancellationToken)
         {
-            long taskValue = p != null ? p.TaskProgress : 0;
+            long taskValue = progress != null ? progress.TaskProgress : 0;
             var data = GetMetaData(target, setup);
 
             var scanIndex = E57Writer.WriteScanHeader(m_handle, data);
@@ -411,11 +411,11 @@ namespace Alrinor.Scanning.Data
                 E57Writer.WriteScanLineData(m_handle, line.LineIndex, line.NumElevations, x, y, z, intensity);
 
                 taskValue++;
-                if (p != null)
+                if (progress != null)
                 {
-                    p.SetTaskProgress(taskValue);
+                    progress.SetTaskProgress(taskValue);
                 }
-                if (r.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                 {
                     break;
                 }
