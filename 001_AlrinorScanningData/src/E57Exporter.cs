@@ -324,7 +324,7 @@ namespace Alrinor.Scanning.Data
             // 600".
             const string description = "{0} x {1}";
             var q = setup.Quaternion;
-            var assemblyName = Assembly.GetExecutingAssembly().GetName().Version;
+            var version = Assembly.GetExecutingAssembly().GetName().Version;
 
             var data = new E57Writer.ScanMetaData
             {
@@ -336,7 +336,7 @@ namespace Alrinor.Scanning.Data
                 SensorSerialNr = setup.InstrumentSerialNr,
                 SensorModel = setup.InstrumentType,
                 FirmwareVersion = setup.InstrumentFirmware,
-                SoftwareVersion = assemblyName.ToString(),
+                SoftwareVersion = version.ToString(),
                 Rotation = { w = q[0], x = q[1], y = q[2], z = q[3] },
                 Translation = { x = setup.StationPoint.Easting, y = setup.StationPoint.Northing, z = setup.StationPoint.Height },
                 NumAz = scanResult.NumScannedLines,
