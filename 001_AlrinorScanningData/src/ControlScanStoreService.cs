@@ -192,8 +192,7 @@ namespace Alrinor.Scanning.Data
         {
             try
             {
-                string path = this.scanStoreImpl.PrepareTaskResult(result, binaryTypes);
-                return path;
+                return this.scanStoreImpl.PrepareTaskResult(result, binaryTypes);
             }
             catch (Exception ex)
             {

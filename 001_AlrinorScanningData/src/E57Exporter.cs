@@ -235,7 +235,7 @@ namespace Alrinor.Scanning.Data
             var size = pic.Blob.Length;
             var quat = pic.Outer.Quaternion;
             var timestamp = new DateTime(pic.Timestamp);
-            var data = new E57Writer.ImageMetaData
+            return new E57Writer.ImageMetaData
             {
                 Name = pic.Name,
                 ImageGuid = pic.Blob.BlobSliceId.ToString(),
@@ -254,7 +254,6 @@ namespace Alrinor.Scanning.Data
                 PrincipalPointX = pic.Inner.PrincipalPointX,
                 PrincipalPointY = pic.Inner.PrincipalPointY
             };
-            return data;
         }
 
         /// <summary>
@@ -268,11 +267,9 @@ namespace Alrinor.Scanning.Data
             var matRw = GetRotationMatrix(pic.Model);
             var quatRw = Quaternion.FromRotationMatrix(matRw);
             var location = new double[] { -1 * pic.Model.VCam.Params[3], -1 * pic.Model.VCam.Params[4], -1 * pic.Model.VCam.Params[5] };
-            const int index = 11;
-            float focalLength = 1 / pic.Model.VCam.Params[index];
-            const int j = 12;
-            float k = 1 / pic.Model.VCam.Params[j];
-            var data = new E57Writer.ImageMetaData
+            float focalLength = 1 / pic.Model.VCam.Params[11];
+            float k = 1 / pic.Model.VCam.Params[12];
+            return new E57Writer.ImageMetaData
             {
                 Name = pic.Name,
                 ImageGuid = pic.Blob.BlobSliceId.ToString(),
@@ -288,7 +285,6 @@ namespace Alrinor.Scanning.Data
                 PixelHeight = k,
                 PixelWidth = focalLength
             };
-            return data;
         }
 
         /// <summary>
@@ -310,12 +306,10 @@ namespace Alrinor.Scanning.Data
             var mat1 = Matrix.RotationMatrixFromEulerAngles(rotation);
             var mat2 = Matrix.RotationMatrixFromEulerAngles(cameraOrientation);
             // combine to rotation camera to vehicle
-            var temp = mat1 * mat2;
-            mat1 = orientation.RKin * temp;
+            mat1 = orientation.RKin * (mat1 * mat2);
             var mat3 = Matrix.RotationMatrixFromQuaternion(new Quaternion(quatVehicleToWorld));
             // total result camera to world
-            var matResult = mat1 * mat3;
-            return matResult;
+            return mat1 * mat3;
         }
 
         private static E57Writer.ScanMetaData GetMetaData(ScanResult scanResult, Setup setup)
@@ -326,7 +320,7 @@ namespace Alrinor.Scanning.Data
             var q = setup.Quaternion;
             var version = Assembly.GetExecutingAssembly().GetName().Version;
 
-            var data = new E57Writer.ScanMetaData
+            return new E57Writer.ScanMetaData
             {
                 Name = scanResult.Name,
                 Description = string.Format(description, scanResult.NumScannedLines, scanResult.NumEl),
@@ -342,7 +336,6 @@ namespace Alrinor.Scanning.Data
                 NumAz = scanResult.NumScannedLines,
                 NumEl = scanResult.NumEl
             };
-            return data;
         }
 
         private void ExportScan(ScanResult scanResult, Setup setup, Progress progress, CancellationToken cancellationToken)

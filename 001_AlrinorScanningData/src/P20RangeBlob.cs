@@ -114,7 +114,7 @@ namespace Alrinor.Scanning.Data
                 }
             }
 
-            return string.Format("{0}_{1:00}_{2}.{3}", scanResult.Name, maxNumber = maxNumber + 1, sliceCount, extension);
+            return string.Format("{0}_{1:00}_{2}.{3}", scanResult.Name, maxNumber + 1, sliceCount, extension);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

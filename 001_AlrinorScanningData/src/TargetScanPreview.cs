@@ -63,8 +63,7 @@ namespace Alrinor.Scanning.Data
         // The preview window is moved from the scanner frame into the setup's frame before it is
         // returned.
         var transformedWindow = setup.Transform(rangeBlobPreview.Window);
-        var result = new Preview(transformedWindow, rangeBlobPreview.Zoom, request.MaxWidth, request.MaxHeight, rangeBlobPreview.Bmp);
-        return result;
+        return new Preview(transformedWindow, rangeBlobPreview.Zoom, request.MaxWidth, request.MaxHeight, rangeBlobPreview.Bmp);
       }
     }
 
