@@ -397,7 +397,7 @@ namespace Alrinor.Scanning.Data
         {
             // The header is read without a type byte. Its field order must match SaveProjectInfo
             // exactly: 16 GUID bytes, a length-prefixed name, and an Int32 count.
-            var projectId = new Guid(StreamReader.ReadBytes(16));
+            var projectId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var name = this.StreamReader.ReadString(); // name
             var numberOfControlPoints = this.StreamReader.ReadInt32(); // numberOfControlPoints
             Tracer.TraceEvent(TraceEventType.Information, 0, "Project info read");
@@ -630,7 +630,7 @@ namespace Alrinor.Scanning.Data
         {
             // ReadBytes returns fewer than 16 bytes at end of stream. The Guid constructor then
             // throws ArgumentException.
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // Scanner type, serial number, firmware and application type are not stored in this
             // format. They are filled with neutral values.
             var row = Dataset.Project.AddProjectRow(id,                     // Id
@@ -656,7 +656,7 @@ namespace Alrinor.Scanning.Data
         {
             // Field order must match Save(CoordinateRow): id, timestamp, type id, three positions,
             // then six sigma values.
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
             // The type id must exist in CoordinateType. An unknown id throws KeyNotFoundException.
             DataSetScanning.CoordinateTypeRow coordType = CoordinateTypes[StreamReader.ReadInt32()];
@@ -697,13 +697,13 @@ namespace Alrinor.Scanning.Data
         protected virtual void LoadPoint()
         {
             // Field order must match Save(PointRow), ending with Version.
-            Guid id = new Guid(StreamReader.ReadBytes(16));
+            Guid id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
             var controlPoint = StreamReader.ReadBoolean();
             var name = StreamReader.ReadString();
             // The project id must refer to a Project record read earlier, or be Guid.Empty for
             // none.
-            var project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+            var project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             bool isDeleted = StreamReader.ReadBoolean();
             int version = StreamReader.ReadInt32();
             // No separate point number is stored in this format. The version value is used for it.
@@ -728,9 +728,9 @@ namespace Alrinor.Scanning.Data
         {
             // Both the point and the coordinate must be loaded already. Guid.Empty gives a null
             // parent.
-            var point = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(16)));
+            var point = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             var version = StreamReader.ReadInt32();
-            var coordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            var coordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             Dataset.PointCoordinate.AddPointCoordinateRow(point, version, coordinate);
         }
@@ -741,10 +741,10 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadSetup()
         {
-            Guid id = new Guid(StreamReader.ReadBytes(16));
+            Guid id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // The setup type id must exist in the SetupType table.
             DataSetScanning.SetupTypeRow setupType = SetupTypes[StreamReader.ReadInt32()];
-            DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             string instrSerial = StreamReader.ReadString();
 
             //Fixup missing instrument type, since early versions did not write this information.
@@ -757,7 +757,7 @@ namespace Alrinor.Scanning.Data
             }
 
             // Guid.Empty means the setup has no station point.
-            DataSetScanning.PointRow stationPoint = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.PointRow stationPoint = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             double heightOverPoint = StreamReader.ReadDouble();
             double orientation = StreamReader.ReadDouble();
             double omega = StreamReader.ReadDouble();
@@ -833,17 +833,17 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadResult()
         {
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var name = StreamReader.ReadString();
             // The activity id is kept as a raw Guid and not looked up, so the Activity table may
             // come later in the file.
-            var activityId = new Guid(StreamReader.ReadBytes(16));
+            var activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // Both the activity type id and the result state id must exist in their constant
             // tables.
             var activityType = ActivityTypes[StreamReader.ReadInt32()];
-            var context = new Guid(StreamReader.ReadBytes(16));
+            var context = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var scanners3serNo = StreamReader.ReadString();
-            var setup = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+            var setup = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             var status = ResultStates[StreamReader.ReadInt32()];
             var started = DateTime.FromBinary(StreamReader.ReadInt64());
             var finished = DateTime.FromBinary(StreamReader.ReadInt64());
@@ -856,7 +856,7 @@ namespace Alrinor.Scanning.Data
             var nbHL = StreamReader.ReadInt32();
             var nbVL = StreamReader.ReadInt32();
             // Guid.Empty means no coordinate. Save(ResultRow) writes that when Coordinate is null.
-            var coordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            var coordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             // These values are not stored in this format. They are filled with fixed values, and
             // ActualHLines takes the stored horizontal line count.
@@ -902,7 +902,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadRangeData()
         {
-            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int index = StreamReader.ReadInt32();
             // These four fields exist in the format, but Save always writes zeros for them. They
             // are read and discarded to keep the stream in step.
@@ -932,7 +932,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadPicture()
         {
-            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int geoPicIndex = StreamReader.ReadInt32();
             // The picture timestamp is a raw Int64, not a ToBinary DateTime. Save writes
             // row.Timestamp directly.
@@ -984,7 +984,7 @@ namespace Alrinor.Scanning.Data
             DataSetScanning.TargetScanRow row = Dataset.TargetScan.NewTargetScanRow();
             // ResultId is set directly and not looked up. No Result record has to come first for
             // this row.
-            row.ResultId = new Guid(StreamReader.ReadBytes(16));
+            row.ResultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             row.DataIndex = StreamReader.ReadInt32();
             row.TargetCenterX = StreamReader.ReadDouble();
             row.TargetCenterY = StreamReader.ReadDouble();
@@ -997,7 +997,7 @@ namespace Alrinor.Scanning.Data
             row.TargetFitTypeId = StreamReader.ReadInt32();
             row.TargetHeight = StreamReader.ReadDouble();
             row.TargetDiameter = StreamReader.ReadDouble();
-            Guid centerCoordinateId = new Guid(StreamReader.ReadBytes(16));
+            Guid centerCoordinateId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // Guid.Empty on disk stands for a null CenterCoordinateId, matching
             // Save(TargetScanRow).
             if (centerCoordinateId.Equals(Guid.Empty))
@@ -1024,12 +1024,12 @@ namespace Alrinor.Scanning.Data
         {
             // The setup and both coordinates must be loaded already. Guid.Empty gives a null
             // coordinate, matching Save(BackSightRow).
-            DataSetScanning.SetupRow setup = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.SetupRow setup = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int index = StreamReader.ReadInt32();
-            DataSetScanning.CoordinateRow origCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
-            DataSetScanning.CoordinateRow measuredCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.CoordinateRow origCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
+            DataSetScanning.CoordinateRow measuredCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             // The target scan id is kept as a raw Guid and not looked up.
-            Guid targetScanId = new Guid(StreamReader.ReadBytes(16));
+            Guid targetScanId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             bool usedInCalculation = StreamReader.ReadBoolean();
             string targetTypeName = StreamReader.ReadString();
             // The fit type id must exist in the TargetFitType table.
@@ -1063,7 +1063,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         void LoadActivityGroup()
         {
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string name = StreamReader.ReadString();
             var row = Dataset.ActivityGroup.AddActivityGroupRow(id, name);
             // Registered so that ActivityGroupMember records can resolve their group.
@@ -1078,10 +1078,10 @@ namespace Alrinor.Scanning.Data
         {
             // Field order must match Save(ActivityGroupMemberRow). The abort flag comes second,
             // before the group and activity ids.
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var abort = StreamReader.ReadBoolean();
-            var activityGroup = GetRow<DataSetScanning.ActivityGroupRow>(new Guid(StreamReader.ReadBytes(16)));
-            var activity = GetRow<DataSetScanning.ActivityRow>(new Guid(StreamReader.ReadBytes(16)));
+            var activityGroup = GetRow<DataSetScanning.ActivityGroupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
+            var activity = GetRow<DataSetScanning.ActivityRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             var orderNo = StreamReader.ReadInt32();
             var name = StreamReader.ReadString();
             var repeats = StreamReader.ReadInt32();
@@ -1107,7 +1107,7 @@ namespace Alrinor.Scanning.Data
         {
             // Field order must match Save(ActivityRow). Null columns are stored as NaN for
             // doubles, -1 for ints, Guid.Empty for the point, and an empty string for text.
-            var id = new Guid(StreamReader.ReadBytes(16));
+            var id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var activityType = StreamReader.ReadInt32();
             var azimuthCenter = StreamReader.ReadDouble();
             var azimuthCenterDeviation = StreamReader.ReadDouble();
@@ -1123,7 +1123,7 @@ namespace Alrinor.Scanning.Data
             var picExposureTime = StreamReader.ReadDouble();
             var picHeight = StreamReader.ReadInt32();
             var picWidth = StreamReader.ReadInt32();
-            var pointId = new Guid(StreamReader.ReadBytes(16));
+            var pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             var resolutionDistance = StreamReader.ReadDouble();
             var resolutionH = StreamReader.ReadDouble();
             var resolutionV = StreamReader.ReadDouble();

@@ -23,12 +23,12 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadRangeData()
         {
-            Guid resultId = new Guid(StreamReader.ReadBytes(16));
+            Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // The result is resolved among rows already loaded, so results must come earlier in
             // the stream than their range data.
             DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(resultId);
             int imageIndex = StreamReader.ReadInt32();
-            Guid blobSliceId = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.BlobSliceRow blobSlice = null;
             if (Guid.Empty != blobSliceId)
             {
@@ -73,7 +73,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadPicture()
         {
-            Guid resultId = new Guid(StreamReader.ReadBytes(16));
+            Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(resultId);
             int pictureIndex = StreamReader.ReadInt32();
             long timestamp = StreamReader.ReadInt64();
@@ -103,7 +103,7 @@ namespace Alrinor.Scanning.Data
 
             // Same optional blob-slice encoding as range data: an empty id means no binary type
             // and no path follow.
-            Guid blobSliceId = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.BlobSliceRow blobSlice = null;
             if (Guid.Empty != blobSliceId)
             {

@@ -23,13 +23,13 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadResult()
         {
-            Guid resultId = new Guid(StreamReader.ReadBytes(16));
+            Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string name = StreamReader.ReadString();
-            Guid activityId = new Guid(StreamReader.ReadBytes(16));
+            Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.ActivityTypeRow activityType = ActivityTypes[StreamReader.ReadInt32()];
-            Guid executionContext = new Guid(StreamReader.ReadBytes(16));
+            Guid executionContext = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string scannerSerialNo = StreamReader.ReadString();
-            DataSetScanning.SetupRow setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.SetupRow setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             DataSetScanning.ResultStateRow resultState = ResultStates[StreamReader.ReadInt32()];
             DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
             DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
@@ -41,7 +41,7 @@ namespace Alrinor.Scanning.Data
             double elevationRange = StreamReader.ReadDouble();
             int noOfLinesHorizontal = StreamReader.ReadInt32();
             int noOfLinesVertical = StreamReader.ReadInt32();
-            DataSetScanning.CoordinateRow coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.CoordinateRow coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int noOfReturns = StreamReader.ReadInt32();
             int noOfScannedLines = StreamReader.ReadInt32();
             int noOfInvalidTiltLines = StreamReader.ReadInt32();

@@ -22,12 +22,12 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadSetup()
         {
-            Guid setupId = new Guid(StreamReader.ReadBytes(16));
+            Guid setupId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.SetupTypeRow setupType = SetupTypes[StreamReader.ReadInt32()];
-            DataSetScanning.ProjectRow projectId = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ProjectRow projectId = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             string instrumentSerialNr = StreamReader.ReadString();
             string instrumentType = StreamReader.ReadString();
-            DataSetScanning.PointRow stationPoint = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.PointRow stationPoint = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             double heightOverPoint = StreamReader.ReadDouble();
             double orientation = StreamReader.ReadDouble();
             double omega = StreamReader.ReadDouble();

@@ -23,7 +23,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadPicture()
         {
-            Guid resultId = new Guid(StreamReader.ReadBytes(16));
+            Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(resultId);
             int pictureIndex = StreamReader.ReadInt32();
             long timestamp = StreamReader.ReadInt64();
@@ -49,7 +49,7 @@ namespace Alrinor.Scanning.Data
             double gainGreen = StreamReader.ReadDouble();
             double gainBlue = StreamReader.ReadDouble();
 
-            Guid blobSliceId = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.BlobSliceRow blobSlice = null;
             if (Guid.Empty != blobSliceId)
             {
@@ -117,7 +117,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadActivity()
         {
-            Guid activityId = new Guid(StreamReader.ReadBytes(16));
+            Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             int activityTypeId = StreamReader.ReadInt32();
             double azimuthCenter = StreamReader.ReadDouble();
             double azimuthCenterDeviation = StreamReader.ReadDouble();
@@ -133,7 +133,7 @@ namespace Alrinor.Scanning.Data
             double pictureExposureTime = StreamReader.ReadDouble();
             int pictureHeight = StreamReader.ReadInt32();
             int pictureWidth = StreamReader.ReadInt32();
-            Guid pointId = new Guid(StreamReader.ReadBytes(16));
+            Guid pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             double resolutionDistance = StreamReader.ReadDouble();
             double resolutionHor = StreamReader.ReadDouble();
             double resolutionVer = StreamReader.ReadDouble();

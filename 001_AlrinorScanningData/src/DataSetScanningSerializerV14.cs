@@ -24,11 +24,11 @@ namespace Alrinor.Scanning.Data
         {
             // The result row must already be loaded, so result records have to precede range data
             // in the stream.
-            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             int index = StreamReader.ReadInt32();
             int session = StreamReader.ReadInt32();
-            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             DataSetScanning.BlobSliceRow blobSliceRow = null;
             // An all-empty slice id means no blob slice was written, so no type or path follows

@@ -55,7 +55,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadExtCameraParams()
         {
-            DataSetScanning.ProjectRow project   = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ProjectRow project   = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             // This layout stores the serial number as an Int32, so it comes back as its decimal
             // text.

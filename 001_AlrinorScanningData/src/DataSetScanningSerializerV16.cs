@@ -25,7 +25,7 @@ namespace Alrinor.Scanning.Data
             // fields added here.
             DataSetScanning.TargetScanRow row = Dataset.TargetScan.NewTargetScanRow();
 
-            row.ResultId = new Guid(StreamReader.ReadBytes(16));
+            row.ResultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             row.DataIndex = StreamReader.ReadInt32();
 
@@ -44,7 +44,7 @@ namespace Alrinor.Scanning.Data
             row.TargetHeight = StreamReader.ReadDouble();
             row.TargetDiameter = StreamReader.ReadDouble();
 
-            Guid guid = new Guid(StreamReader.ReadBytes(16));
+            Guid guid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             // An empty id is loaded as a null center coordinate.
             if (guid.Equals(Guid.Empty))

@@ -27,7 +27,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override Guid GetLoadSetupResultGuid()
         {
-        		Guid setupResultGuid = new Guid(StreamReader.ReadBytes(16));
+        		Guid setupResultGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
         		return setupResultGuid;
         }
     }

@@ -20,7 +20,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadExtCameraParams()
         {
-            DataSetScanning.ProjectRow prjRow = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ProjectRow prjRow = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             // Read as a length-prefixed string, matching Save below; files in the older Int32
             // layout need the V15 loader.

@@ -20,7 +20,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadProjectInfo()
         {
-            Guid projectId                  = new Guid(StreamReader.ReadBytes(16));
+            Guid projectId                  = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string projectName              = StreamReader.ReadString();
             int numOfCtrlPoints             = StreamReader.ReadInt32();
             int scannerType                 = StreamReader.ReadInt32();
@@ -49,7 +49,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadProject()
         {
-            Guid projectId                      = new Guid(StreamReader.ReadBytes(16));
+            Guid projectId                      = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             String name                         = StreamReader.ReadString();
             String creator                      = StreamReader.ReadString();
             String description                  = StreamReader.ReadString();

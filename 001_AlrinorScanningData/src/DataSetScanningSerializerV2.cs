@@ -27,11 +27,11 @@ namespace Alrinor.Scanning.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void LoadBacksight()
 		{
-			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var dataIndex = StreamReader.ReadInt32();
-			var orgCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
-			var measuredCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
-			var targetScanResultGuid = new Guid( StreamReader.ReadBytes( 16 ) );
+			var orgCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
+			var measuredCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
+			var targetScanResultGuid = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			var usedForCalculation = StreamReader.ReadBoolean();
 			var targetTypeName = StreamReader.ReadString();
 			var targetTypeRow = TargetFitTypes[ StreamReader.ReadInt32() ];

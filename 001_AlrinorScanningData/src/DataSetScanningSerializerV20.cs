@@ -73,7 +73,7 @@ namespace Alrinor.Scanning.Data
         protected virtual void LoadFisheyePicture()
         {
             // The result row must already be loaded before its pictures.
-            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int pictureIndex = StreamReader.ReadInt32();
             long timestamp = StreamReader.ReadInt64();
             double centerAz = StreamReader.ReadDouble();
@@ -87,7 +87,7 @@ namespace Alrinor.Scanning.Data
             string rKin = StreamReader.ReadString();
             string vCam = StreamReader.ReadString();
             
-            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             
             DataSetScanning.BlobSliceRow blobSliceRow = null;
             if (Guid.Empty != blobSliceGuid)

@@ -82,7 +82,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void LoadFisheyePicture()
         {
-            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.ResultRow result = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             int pictureIndex = StreamReader.ReadInt32();
             long timestamp = StreamReader.ReadInt64();
@@ -98,7 +98,7 @@ namespace Alrinor.Scanning.Data
             string vCam = StreamReader.ReadString();
             // Read before the blob slice id to match the written order.
             bool isCamOriCalib = StreamReader.ReadBoolean();
-            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(16));
+            Guid blobSliceGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             DataSetScanning.BlobSliceRow blobSliceRow = null;
             // An empty id means no binary type or path was written.

@@ -21,21 +21,21 @@ namespace Alrinor.Scanning.Data
         protected override void LoadResult()
         {
             // Field order must match the result Save exactly; each read consumes the next bytes.
-            Guid guid                                       = new Guid(StreamReader.ReadBytes(16));
+            Guid guid                                       = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             String name                                     = StreamReader.ReadString();
 
-            Guid projectGuid                                = new Guid(StreamReader.ReadBytes(16));
+            Guid projectGuid                                = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             // Activity type, result state and scan mode are stored as keys into lookup tables that
             // must already be filled.
             DataSetScanning.ActivityTypeRow o               = this.ActivityTypes[StreamReader.ReadInt32()];
 
-            Guid coordinateGuid                             = new Guid(StreamReader.ReadBytes(16));
+            Guid coordinateGuid                             = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string resultType                               = StreamReader.ReadString();
 
             // The setup and coordinate rows must be loaded earlier, since GetRow looks them up by
             // id.
-            DataSetScanning.SetupRow setup                  = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.SetupRow setup                  = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             DataSetScanning.ResultStateRow resultState      = this.ResultStates[StreamReader.ReadInt32()];
 
@@ -53,7 +53,7 @@ namespace Alrinor.Scanning.Data
             int indexAtZeroPlane                            = StreamReader.ReadInt32();
             int numberOfScanPoints                          = StreamReader.ReadInt32();
 
-            DataSetScanning.CoordinateRow coordinate        = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.CoordinateRow coordinate        = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
             int scannerOriginTypeId                         = StreamReader.ReadInt32();
 

@@ -32,7 +32,7 @@ namespace Alrinor.Scanning.Data
     protected override void LoadPicture()
     {
       DataSetScanning.ResultRow resultRow =
-       GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+       GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int pictureIdx = StreamReader.ReadInt32();
       long timestamp = StreamReader.ReadInt64();
       double centerAz = StreamReader.ReadDouble();
@@ -62,7 +62,7 @@ namespace Alrinor.Scanning.Data
 
       // An all-zero Guid marks "no blob slice"; only when it is non-empty do the binary type index
       // and path follow in the stream.
-      var blobSliceId = new Guid(StreamReader.ReadBytes(16));
+      var blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.BlobSliceRow blobSliceRow = null;
       if (Guid.Empty != blobSliceId)
       {

@@ -46,14 +46,14 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadSetup()
     {
-      Guid setupId = new Guid(StreamReader.ReadBytes(16));
+      Guid setupId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.SetupTypeRow setupTypeRow = SetupTypes[StreamReader.ReadInt32()];
       DataSetScanning.ProjectRow projectRow =
-        GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+        GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       string userLabel = StreamReader.ReadString();
       string description = StreamReader.ReadString();
       DataSetScanning.PointRow pointRow =
-        GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(16)));
+        GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       double coordinateNorthing = StreamReader.ReadDouble();
       double coordinateEasting = StreamReader.ReadDouble();
       double coordinateHeight = StreamReader.ReadDouble();

@@ -74,14 +74,14 @@ namespace Alrinor.Scanning.Data
     void LoadTraverseSetup()
     {
       DataSetScanning.TraverseRow traverse =
-        GetRow<DataSetScanning.TraverseRow>(new Guid(StreamReader.ReadBytes(16)));
+        GetRow<DataSetScanning.TraverseRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int stationIdx = StreamReader.ReadInt32();
       // The setup and foresight ids are kept as raw Guids, not resolved to rows.
-      Guid setupId = new Guid(StreamReader.ReadBytes(16));
+      Guid setupId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       bool canClose = StreamReader.ReadBoolean();
-      Guid foresightId = new Guid(StreamReader.ReadBytes(16));
+      Guid foresightId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       bool isModifiedStation = StreamReader.ReadBoolean();
-      DataSetScanning.CoordinateRow orgCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+      DataSetScanning.CoordinateRow orgCoordinate = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
       Dataset.TraverseSetup.AddTraverseSetupRow(traverse, stationIdx, setupId, canClose, foresightId, isModifiedStation, orgCoordinate);
     }

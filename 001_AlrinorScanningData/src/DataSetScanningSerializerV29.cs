@@ -39,8 +39,8 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadTraverse()
     {
-      Guid traverseId = new Guid(StreamReader.ReadBytes(16));
-      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+      Guid traverseId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
       string name = StreamReader.ReadString();
       string description = StreamReader.ReadString();
@@ -77,11 +77,11 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadPoint()
     {
-      Guid pointId = new Guid(StreamReader.ReadBytes(16));
+      Guid pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
       bool isUndefined = StreamReader.ReadBoolean();
       string name = StreamReader.ReadString();
-      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       bool isReference = StreamReader.ReadBoolean();
       int currentVersion = StreamReader.ReadInt32();
 

@@ -27,13 +27,13 @@ namespace Alrinor.Scanning.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void LoadResult()
 		{
-			var resultId = new Guid( StreamReader.ReadBytes( 16 ) );
+			var resultId = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			var name = StreamReader.ReadString();
-			var activityId = new Guid( StreamReader.ReadBytes( 16 ) );
+			var activityId = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			var activityType = ActivityTypes[ StreamReader.ReadInt32() ];
-			var executionContext = new Guid( StreamReader.ReadBytes( 16 ) );
+			var executionContext = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			var scannerSerialNo = StreamReader.ReadString();
-			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var resultState = ResultStates[ StreamReader.ReadInt32() ];
 			var started = DateTime.FromBinary( StreamReader.ReadInt64() );
 			var finished = DateTime.FromBinary( StreamReader.ReadInt64() );
@@ -45,7 +45,7 @@ namespace Alrinor.Scanning.Data
 			var elevationRange = StreamReader.ReadDouble();
 			var noOfLinesHorizontal = StreamReader.ReadInt32();
 			var noOfLinesVertical = StreamReader.ReadInt32();
-			var coordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var coordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var numReturned = StreamReader.ReadInt32();
 			var numScannedLines = StreamReader.ReadInt32();
 			var numInvalidTiltLines = StreamReader.ReadInt32();

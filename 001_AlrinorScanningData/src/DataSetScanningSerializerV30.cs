@@ -37,8 +37,8 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadTraverse()
     {
-      Guid traverseId = new Guid(StreamReader.ReadBytes(16));
-      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(16)));
+      Guid traverseId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+      DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
       string name = StreamReader.ReadString();
       string description = StreamReader.ReadString();

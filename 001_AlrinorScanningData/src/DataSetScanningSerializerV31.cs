@@ -72,7 +72,7 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     void LoadUserIntensityMap()
     {
-      Guid id = new Guid(StreamReader.ReadBytes(16));
+      Guid id = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       float x1 = StreamReader.ReadSingle();
       float y1 = StreamReader.ReadSingle();
       float x2 = StreamReader.ReadSingle();

@@ -63,7 +63,7 @@ namespace Alrinor.Scanning.Data
     {
       // The leading type byte is what LoadTable switches on when reading.
       StreamWriter.Write((byte)DataSetScanningSerializerV1.ItemType.ENVIRONMENTALCORRECTION);
-      // A Guid is always written as exactly 16 bytes, which is why the reader takes ReadBytes(16).
+      // A Guid is always written as exactly 16 bytes, which is why the reader takes ReadBytes(Const.LengthGuid).
       StreamWriter.Write(row.EnvironmentalCorrectionId.ToByteArray());
       StreamWriter.Write(row.Temperature);
       StreamWriter.Write(row.Pressure);
@@ -76,7 +76,7 @@ namespace Alrinor.Scanning.Data
     protected virtual void LoadEnvironmentalCorrection()
     {
       // Reads the layout Save(EnvironmentalCorrectionRow) writes, field by field.
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       double temperature = StreamReader.ReadDouble();
       double pressure = StreamReader.ReadDouble();
       double groundHeight = StreamReader.ReadDouble();
@@ -112,7 +112,7 @@ namespace Alrinor.Scanning.Data
     {
       // Every field must be read in the exact order the save side writes it; one misplaced read
       // shifts all later fields.
-      Guid activityId = new Guid(StreamReader.ReadBytes(16));
+      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       int activityTypeId = StreamReader.ReadInt32();
       double azimuthCenter = StreamReader.ReadDouble();
       double azimuthCenterDeviation = StreamReader.ReadDouble();
@@ -128,7 +128,7 @@ namespace Alrinor.Scanning.Data
       double pictureExposureTime = StreamReader.ReadDouble();
       int pictureHeight = StreamReader.ReadInt32();
       int pictureWidth = StreamReader.ReadInt32();
-      Guid pointId = new Guid(StreamReader.ReadBytes(16));
+      Guid pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       double resolutionDistance = StreamReader.ReadDouble();
       double resolutionHorizontal = StreamReader.ReadDouble();
       double resolutionVertical = StreamReader.ReadDouble();
@@ -142,7 +142,7 @@ namespace Alrinor.Scanning.Data
       int userResolutionType = StreamReader.ReadInt32();
       int pictureWhiteBalance = StreamReader.ReadInt32();
       // Appended in this version after the fields of the earlier layout.
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.ActivityRow row = Dataset.Activity.NewActivityRow();
       row.ActivityId = activityId;
       row.ActivityTypeId = activityTypeId;
@@ -191,16 +191,16 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadResult()
     {
-      Guid resultId = new Guid(StreamReader.ReadBytes(16));
+      Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       string name = StreamReader.ReadString();
-      Guid coordinateSystemId = new Guid(StreamReader.ReadBytes(16));
+      Guid coordinateSystemId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       // The int read is an index into the lookup table, not the stored row itself.
       var activityType = ActivityTypes[StreamReader.ReadInt32()];
-      Guid activityId = new Guid(StreamReader.ReadBytes(16));
+      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       string activityTypeName = StreamReader.ReadString();
       // The setup must already have been loaded, since GetRow resolves it from rows registered
       // earlier.
-      var setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+      var setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       var resultState = ResultStates[StreamReader.ReadInt32()];
       DateTime timestampCreation = DateTime.FromBinary(StreamReader.ReadInt64());
       DateTime timestampLastOperation = DateTime.FromBinary(StreamReader.ReadInt64());
@@ -212,7 +212,7 @@ namespace Alrinor.Scanning.Data
       double resolvedDistance = StreamReader.ReadDouble();
       int noOfCoordsOptimzedHorizontal = StreamReader.ReadInt32();
       int noOfCoordsOptimzedVertical = StreamReader.ReadInt32();
-      var coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+      var coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int noOfSessions = StreamReader.ReadInt32();
       int noOfSegments = StreamReader.ReadInt32();
       int noOfTracks = StreamReader.ReadInt32();
@@ -225,7 +225,7 @@ namespace Alrinor.Scanning.Data
       bool hasIntensities = StreamReader.ReadBoolean();
       string isDegradedDueTo = StreamReader.ReadString();
       // The correction id is the last field of a version 32 result record.
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.ResultRow row = Dataset.Result.AddResultRow(resultId, name, coordinateSystemId, activityType, activityId, activityTypeName, setupRow, resultState,
         timestampCreation, timestampLastOperation, operationDuration, PerformedScanMode, actualResolution, elevationCenterResolved, azimuthCenterResolved, resolvedDistance,
         noOfCoordsOptimzedHorizontal, noOfCoordsOptimzedVertical, coordinateRow, noOfSessions, noOfSegments, noOfTracks, hasCoordinates, scanModeType, surfaceId, coordinateOffsets,

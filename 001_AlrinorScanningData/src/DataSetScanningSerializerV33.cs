@@ -31,7 +31,7 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadEnvironmentalCorrection()
     {
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       double temperature = StreamReader.ReadDouble();
       double pressure = StreamReader.ReadDouble();
       double groundHeight = StreamReader.ReadDouble();

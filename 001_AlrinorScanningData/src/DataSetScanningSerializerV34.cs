@@ -67,7 +67,7 @@ namespace Alrinor.Scanning.Data
     protected override void LoadActivity()
     {
       // Same layout as version 32, with the double-scan flag appended at the end.
-      Guid activityId = new Guid(StreamReader.ReadBytes(16));
+      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       int activityTypeId = StreamReader.ReadInt32();
       double azimuthCenter = StreamReader.ReadDouble();
       double azimuthCenterDeviation = StreamReader.ReadDouble();
@@ -83,7 +83,7 @@ namespace Alrinor.Scanning.Data
       double pictureExposureTime = StreamReader.ReadDouble();
       int pictureHeight = StreamReader.ReadInt32();
       int pictureWidth = StreamReader.ReadInt32();
-      Guid pointId = new Guid(StreamReader.ReadBytes(16));
+      Guid pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       double resolutionDistance = StreamReader.ReadDouble();
       double resolutionHorizontal = StreamReader.ReadDouble();
       double resolutionVertical = StreamReader.ReadDouble();
@@ -96,7 +96,7 @@ namespace Alrinor.Scanning.Data
       int userFieldOfViewType = StreamReader.ReadInt32();
       int userResolutionType = StreamReader.ReadInt32();
       int pictureWhiteBalance = StreamReader.ReadInt32();
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       // Last field of a version 34 activity record.
       bool isDoubleScan = StreamReader.ReadBoolean();
       DataSetScanning.ActivityRow row = Dataset.Activity.NewActivityRow();
@@ -140,13 +140,13 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadResult()
     {
-      Guid resultId = new Guid(StreamReader.ReadBytes(16));
+      Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       string name = StreamReader.ReadString();
-      Guid coordinateSystemId = new Guid(StreamReader.ReadBytes(16));
+      Guid coordinateSystemId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       var activityType = ActivityTypes[StreamReader.ReadInt32()];
-      Guid activityId = new Guid(StreamReader.ReadBytes(16));
+      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       string activityTypeName = StreamReader.ReadString();
-      var setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+      var setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       var resultState = ResultStates[StreamReader.ReadInt32()];
       DateTime timestampCreation = DateTime.FromBinary(StreamReader.ReadInt64());
       DateTime timestampLastOperation = DateTime.FromBinary(StreamReader.ReadInt64());
@@ -158,7 +158,7 @@ namespace Alrinor.Scanning.Data
       double resolvedDistance = StreamReader.ReadDouble();
       int noOfCoordsOptimzedHorizontal = StreamReader.ReadInt32();
       int noOfCoordsOptimzedVertical = StreamReader.ReadInt32();
-      var coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+      var coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int noOfSessions = StreamReader.ReadInt32();
       int noOfSegments = StreamReader.ReadInt32();
       int noOfTracks = StreamReader.ReadInt32();
@@ -169,7 +169,7 @@ namespace Alrinor.Scanning.Data
       int coordinateOffsets = StreamReader.ReadInt32();
       bool hasIntensities = StreamReader.ReadBoolean();
       string isDegradedDueTo = StreamReader.ReadString();
-      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(16));
+      Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       // Last field of a version 34 result; it replaces the fixed false passed by version 32.
       bool doubleScan = StreamReader.ReadBoolean();
       DataSetScanning.ResultRow row = Dataset.Result.AddResultRow(resultId, name, coordinateSystemId, activityType, activityId, activityTypeName, setupRow, resultState,
@@ -184,12 +184,12 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void LoadRangeData()
     {
-      DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(16)));
+      DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int dataIndex = StreamReader.ReadInt32();
       // Read order must follow the byte order Save(RangeDataRow) produces.
       int pass = StreamReader.ReadInt32();
       short session = StreamReader.ReadInt16();
-      Guid blobSliceId = new Guid(StreamReader.ReadBytes(16));
+      Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.BlobSliceRow blobSliceRow = null;
       // The empty Guid means no slice was saved, so no type or path follow in the stream.
       if (Guid.Empty != blobSliceId)

@@ -29,7 +29,7 @@ namespace Alrinor.Scanning.Data
 			var scanRow = Dataset.TargetScan.NewTargetScanRow();
 			// Fields are assigned in stream order, so reordering these lines changes which bytes
 			// each column receives.
-			scanRow.ResultId = new Guid( StreamReader.ReadBytes( 16 ) );
+			scanRow.ResultId = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			scanRow.DataIndex = StreamReader.ReadInt32();
 			scanRow.TargetCenterX = StreamReader.ReadDouble();
 			scanRow.TargetCenterY = StreamReader.ReadDouble();
@@ -42,7 +42,7 @@ namespace Alrinor.Scanning.Data
 			scanRow.TargetFitTypeId = StreamReader.ReadInt32();
 			scanRow.TargetHeight = StreamReader.ReadDouble();
 			scanRow.TargetDiameter = StreamReader.ReadDouble();
-			var centerCoordinateId = new Guid( StreamReader.ReadBytes( 16 ) );
+			var centerCoordinateId = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			// The empty Guid in the file marks a missing center coordinate, and it is turned back
 			// into a database null rather than kept as a real id.
 			if( centerCoordinateId.Equals( Guid.Empty ) )
@@ -90,11 +90,11 @@ namespace Alrinor.Scanning.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void LoadBacksight()
 		{
-			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var setupRow = GetRow< DataSetScanning.SetupRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var dataIndex = StreamReader.ReadInt32();
-			var orgCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
-			var measuredCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
-			var targetScanResultGuid = new Guid( StreamReader.ReadBytes( 16 ) );
+			var orgCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
+			var measuredCoordinateRow = GetRow< DataSetScanning.CoordinateRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
+			var targetScanResultGuid = new Guid( StreamReader.ReadBytes( Const.LengthGuid ) );
 			var usedForCalculation = StreamReader.ReadBoolean();
 			var targetTypeName = StreamReader.ReadString();
 			var targetTypeRow = TargetFitTypes[ StreamReader.ReadInt32() ];

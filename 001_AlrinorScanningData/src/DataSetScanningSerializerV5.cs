@@ -27,7 +27,7 @@ namespace Alrinor.Scanning.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void LoadPicture()
 		{
-			var resultRow = GetRow< DataSetScanning.ResultRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var resultRow = GetRow< DataSetScanning.ResultRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var pictureIndex = StreamReader.ReadInt32();
 			var timeStampTicks = StreamReader.ReadInt64();
 			var centerAz = StreamReader.ReadDouble();

@@ -25,7 +25,7 @@ namespace Alrinor.Scanning.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void LoadRangeData()
 		{
-			var resultRow = GetRow< DataSetScanning.ResultRow >( new Guid( StreamReader.ReadBytes( 16 ) ) );
+			var resultRow = GetRow< DataSetScanning.ResultRow >( new Guid( StreamReader.ReadBytes( Const.LengthGuid ) ) );
 			var dataIndex = StreamReader.ReadInt32();
 			var binaryTypeNr = StreamReader.ReadInt32();
 			var path = StreamReader.ReadString();

@@ -23,17 +23,17 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void LoadResult()
         {
-            Guid resultId = new Guid(StreamReader.ReadBytes(16));
+            Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string name = StreamReader.ReadString();
-            Guid activityId = new Guid(StreamReader.ReadBytes(16));
+            Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // The stored value is a position in ActivityTypes, not a row key, so reordering that
             // collection changes which type an old file resolves to.
             DataSetScanning.ActivityTypeRow activityType = ActivityTypes[StreamReader.ReadInt32()];
-            Guid executionContext = new Guid(StreamReader.ReadBytes(16));
+            Guid executionContext = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string scannerSerialNo = StreamReader.ReadString();
             // The setup is looked up by id among rows already loaded, so setup records have to
             // come before the results that refer to them.
-            DataSetScanning.SetupRow setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.SetupRow setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             DataSetScanning.ResultStateRow resultState = ResultStates[StreamReader.ReadInt32()];
             DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
             DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
@@ -47,7 +47,7 @@ namespace Alrinor.Scanning.Data
             int noOfLinesVertical = StreamReader.ReadInt32();
             // Save writes Guid.Empty when the result has no coordinate, so this lookup has to cope
             // with the empty id.
-            DataSetScanning.CoordinateRow coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(16)));
+            DataSetScanning.CoordinateRow coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             int noOfReturns = StreamReader.ReadInt32();
             int noOfScannedLines = StreamReader.ReadInt32();
             int noOfInvalidTiltLines = StreamReader.ReadInt32();
