@@ -52,7 +52,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.RangeDataRow row)
         {
-            StreamWriter.Write((byte)7);
+            StreamWriter.Write((byte)ItemType.RANGEDATA);
             StreamWriter.Write(row.ResultId.ToByteArray());
             StreamWriter.Write(row.DataIndex);
             if (row.IsBlobSliceIdNull())
@@ -126,7 +126,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.PictureRow row)
         {
-            StreamWriter.Write((byte)8);
+            StreamWriter.Write((byte)ItemType.PICTURE);
             StreamWriter.Write(row.ResultId.ToByteArray());
             StreamWriter.Write(row.PictureIndex);
             StreamWriter.Write(row.Timestamp);

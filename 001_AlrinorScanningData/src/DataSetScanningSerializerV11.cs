@@ -102,7 +102,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.ResultRow row)
         {
-            StreamWriter.Write((byte)6);
+            StreamWriter.Write((byte)ItemType.RESULT);
             StreamWriter.Write(row.ResultId.ToByteArray());
             StreamWriter.Write(row.Name);
             StreamWriter.Write(row.ActivityId.ToByteArray());

@@ -88,7 +88,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.SetupRow row)
         {
-            StreamWriter.Write((byte)4);
+            StreamWriter.Write((byte)ItemType.SETUP);
             StreamWriter.Write(row.SetupId.ToByteArray());
             StreamWriter.Write(row.SetupTypeId);
             StreamWriter.Write(row.ProjectId.ToByteArray());

@@ -72,7 +72,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.PictureRow row)
         {
-            StreamWriter.Write((byte)8);
+            StreamWriter.Write((byte)ItemType.PICTURE);
             StreamWriter.Write(row.ResultId.ToByteArray());
             StreamWriter.Write(row.PictureIndex);
             StreamWriter.Write(row.Timestamp);
@@ -372,7 +372,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Save(DataSetScanning.ActivityRow row)
         {
-            StreamWriter.Write((byte)11);
+            StreamWriter.Write((byte)ItemType.ACTIVITY);
             StreamWriter.Write(row.ActivityId.ToByteArray());
             StreamWriter.Write(row.ActivityTypeId);
             StreamWriter.Write(row.IsAzimuthCenterNull() ? double.NaN : row.AzimuthCenter);

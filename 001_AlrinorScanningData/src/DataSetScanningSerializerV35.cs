@@ -255,7 +255,7 @@ namespace Alrinor.Scanning.Data
         {
             // This is the record kind byte. The Load methods start at the first field and never
             // read it, so it is consumed before LoadTable is called.
-            StreamWriter.Write((byte)20);
+            StreamWriter.Write((byte)ItemType.LWPODATA);
             StreamWriter.Write(row.ResultId.ToByteArray());
             StreamWriter.Write(row.LwpoTypeId);
             StreamWriter.Write(row.Crc32);
@@ -275,7 +275,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Save(DataSetScanning.TagRow row)
         {
-            StreamWriter.Write((byte)21);
+            StreamWriter.Write((byte)ItemType.TAG);
             StreamWriter.Write(row.TagId.ToByteArray());
             StreamWriter.Write(row.ProjectId.ToByteArray());
 
@@ -321,7 +321,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Save(DataSetScanning.ThumbnailRow row)
         {
-            StreamWriter.Write((byte)25);
+            StreamWriter.Write((byte)ItemType.THUMBNAIL);
             StreamWriter.Write(row.ThumbnailId.ToByteArray());
             StreamWriter.Write(row.ProjectId.ToByteArray());
             StreamWriter.Write(row.ThumbnailType);
@@ -852,7 +852,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Save(DataSetScanning.LinkRow row)
         {
-            StreamWriter.Write((byte)22);
+            StreamWriter.Write((byte)ItemType.LINK);
             StreamWriter.Write(row.FromSetupId.ToByteArray());
             StreamWriter.Write(row.ToSetupId.ToByteArray());
             StreamWriter.Write(row.Type);
@@ -900,7 +900,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Save(DataSetScanning.BundleRow bundle)
         {
-            StreamWriter.Write((byte)23);
+            StreamWriter.Write((byte)ItemType.BUNDLE);
             // ProjectId is written before BundleId, and LoadBundle reads them in the same order.
             // Swapping either side breaks every bundle record.
             StreamWriter.Write(bundle.ProjectId.ToByteArray());
@@ -929,7 +929,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Save(DataSetScanning.SetupPoseRow setupPose)
         {
-            StreamWriter.Write((byte)24);
+            StreamWriter.Write((byte)ItemType.SETUPPOSE);
             StreamWriter.Write(setupPose.SetupId.ToByteArray());
             StreamWriter.Write(setupPose.Created.ToBinary());
             StreamWriter.Write(setupPose.ModificationIndex);
