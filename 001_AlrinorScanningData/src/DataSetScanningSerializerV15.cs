@@ -29,7 +29,7 @@ namespace Alrinor.Scanning.Data
             // parameter record.
             base.LoadTable(itemType);
 
-            switch ((ItemType)itemType)
+            switch (itemType)
             {
                 case ItemType.EXTCAMERAPARAMS:
                     LoadExtCameraParams();

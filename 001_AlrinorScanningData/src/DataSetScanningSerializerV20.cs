@@ -31,7 +31,7 @@ namespace Alrinor.Scanning.Data
         {
             // The base handles its own item types; this switch only adds the picture record.
             base.LoadTable(itemType);
-            switch((DataSetScanningSerializerV1.ItemType)itemType)
+            switch(itemType)
             {
                 case DataSetScanningSerializerV1.ItemType.EXTCAMERAPICTURE:
                     LoadFisheyePicture();

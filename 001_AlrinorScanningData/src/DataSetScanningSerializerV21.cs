@@ -37,7 +37,7 @@ namespace Alrinor.Scanning.Data
         {
             base.LoadTable(itemType);
 
-            switch ((ItemType)itemType)
+            switch (itemType)
             {
                 case ItemType.EXTCAMERAPICTURE:
                     LoadFisheyePicture();

@@ -219,7 +219,7 @@ namespace Alrinor.Scanning.Data
       bool hasCoordinates = StreamReader.ReadBoolean();
       int scanModeTypeId = StreamReader.ReadInt32();
       // The stored index is mapped to the scan mode type id before being put on the row.
-      int scanModeType = (int)ScanModeTypes[scanModeTypeId].ScanModeTypeId;
+      int scanModeType = ScanModeTypes[scanModeTypeId].ScanModeTypeId;
       int surfaceId = StreamReader.ReadInt32();
       int coordinateOffsets = StreamReader.ReadInt32();
       bool hasIntensities = StreamReader.ReadBoolean();

@@ -164,7 +164,7 @@ namespace Alrinor.Scanning.Data
       int noOfTracks = StreamReader.ReadInt32();
       bool hasCoordinates = StreamReader.ReadBoolean();
       int scanModeTypeId = StreamReader.ReadInt32();
-      int scanModeType = (int)ScanModeTypes[scanModeTypeId].ScanModeTypeId;
+      int scanModeType = ScanModeTypes[scanModeTypeId].ScanModeTypeId;
       int surfaceId = StreamReader.ReadInt32();
       int coordinateOffsets = StreamReader.ReadInt32();
       bool hasIntensities = StreamReader.ReadBoolean();
