@@ -613,8 +613,7 @@ namespace Alrinor.Scanning.Data
         {
             // Field order matches Save(VersionHistoryRow): four Int32 values, then the ToBinary
             // timestamp. The row is not registered in DataRows, so nothing can refer to it.
-            DataSetScanning.VersionHistoryRow versionHistoryRow =
-                Dataset.VersionHistory.AddVersionHistoryRow(StreamReader.ReadInt32(),  // MAJOR
+            Dataset.VersionHistory.AddVersionHistoryRow(StreamReader.ReadInt32(),  // MAJOR
                                                    StreamReader.ReadInt32(),  // MINOR
                                                    StreamReader.ReadInt32(),  // BUILD
                                                    StreamReader.ReadInt32(),  // REVISION

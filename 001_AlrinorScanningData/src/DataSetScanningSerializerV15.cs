@@ -71,7 +71,7 @@ namespace Alrinor.Scanning.Data
 
             // The stored length is read to keep the stream aligned, but the arrays are always
             // sized by PxLengh.
-            Int32 p = StreamReader.ReadInt32();
+            StreamReader.ReadInt32();
 
             // Four arrays are read back to back in the order P0, P1, P2, P3, matching Save.
             double[] p0 = new double[DataSetScanningSerializerV15.PxLengh];

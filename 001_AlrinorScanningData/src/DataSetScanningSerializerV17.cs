@@ -27,8 +27,7 @@ namespace Alrinor.Scanning.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override Guid GetLoadSetupResultGuid()
         {
-        		Guid setupResultGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-        		return setupResultGuid;
+        		return new Guid(StreamReader.ReadBytes(Const.LengthGuid));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Alrinor.Scanning.Data
 
             // The stored array length is read to keep the stream aligned; array sizes still come
             // from PxLengh.
-            Int32 p = StreamReader.ReadInt32();
+            StreamReader.ReadInt32();
 
             double[] p0 = new double[DataSetScanningSerializerV15.PxLengh];
             double[] p1 = new double[DataSetScanningSerializerV15.PxLengh];

@@ -82,7 +82,7 @@ namespace Alrinor.Scanning.Data
             {
                 // The bytes are read only to move the stream past them; their values are
                 // discarded.
-                byte[] lock15s                              = StreamReader.ReadBytes(numEnvParams);
+                StreamReader.ReadBytes(numEnvParams);
             }
 
             // The two trailing arguments are not stored in this layout and take null and false.

@@ -42,8 +42,7 @@ namespace Alrinor.Scanning.Data
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override string GetLoadSetupInstrumentFirmware()
     {
-      string instrumentFirmware = StreamReader.ReadString();
-      return instrumentFirmware;
+      return StreamReader.ReadString();
     }
     #endregion
   }

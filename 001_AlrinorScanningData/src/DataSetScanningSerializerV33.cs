@@ -39,7 +39,7 @@ namespace Alrinor.Scanning.Data
       double atmosphericCorrection = StreamReader.ReadDouble();
       // The sixth double, which version 32 loaded as 0.
       double geometricCorrection = StreamReader.ReadDouble();
-      var row=Dataset.EnvironmentalCorrection.AddEnvironmentalCorrectionRow(environmentalCorrectionId, temperature, pressure, groundHeight, userDefCorrection, atmosphericCorrection, geometricCorrection,false);
+      Dataset.EnvironmentalCorrection.AddEnvironmentalCorrectionRow(environmentalCorrectionId, temperature, pressure, groundHeight, userDefCorrection, atmosphericCorrection, geometricCorrection,false);
 
     }
     #endregion
