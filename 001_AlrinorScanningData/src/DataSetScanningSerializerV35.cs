@@ -664,58 +664,58 @@ namespace Alrinor.Scanning.Data
             Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.ActivityTypeRow activityTypeRow = ActivityTypes[StreamReader.ReadInt32()];
 
-            Guid projectId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-            string originalProjectName = StreamReader.ReadString();
+            Guid executionContext = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            string scannerSerialNo = StreamReader.ReadString();
 
             Guid setupId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             // Setup and coordinate ids are looked up with GetRow, so those records must come
-            // earlier in the file. Activity and project ids stay plain Guids with no lookup.
+            // earlier in the file. Activity id and execution context stay plain Guids, not looked up.
             DataSetScanning.SetupRow setupRow = GetRow<DataSetScanning.SetupRow>(setupId);
 
             DataSetScanning.ResultStateRow resultStateRow = ResultStates[StreamReader.ReadInt32()];
-            DateTime recordingTimestamp = DateTime.FromBinary(StreamReader.ReadInt64());
-            DateTime sortingTimestamp = DateTime.FromBinary(StreamReader.ReadInt64());
-            long sortingSortableTimestamp = StreamReader.ReadInt64();
-            string resultPath = StreamReader.ReadString();
-            double positionX = StreamReader.ReadDouble();
-            double positionY = StreamReader.ReadDouble();
-            double positionZ = StreamReader.ReadDouble();
-            double rigidBodyPosition = StreamReader.ReadDouble();
-            int pictureUsed = StreamReader.ReadInt32();
-            int pictureCount = StreamReader.ReadInt32();
+            DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
+            DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
+            long totalSize = StreamReader.ReadInt64();
+            string errorMessage = StreamReader.ReadString();
+            double azimuthCenter = StreamReader.ReadDouble();
+            double azimuthRange = StreamReader.ReadDouble();
+            double elevationCenter = StreamReader.ReadDouble();
+            double elevationRange = StreamReader.ReadDouble();
+            int noOfLinesHorizontal = StreamReader.ReadInt32();
+            int noOfLinesVertical = StreamReader.ReadInt32();
             Guid coordinateId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.CoordinateRow coordinateRow = GetRow<DataSetScanning.CoordinateRow>(coordinateId);
-            int compensationUsed = StreamReader.ReadInt32();
-            int autoCalibrationUsed = StreamReader.ReadInt32();
-            int castersLocked = StreamReader.ReadInt32();
-            bool hascheCoordinates = StreamReader.ReadBoolean();
+            int numReturns = StreamReader.ReadInt32();
+            int numScannedLines = StreamReader.ReadInt32();
+            int numInvalidTiltLines = StreamReader.ReadInt32();
+            bool compensatorState = StreamReader.ReadBoolean();
 
             int scanModeTypeId = StreamReader.ReadInt32();
             // What goes into the result is the ScanModeTypeId of the ScanModeTypes entry, not the
             // stored integer itself.
-            int scanModeTypeIdIndex = ScanModeTypes[scanModeTypeId].ScanModeTypeId;
-            int idleTime = StreamReader.ReadInt32();
-            int rangeFilter = StreamReader.ReadInt32();
-            bool hasOnlyInvalidFiles = StreamReader.ReadBoolean();
-            string postProcessingHistoryPerformed = StreamReader.ReadString();
+            int scanMode = ScanModeTypes[scanModeTypeId].ScanModeTypeId;
+            int numberOfBackScanLines = StreamReader.ReadInt32();
+            int scanQuality = StreamReader.ReadInt32();
+            bool upsideDown = StreamReader.ReadBoolean();
+            string scannerHardwareRevision = StreamReader.ReadString();
 
             Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-            bool environmentalCorrectionUsed = StreamReader.ReadBoolean();
+            bool doubleScan = StreamReader.ReadBoolean();
 
             DataSetScanning.ResultRow resultRow = Dataset.Result.AddResultRow(
                 resultId, name,
                 activityId, activityTypeRow,
-                projectId, originalProjectName,
+                executionContext, scannerSerialNo,
                 setupRow, resultStateRow,
-                recordingTimestamp, sortingTimestamp, sortingSortableTimestamp,
-                resultPath,
-                positionX, positionY, positionZ, rigidBodyPosition,
-                pictureUsed, pictureCount,
-                coordinateRow, compensationUsed, autoCalibrationUsed, castersLocked,
-                hascheCoordinates, scanModeTypeIdIndex,
-                idleTime, rangeFilter, hasOnlyInvalidFiles,
-                postProcessingHistoryPerformed, null,
-                environmentalCorrectionUsed);
+                started, finished, totalSize,
+                errorMessage,
+                azimuthCenter, azimuthRange, elevationCenter, elevationRange,
+                noOfLinesHorizontal, noOfLinesVertical,
+                coordinateRow, numReturns, numScannedLines, numInvalidTiltLines,
+                compensatorState, scanMode,
+                numberOfBackScanLines, scanQuality, upsideDown,
+                scannerHardwareRevision, null,
+                doubleScan);
 
             { // set identifier
                 // Set on the row after AddResultRow, not through it. It is stored as read, with
@@ -731,9 +731,9 @@ namespace Alrinor.Scanning.Data
             DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             // Same blob slice layout as the other records: empty Guid, or id followed by binary
             // type id and path.
-            int skippedLines = StreamReader.ReadInt32();
-            int dataCount = StreamReader.ReadInt32();
-            short dataResolution = StreamReader.ReadInt16();
+            int dataIndex = StreamReader.ReadInt32();
+            int session = StreamReader.ReadInt32();
+            short pass = StreamReader.ReadInt16();
 
             var blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.BlobSliceRow blobSliceRow = null;
@@ -745,7 +745,7 @@ namespace Alrinor.Scanning.Data
                 blobSliceRow = Dataset.BlobSlice.AddBlobSliceRow(blobSliceId, binaryTypeRow, path);
             }
 
-            Dataset.RangeData.AddRangeDataRow(resultRow, skippedLines, blobSliceRow, dataCount, dataResolution);
+            Dataset.RangeData.AddRangeDataRow(resultRow, dataIndex, blobSliceRow, session, pass);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -756,17 +756,17 @@ namespace Alrinor.Scanning.Data
             // override.
             Guid projectId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             string name = StreamReader.ReadString();
-            string identifier = StreamReader.ReadString();
+            string creator = StreamReader.ReadString();
             string description = StreamReader.ReadString();
-            DateTime created = DateTime.FromBinary(StreamReader.ReadInt64());
-            int typeId = StreamReader.ReadInt32();
+            DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
+            int scannerType = StreamReader.ReadInt32();
             uint modificationIndex = StreamReader.ReadUInt32();
             string stationIdTemplate = StreamReader.ReadString();
             // This is kept as a raw Guid. Only ValidateThumbnails checks that it refers to a
             // loaded thumbnail.
             Guid thumbnailId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
-            DataSetScanning.ProjectRow row = Dataset.Project.AddProjectRow(projectId, name, identifier, description, created, typeId, modificationIndex, stationIdTemplate, thumbnailId);
+            DataSetScanning.ProjectRow row = Dataset.Project.AddProjectRow(projectId, name, creator, description, timestamp, scannerType, modificationIndex, stationIdTemplate, thumbnailId);
             DataRows.Add(projectId, row);
         }
 
@@ -792,32 +792,32 @@ namespace Alrinor.Scanning.Data
             Guid projectId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.ProjectRow projectRow = GetRow<DataSetScanning.ProjectRow>(projectId);
 
+            string instrumentSerialNr = StreamReader.ReadString();
+            string instrumentType = StreamReader.ReadString();
+
+            Guid stationPointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            DataSetScanning.PointRow pointRow = GetRow<DataSetScanning.PointRow>(stationPointId);
+
+            double heightOverPoint = StreamReader.ReadDouble();
+            double orientation = StreamReader.ReadDouble();
+            double omega = StreamReader.ReadDouble();
+            double phi = StreamReader.ReadDouble();
+            DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
             string name = StreamReader.ReadString();
-            string stationId = StreamReader.ReadString();
-
-            Guid cardinalPointGuid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-            DataSetScanning.PointRow pointRow = GetRow<DataSetScanning.PointRow>(cardinalPointGuid);
-
-            double coordinatesX = StreamReader.ReadDouble();
-            double coordinatesY = StreamReader.ReadDouble();
-            double coordinatesZ = StreamReader.ReadDouble();
-            double distanceCorrection = StreamReader.ReadDouble();
-            DateTime updated = DateTime.FromBinary(StreamReader.ReadInt64());
-            string operatorId = StreamReader.ReadString();
-            double maximumRange = StreamReader.ReadDouble();
-            int targetingMethod = StreamReader.ReadInt32();
-            double rigidBodyPosition = StreamReader.ReadDouble();
-            double rigidBodyHorAxis2Scanner = StreamReader.ReadDouble();
-            double rigidBodyVerAxis2Scanner = StreamReader.ReadDouble();
+            double userDefinedOrientation = StreamReader.ReadDouble();
+            int checkBackSightIndex = StreamReader.ReadInt32();
+            double thresholdPosition = StreamReader.ReadDouble();
+            double thresholdHeight = StreamReader.ReadDouble();
+            double thresholdOrientation = StreamReader.ReadDouble();
 
             // These two calls sit between stream reads. Keep them at this point so any stream
             // access they make stays aligned with the record layout.
             Guid loadSetupResultGuid = GetLoadSetupResultGuid();
             string loadSetupInstrumentFirmware = GetLoadSetupInstrumentFirmware();
 
-            string brand = StreamReader.ReadString();
-            short category = StreamReader.ReadInt16();
-            DateTime touched = DateTime.FromBinary(StreamReader.ReadInt64());
+            string gpsPositionMessage = StreamReader.ReadString();
+            short gpsPositionSource = StreamReader.ReadInt16();
+            DateTime gpsPositionTime = DateTime.FromBinary(StreamReader.ReadInt64());
             uint modificationIndex = StreamReader.ReadUInt32();
 
             var thumbnailId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
@@ -825,18 +825,18 @@ namespace Alrinor.Scanning.Data
             DataSetScanning.SetupRow row = Dataset.Setup.AddSetupRow(
                 setupId,
                 projectRow,
-                name,
-                stationId,
+                instrumentSerialNr,
+                instrumentType,
                 setupTypeRow,
                 pointRow,
-                coordinatesX, coordinatesY, coordinatesZ,
-                distanceCorrection,
-                updated,
-                operatorId,
-                maximumRange, targetingMethod,
-                rigidBodyPosition, rigidBodyHorAxis2Scanner, rigidBodyVerAxis2Scanner,
+                heightOverPoint, orientation, omega,
+                phi,
+                timestamp,
+                name,
+                userDefinedOrientation, checkBackSightIndex,
+                thresholdPosition, thresholdHeight, thresholdOrientation,
                 loadSetupResultGuid, loadSetupInstrumentFirmware,
-                brand, category, touched, modificationIndex,
+                gpsPositionMessage, gpsPositionSource, gpsPositionTime, modificationIndex,
                 thumbnailId);
             DataRows.Add(setupId, row);
         }
@@ -962,17 +962,17 @@ namespace Alrinor.Scanning.Data
         protected override void LoadEnvironmentalCorrection()
         {
             var environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-            double humidity = StreamReader.ReadDouble();
-            double pcoeff = StreamReader.ReadDouble();
-            double temperaturePart1 = StreamReader.ReadDouble();
-            double temperaturePart2 = StreamReader.ReadDouble();
-            double temperaturePart3 = StreamReader.ReadDouble();
-            double temperaturePart4 = StreamReader.ReadDouble();
+            double temperature = StreamReader.ReadDouble();
+            double pressure = StreamReader.ReadDouble();
+            double groundHeight = StreamReader.ReadDouble();
+            double userDefCorrection = StreamReader.ReadDouble();
+            double atmosphericCorrection = StreamReader.ReadDouble();
+            double geometricCorrection = StreamReader.ReadDouble();
             // Save writes ApplyGeometricToScans as the final bool after the base fields. Here it
-            // is read as applyEnvCorrectionToScans; the two are matched by position only.
-            bool applyEnvCorrectionToScans = StreamReader.ReadBoolean();
+            // is read back by its position only.
+            bool applyGeometricToScans = StreamReader.ReadBoolean();
 
-            Dataset.EnvironmentalCorrection.AddEnvironmentalCorrectionRow(environmentalCorrectionId, humidity, pcoeff, temperaturePart1, temperaturePart2, temperaturePart3, temperaturePart4, applyEnvCorrectionToScans);
+            Dataset.EnvironmentalCorrection.AddEnvironmentalCorrectionRow(environmentalCorrectionId, temperature, pressure, groundHeight, userDefCorrection, atmosphericCorrection, geometricCorrection, applyGeometricToScans);
         }
     }
 }
