@@ -46,8 +46,7 @@ namespace Alrinor.Scanning.Data
       StreamWriter.Write((byte)DataSetScanningSerializerV1.ItemType.RANGEDATA);
       StreamWriter.Write(row.ResultId.ToByteArray());
       StreamWriter.Write(row.DataIndex);
-      // Session (int) is written before pass (short); LoadRangeData reads them in this order,
-      // although its locals name the two the other way round.
+      // Session (int) is written before pass (short); LoadRangeData reads them in this order.
       StreamWriter.Write(row.Session);
       StreamWriter.Write(row.Pass);
       // With no blob slice only the empty Guid is written, and the binary type and path that would
@@ -187,8 +186,8 @@ namespace Alrinor.Scanning.Data
       DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       int dataIndex = StreamReader.ReadInt32();
       // Read order must follow the byte order Save(RangeDataRow) produces.
-      int pass = StreamReader.ReadInt32();
-      short session = StreamReader.ReadInt16();
+      int session = StreamReader.ReadInt32();
+      short pass = StreamReader.ReadInt16();
       Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DataSetScanning.BlobSliceRow blobSliceRow = null;
       // The empty Guid means no slice was saved, so no type or path follow in the stream.
@@ -200,7 +199,7 @@ namespace Alrinor.Scanning.Data
         // A new blob slice row is created for every range data record that references one.
         blobSliceRow = Dataset.BlobSlice.AddBlobSliceRow(blobSliceId, binaryTypeRow, path);
       }
-      Dataset.RangeData.AddRangeDataRow(resultRow, dataIndex, blobSliceRow, pass, session);
+      Dataset.RangeData.AddRangeDataRow(resultRow, dataIndex, blobSliceRow, session, pass);
     }
 
     #endregion
