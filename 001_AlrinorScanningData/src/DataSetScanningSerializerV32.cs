@@ -193,43 +193,43 @@ namespace Alrinor.Scanning.Data
     {
       Guid resultId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       string name = StreamReader.ReadString();
-      Guid coordinateSystemId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       // The int read is an index into the lookup table, not the stored row itself.
       var activityType = ActivityTypes[StreamReader.ReadInt32()];
-      Guid activityId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-      string activityTypeName = StreamReader.ReadString();
+      Guid executionContext = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+      string scannerSerialNo = StreamReader.ReadString();
       // The setup must already have been loaded, since GetRow resolves it from rows registered
       // earlier.
       var setupRow = GetRow<DataSetScanning.SetupRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
       var resultState = ResultStates[StreamReader.ReadInt32()];
-      DateTime timestampCreation = DateTime.FromBinary(StreamReader.ReadInt64());
-      DateTime timestampLastOperation = DateTime.FromBinary(StreamReader.ReadInt64());
-      long operationDuration = StreamReader.ReadInt64();
-      string PerformedScanMode = StreamReader.ReadString();
-      double actualResolution = StreamReader.ReadDouble();
-      double elevationCenterResolved = StreamReader.ReadDouble();
-      double azimuthCenterResolved = StreamReader.ReadDouble();
-      double resolvedDistance = StreamReader.ReadDouble();
-      int noOfCoordsOptimzedHorizontal = StreamReader.ReadInt32();
-      int noOfCoordsOptimzedVertical = StreamReader.ReadInt32();
+      DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
+      DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
+      long totalSize = StreamReader.ReadInt64();
+      string errorMessage = StreamReader.ReadString();
+      double azimuthCenter = StreamReader.ReadDouble();
+      double azimuthRange = StreamReader.ReadDouble();
+      double elevationCenter = StreamReader.ReadDouble();
+      double elevationRange = StreamReader.ReadDouble();
+      int noOfLinesHorizontal = StreamReader.ReadInt32();
+      int noOfLinesVertical = StreamReader.ReadInt32();
       var coordinateRow = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
-      int noOfSessions = StreamReader.ReadInt32();
-      int noOfSegments = StreamReader.ReadInt32();
-      int noOfTracks = StreamReader.ReadInt32();
-      bool hasCoordinates = StreamReader.ReadBoolean();
+      int numReturns = StreamReader.ReadInt32();
+      int numScannedLines = StreamReader.ReadInt32();
+      int numInvalidTiltLines = StreamReader.ReadInt32();
+      bool compensatorState = StreamReader.ReadBoolean();
       int scanModeTypeId = StreamReader.ReadInt32();
       // The stored index is mapped to the scan mode type id before being put on the row.
       int scanModeType = ScanModeTypes[scanModeTypeId].ScanModeTypeId;
-      int surfaceId = StreamReader.ReadInt32();
-      int coordinateOffsets = StreamReader.ReadInt32();
-      bool hasIntensities = StreamReader.ReadBoolean();
-      string isDegradedDueTo = StreamReader.ReadString();
+      int numberOfBackScanLines = StreamReader.ReadInt32();
+      int scanQuality = StreamReader.ReadInt32();
+      bool upsideDown = StreamReader.ReadBoolean();
+      string scannerHardwareRevision = StreamReader.ReadString();
       // The correction id is the last field of a version 32 result record.
       Guid environmentalCorrectionId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-      DataSetScanning.ResultRow row = Dataset.Result.AddResultRow(resultId, name, coordinateSystemId, activityType, activityId, activityTypeName, setupRow, resultState,
-        timestampCreation, timestampLastOperation, operationDuration, PerformedScanMode, actualResolution, elevationCenterResolved, azimuthCenterResolved, resolvedDistance,
-        noOfCoordsOptimzedHorizontal, noOfCoordsOptimzedVertical, coordinateRow, noOfSessions, noOfSegments, noOfTracks, hasCoordinates, scanModeType, surfaceId, coordinateOffsets,
-        hasIntensities, isDegradedDueTo, null, false);
+      DataSetScanning.ResultRow row = Dataset.Result.AddResultRow(resultId, name, activityId, activityType, executionContext, scannerSerialNo, setupRow, resultState,
+        started, finished, totalSize, errorMessage, azimuthCenter, azimuthRange, elevationCenter, elevationRange,
+        noOfLinesHorizontal, noOfLinesVertical, coordinateRow, numReturns, numScannedLines, numInvalidTiltLines, compensatorState, scanModeType, numberOfBackScanLines, scanQuality,
+        upsideDown, scannerHardwareRevision, null, false);
       
       // Set after the row is added; as with activities, Guid.Empty is stored rather than a null.
       row.EnvironmentalCorrectionId = environmentalCorrectionId;
