@@ -50,21 +50,21 @@ namespace Alrinor.Scanning.Data
       DataSetScanning.SetupTypeRow setupTypeRow = SetupTypes[StreamReader.ReadInt32()];
       DataSetScanning.ProjectRow projectRow =
         GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
-      string userLabel = StreamReader.ReadString();
-      string description = StreamReader.ReadString();
+      string instrumentSerialNr = StreamReader.ReadString();
+      string instrumentType = StreamReader.ReadString();
       DataSetScanning.PointRow pointRow =
         GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
-      double coordinateNorthing = StreamReader.ReadDouble();
-      double coordinateEasting = StreamReader.ReadDouble();
-      double coordinateHeight = StreamReader.ReadDouble();
-      double antennaHeight = StreamReader.ReadDouble();
-      DateTime created = DateTime.FromBinary(StreamReader.ReadInt64());
-      string creator = StreamReader.ReadString();
-      double temperature = StreamReader.ReadDouble();
-      int gpsQuality = StreamReader.ReadInt32();
-      double hdop = StreamReader.ReadDouble();
-      double vdop = StreamReader.ReadDouble();
-      double pdop = StreamReader.ReadDouble();
+      double heightOverPoint = StreamReader.ReadDouble();
+      double orientation = StreamReader.ReadDouble();
+      double omega = StreamReader.ReadDouble();
+      double phi = StreamReader.ReadDouble();
+      DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
+      string name = StreamReader.ReadString();
+      double userDefinedOrientation = StreamReader.ReadDouble();
+      int checkBackSightIndex = StreamReader.ReadInt32();
+      double thresholdPosition = StreamReader.ReadDouble();
+      double thresholdHeight = StreamReader.ReadDouble();
+      double thresholdOrientation = StreamReader.ReadDouble();
       // Delegated to virtual hooks so each version decides whether these fields are present in the
       // stream.
       Guid resultId = GetLoadSetupResultGuid();
@@ -73,16 +73,16 @@ namespace Alrinor.Scanning.Data
       short gpsPositionSource = StreamReader.ReadInt16();
       DateTime gpsPositionTime = DateTime.FromBinary(StreamReader.ReadInt64());
       // Not stored in this layout; fixed defaults are supplied to the row.
-      uint targetPickResult = 0;
-      Guid alrinorPolarProbingID = Guid.Empty;
+      uint modificationIndex = 0;
+      Guid thumbnailId = Guid.Empty;
 
 
       DataSetScanning.SetupRow setupRow =
-        Dataset.Setup.AddSetupRow(setupId, projectRow, userLabel, description,
-          setupTypeRow, pointRow, coordinateNorthing, coordinateEasting,
-          coordinateHeight, antennaHeight, created, creator,
-          temperature, gpsQuality, hdop, vdop, pdop, resultId, instrumentFirmware,
-          gpsPositionMessage, gpsPositionSource, gpsPositionTime, targetPickResult, alrinorPolarProbingID);
+        Dataset.Setup.AddSetupRow(setupId, projectRow, instrumentSerialNr, instrumentType,
+          setupTypeRow, pointRow, heightOverPoint, orientation,
+          omega, phi, timestamp, name,
+          userDefinedOrientation, checkBackSightIndex, thresholdPosition, thresholdHeight, thresholdOrientation, resultId, instrumentFirmware,
+          gpsPositionMessage, gpsPositionSource, gpsPositionTime, modificationIndex, thumbnailId);
       // Registered by id so later records that reference this setup can resolve it through GetRow.
       DataRows.Add(setupId, setupRow);
     }
