@@ -79,16 +79,16 @@ namespace Alrinor.Scanning.Data
     {
       Guid pointId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
       DateTime timestamp = DateTime.FromBinary(StreamReader.ReadInt64());
-      bool isUndefined = StreamReader.ReadBoolean();
+      bool isControlPoint = StreamReader.ReadBoolean();
       string name = StreamReader.ReadString();
       DataSetScanning.ProjectRow project = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
-      bool isReference = StreamReader.ReadBoolean();
+      bool isDeleted = StreamReader.ReadBoolean();
       int currentVersion = StreamReader.ReadInt32();
 
-      int unadustedVersion = StreamReader.ReadInt32();
+      int unadjustedVersion = StreamReader.ReadInt32();
       DataSetScanning.PointRow row =
-        Dataset.Point.AddPointRow(pointId, timestamp, isUndefined, name, project,
-        isReference, currentVersion, unadustedVersion);
+        Dataset.Point.AddPointRow(pointId, timestamp, isControlPoint, name, project,
+        isDeleted, currentVersion, unadjustedVersion);
       // Registered so setups and other records can resolve the point by id.
       DataRows.Add(pointId, row);
     }
