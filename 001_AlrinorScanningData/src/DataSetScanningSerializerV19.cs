@@ -56,11 +56,11 @@ namespace Alrinor.Scanning.Data
             DateTime timestamp                  = DateTime.FromBinary(StreamReader.ReadInt64());
             int scannerType                     = StreamReader.ReadInt32();
             // Fields not stored in this layout are filled with zero, empty text and Guid.Empty.
-            uint numNormalCtrlPtsMeasured       = 0;
-            string instructorComments           = string.Empty;
-            Guid targetProjTypeID               = Guid.Empty;
+            uint modificationIndex              = 0;
+            string stationIdTemplate            = string.Empty;
+            Guid thumbnailId                    = Guid.Empty;
             DataSetScanning.ProjectRow row      = Dataset.Project.AddProjectRow(projectId, name, creator, description,
-                                      timestamp, scannerType, numNormalCtrlPtsMeasured, instructorComments, targetProjTypeID);
+                                      timestamp, scannerType, modificationIndex, stationIdTemplate, thumbnailId);
             // Registering the row lets later records find the project by id through GetRow.
             DataRows.Add(projectId, row);
         }
