@@ -24,7 +24,7 @@ namespace Alrinor.Scanning.Data
         {
             Guid setupId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.SetupTypeRow setupType = SetupTypes[StreamReader.ReadInt32()];
-            DataSetScanning.ProjectRow projectId = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
+            DataSetScanning.ProjectRow projectRow = GetRow<DataSetScanning.ProjectRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
             string instrumentSerialNr = StreamReader.ReadString();
             string instrumentType = StreamReader.ReadString();
             DataSetScanning.PointRow stationPoint = GetRow<DataSetScanning.PointRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
@@ -54,7 +54,7 @@ namespace Alrinor.Scanning.Data
             DataSetScanning.SetupRow row =
                 Dataset.Setup.AddSetupRow(
                     setupId,
-                    projectId,
+                    projectRow,
                     instrumentSerialNr,
                     instrumentType,
                     setupType,
