@@ -467,7 +467,7 @@ namespace Alrinor.Scanning.Data
                     Available = true,
                     BytesFree = (ulong)driveInfoInternal.AvailableFreeSpace,
                     TotalBytes = (ulong)driveInfoInternal.TotalSize,
-                    CanWrite = !canWrite == false
+                    CanWrite = canWrite
                 };
             }
             else
