@@ -21,17 +21,17 @@ namespace Alrinor.Scanning.Data
         protected override void LoadResult()
         {
             // Field order must match the result Save exactly; each read consumes the next bytes.
-            Guid guid                                       = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            Guid resultId                                   = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             String name                                     = StreamReader.ReadString();
 
-            Guid projectGuid                                = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            Guid activityId                                 = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             // Activity type, result state and scan mode are stored as keys into lookup tables that
             // must already be filled.
-            DataSetScanning.ActivityTypeRow o               = this.ActivityTypes[StreamReader.ReadInt32()];
+            DataSetScanning.ActivityTypeRow activityType    = this.ActivityTypes[StreamReader.ReadInt32()];
 
-            Guid coordinateGuid                             = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
-            string resultType                               = StreamReader.ReadString();
+            Guid executionContext                           = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            string scannerSerialNo                          = StreamReader.ReadString();
 
             // The setup and coordinate rows must be loaded earlier, since GetRow looks them up by
             // id.
@@ -42,38 +42,38 @@ namespace Alrinor.Scanning.Data
             DateTime startTime                              = DateTime.FromBinary(StreamReader.ReadInt64());
             DateTime endTime                                = DateTime.FromBinary(StreamReader.ReadInt64());
 
-            long zeroPlaneTimestamp                         = StreamReader.ReadInt64();
+            long totalSize                                  = StreamReader.ReadInt64();
 
-            String instrumentSerialNo                       = StreamReader.ReadString();
-            double instrumentHeight                         = StreamReader.ReadDouble();
-            double cameraHeight                             = StreamReader.ReadDouble();
-            double zeroPlaneDistance                        = StreamReader.ReadDouble();
-            double targetDistanceOffset                     = StreamReader.ReadDouble();
+            String errorMessage                             = StreamReader.ReadString();
+            double azimuthCenter                            = StreamReader.ReadDouble();
+            double azimuthRange                             = StreamReader.ReadDouble();
+            double elevationCenter                          = StreamReader.ReadDouble();
+            double elevationRange                           = StreamReader.ReadDouble();
 
-            int indexAtZeroPlane                            = StreamReader.ReadInt32();
-            int numberOfScanPoints                          = StreamReader.ReadInt32();
+            int noOfLinesHorizontal                         = StreamReader.ReadInt32();
+            int noOfLinesVertical                           = StreamReader.ReadInt32();
 
             DataSetScanning.CoordinateRow coordinate        = GetRow<DataSetScanning.CoordinateRow>(new Guid(StreamReader.ReadBytes(Const.LengthGuid)));
 
-            int scannerOriginTypeId                         = StreamReader.ReadInt32();
+            int numReturns                                  = StreamReader.ReadInt32();
 
-            int constantAzimuth                             = StreamReader.ReadInt32();
-            int constantElevation                           = StreamReader.ReadInt32();
+            int numScannedLines                             = StreamReader.ReadInt32();
+            int numInvalidTiltLines                         = StreamReader.ReadInt32();
             int usedMinRange                                = StreamReader.ReadInt32();
 
-            bool isOnlyRangeScanned                         = StreamReader.ReadBoolean();
+            bool compensatorState                           = StreamReader.ReadBoolean();
 
             int modeId                                      = StreamReader.ReadInt32();
             // The stored value is a key into ScanModeTypes; the row gets that entry's
             // ScanModeTypeId.
             int scanModeTypeId                              = this.ScanModeTypes[modeId].ScanModeTypeId;
 
-            int maxAzimuthValue                             = StreamReader.ReadInt32();
-            int maxElevationValue                           = StreamReader.ReadInt32();
+            int numberOfBackScanLines                       = StreamReader.ReadInt32();
+            int scanQuality                                 = StreamReader.ReadInt32();
             int sensorTemperature                           = StreamReader.ReadInt32();
 
-            bool isReadOnly                                 = StreamReader.ReadBoolean();
-            string makeOf                                   = StreamReader.ReadString();
+            bool upsideDown                                 = StreamReader.ReadBoolean();
+            string scannerHardwareRevision                  = StreamReader.ReadString();
             // A count byte precedes the environment parameters, which take one byte each.
             byte numEnvParams                               = StreamReader.ReadByte();
 
@@ -86,14 +86,14 @@ namespace Alrinor.Scanning.Data
             }
 
             // The two trailing arguments are not stored in this layout and take null and false.
-            DataSetScanning.ResultRow row                   = Dataset.Result.AddResultRow(guid, name, projectGuid, o, coordinateGuid, resultType,
-                           setup, resultState, startTime, endTime, zeroPlaneTimestamp, instrumentSerialNo, instrumentHeight,
-                              cameraHeight, zeroPlaneDistance, targetDistanceOffset, indexAtZeroPlane, numberOfScanPoints,
-                                    coordinate, scannerOriginTypeId, constantAzimuth, constantElevation, usedMinRange, isOnlyRangeScanned,
-                                        scanModeTypeId, maxAzimuthValue, maxElevationValue, sensorTemperature,
-                                            isReadOnly, makeOf, null, false);
+            DataSetScanning.ResultRow row                   = Dataset.Result.AddResultRow(resultId, name, activityId, activityType, executionContext, scannerSerialNo,
+                           setup, resultState, startTime, endTime, totalSize, errorMessage, azimuthCenter,
+                              azimuthRange, elevationCenter, elevationRange, noOfLinesHorizontal, noOfLinesVertical,
+                                    coordinate, numReturns, numScannedLines, numInvalidTiltLines, usedMinRange, compensatorState,
+                                        scanModeTypeId, numberOfBackScanLines, scanQuality, sensorTemperature,
+                                            upsideDown, scannerHardwareRevision, null, false);
             // Registering the row lets range data, pictures and target scans find it by id.
-            DataRows.Add(guid, row);
+            DataRows.Add(resultId, row);
         }
     }
 }
