@@ -44,12 +44,12 @@ namespace Alrinor.Scanning.Data
             Guid resultGUID = GetLoadSetupResultGuid();
             string instrumentFW = GetLoadSetupInstrumentFirmware();
             // These columns have no field in this layout, so they get fixed defaults: an empty
-            // user name, index 0, DateTime.MinValue, 0 and Guid.Empty.
-            const string userName = "";
-            const short checkFillLevelIndex = 0;
-            DateTime lastModified = DateTime.MinValue;
-            uint nullValue = 0;
-            Guid optionalUtcLmOfsId = Guid.Empty;
+            // GPS position message, source 0, DateTime.MinValue, 0 and Guid.Empty.
+            const string gpsPositionMessage = "";
+            const short gpsPositionSource = 0;
+            DateTime gpsPositionTime = DateTime.MinValue;
+            uint modificationIndex = 0;
+            Guid thumbnailId = Guid.Empty;
 
             DataSetScanning.SetupRow row =
                 Dataset.Setup.AddSetupRow(
@@ -72,11 +72,11 @@ namespace Alrinor.Scanning.Data
                     thresholdOrientation,
                     resultGUID,
                     instrumentFW,
-                    userName,
-                    checkFillLevelIndex,
-                    lastModified,
-                    nullValue,
-                    optionalUtcLmOfsId);
+                    gpsPositionMessage,
+                    gpsPositionSource,
+                    gpsPositionTime,
+                    modificationIndex,
+                    thumbnailId);
 
             DataRows.Add(setupId, row);
         }
