@@ -946,21 +946,21 @@ namespace Alrinor.Scanning.Data
             bool isCompressed = StreamReader.ReadBoolean();
             DataSetScanning.BinaryTypeRow colorimageType = BinaryTypes[StreamReader.ReadInt32()];
             string path = StreamReader.ReadString();
-            // Camera calibration values are not stored in this format. Pixel sizes and their
-            // deviation default to 1, and the rest to 0.
-            double opticalCenterX = 0;
-            double opticalCenterY = 0;
-            double radialDistortionCoef1 = 0;
-            double radialDistortionCoef2 = 0;
-            double radialDistortionCoef3 = 0;
-            double tangentialDistortionCoef1 = 0;
-            double tangentialDistortionCoef2 = 0;
-            double sensorWidth = 0;
-            double sensorHeight = 0;
-            double focalLength = 0;
-            double pixelWidth = 1;
-            double pixelHeight = 1;
-            double pixelWidthSdev = 1;
+            // Location, rotation, camera and gain values are not stored in this format. The colour
+            // gains default to 1, and the rest to 0.
+            double locationEasting = 0;
+            double locationNorthing = 0;
+            double locationHeight = 0;
+            double rotationOmega = 0;
+            double rotationPhi = 0;
+            double rotationKappa = 0;
+            double cameraPrincipalPointX = 0;
+            double cameraPrincipalPointY = 0;
+            double cameraFocalLength = 0;
+            double cameraPixelSize = 0;
+            double gainRed = 1;
+            double gainGreen = 1;
+            double gainBlue = 1;
             DataSetScanning.BlobSliceRow blobSlice = null;
             if (path != "")
             {
@@ -968,9 +968,9 @@ namespace Alrinor.Scanning.Data
             }
 
             Dataset.Picture.AddPictureRow(result, geoPicIndex, timestamp, centerAz, centerEl, exposureTime, blobSlice, imageWidth, imageHeight,
-                         captureFace, name, isCompressed, opticalCenterX, opticalCenterY, radialDistortionCoef1,
-                         radialDistortionCoef2, radialDistortionCoef3, tangentialDistortionCoef1, tangentialDistortionCoef2,
-                         sensorWidth, sensorHeight, focalLength, pixelWidth, pixelHeight, pixelWidthSdev, false);
+                         captureFace, name, isCompressed, locationEasting, locationNorthing, locationHeight,
+                         rotationOmega, rotationPhi, rotationKappa, cameraPrincipalPointX,
+                         cameraPrincipalPointY, cameraFocalLength, cameraPixelSize, gainRed, gainGreen, gainBlue, false);
         }
 
         /// <summary>
