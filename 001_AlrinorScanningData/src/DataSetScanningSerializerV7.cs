@@ -37,11 +37,11 @@ namespace Alrinor.Scanning.Data
 			{
 				blobSliceRow = Dataset.BlobSlice.AddBlobSliceRow( Guid.NewGuid(), binaryTypeRow, path );
 			}
-			// Filter type and element type are not stored in this version, so both load as 0.
-			const int FilterType = 0;
-			const short ElementType = 0;
+			// Session and pass are not stored in this version, so both load as 0.
+			const int Session = 0;
+			const short Pass = 0;
 			Dataset.RangeData.AddRangeDataRow( resultRow, dataIndex, blobSliceRow,
-				FilterType, ElementType );
+				Session, Pass );
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
