@@ -44,13 +44,13 @@ namespace Alrinor.Scanning.Data
             row.TargetHeight = StreamReader.ReadDouble();
             row.TargetDiameter = StreamReader.ReadDouble();
 
-            Guid guid = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
+            Guid centerCoordinateId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
 
             // An empty id is loaded as a null center coordinate.
-            if (guid.Equals(Guid.Empty))
+            if (centerCoordinateId.Equals(Guid.Empty))
                 row.SetCenterCoordinateIdNull();
             else
-                row.CenterCoordinateId = guid;
+                row.CenterCoordinateId = centerCoordinateId;
             row.TargetOffset = StreamReader.ReadDouble();
 
             double planeDistance = StreamReader.ReadDouble();
