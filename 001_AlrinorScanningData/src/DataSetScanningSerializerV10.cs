@@ -27,7 +27,7 @@ namespace Alrinor.Scanning.Data
             // The result is resolved among rows already loaded, so results must come earlier in
             // the stream than their range data.
             DataSetScanning.ResultRow resultRow = GetRow<DataSetScanning.ResultRow>(resultId);
-            int imageIndex = StreamReader.ReadInt32();
+            int dataIndex = StreamReader.ReadInt32();
             Guid blobSliceId = new Guid(StreamReader.ReadBytes(Const.LengthGuid));
             DataSetScanning.BlobSliceRow blobSlice = null;
             if (Guid.Empty != blobSliceId)
@@ -42,7 +42,7 @@ namespace Alrinor.Scanning.Data
 
             // The last two columns are always written as zero, because this version stores no
             // value for them.
-            Dataset.RangeData.AddRangeDataRow(resultRow, imageIndex, blobSlice, 0, 0);
+            Dataset.RangeData.AddRangeDataRow(resultRow, dataIndex, blobSlice, 0, 0);
         }
 
         /// <summary>
