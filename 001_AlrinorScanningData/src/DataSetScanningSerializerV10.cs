@@ -79,12 +79,12 @@ namespace Alrinor.Scanning.Data
             long timestamp = StreamReader.ReadInt64();
             double centerAz = StreamReader.ReadDouble();
             double centerEl = StreamReader.ReadDouble();
-            double exposurTime = StreamReader.ReadDouble();
+            double exposureTime = StreamReader.ReadDouble();
             int imageWidth = StreamReader.ReadInt32();
-            int imageHiehgt = StreamReader.ReadInt32();
+            int imageHeight = StreamReader.ReadInt32();
             int captureFace = StreamReader.ReadInt32();
             string name = StreamReader.ReadString();
-            bool isCompresed = StreamReader.ReadBoolean();
+            bool isCompressed = StreamReader.ReadBoolean();
             double locationEasting = StreamReader.ReadDouble();
             double locationNorthing = StreamReader.ReadDouble();
             double locationHeight = StreamReader.ReadDouble();
@@ -113,8 +113,8 @@ namespace Alrinor.Scanning.Data
                 blobSlice = Dataset.BlobSlice.AddBlobSliceRow(blobSliceId, binaryType, path);
             }
 
-            Dataset.Picture.AddPictureRow(resultRow, pictureIndex, timestamp, centerAz, centerEl, exposurTime, blobSlice, imageWidth,
-                imageHiehgt, captureFace, name, isCompresed, locationEasting, locationNorthing, locationHeight, rotationOmega, 
+            Dataset.Picture.AddPictureRow(resultRow, pictureIndex, timestamp, centerAz, centerEl, exposureTime, blobSlice, imageWidth,
+                imageHeight, captureFace, name, isCompressed, locationEasting, locationNorthing, locationHeight, rotationOmega, 
                 rotationPhi, rotationKappa, cameraPrincipalPointX, cameraPrincipalPointY, cameraFocalLength, cameraPixelSize,
                 gainRed, gainGreen, gainBlue, false);
         }

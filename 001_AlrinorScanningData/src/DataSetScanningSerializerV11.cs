@@ -34,7 +34,7 @@ namespace Alrinor.Scanning.Data
             DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
             DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
             long totalSize = StreamReader.ReadInt64();
-            string errorMesssage = StreamReader.ReadString();
+            string errorMessage = StreamReader.ReadString();
             double azimuthCenter = StreamReader.ReadDouble();
             double azimuthRange = StreamReader.ReadDouble();
             double elevationCenter = StreamReader.ReadDouble();
@@ -46,10 +46,10 @@ namespace Alrinor.Scanning.Data
             int noOfScannedLines = StreamReader.ReadInt32();
             int noOfInvalidTiltLines = StreamReader.ReadInt32();
             bool compensatorState = StreamReader.ReadBoolean();
-            int indx = StreamReader.ReadInt32();
+            int scanModeIndex = StreamReader.ReadInt32();
             // The index read from the file is mapped to a ScanModeTypeId, the same way as in
             // version 9.
-            int scanModeId = ScanModeTypes[indx].ScanModeTypeId;
+            int scanModeId = ScanModeTypes[scanModeIndex].ScanModeTypeId;
             int noOfBkLines = StreamReader.ReadInt32();
             int scanQuality = StreamReader.ReadInt32();
             bool upsideDown = StreamReader.ReadBoolean();
@@ -70,7 +70,7 @@ namespace Alrinor.Scanning.Data
                     started,
                     finished,
                     totalSize,
-                    errorMesssage,
+                    errorMessage,
                     azimuthCenter,
                     azimuthRange,
                     elevationCenter,

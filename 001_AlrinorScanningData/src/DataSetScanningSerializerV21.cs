@@ -93,7 +93,7 @@ namespace Alrinor.Scanning.Data
             int imageHeight = StreamReader.ReadInt32();
             int captureFace = StreamReader.ReadInt32();
             string name = StreamReader.ReadString();
-            bool IsCompressed = StreamReader.ReadBoolean();
+            bool isCompressed = StreamReader.ReadBoolean();
             string rKin = StreamReader.ReadString();
             string vCam = StreamReader.ReadString();
             // Read before the blob slice id to match the written order.
@@ -111,7 +111,7 @@ namespace Alrinor.Scanning.Data
             }
             Dataset.FishEyePicture.AddFishEyePictureRow(result, pictureIndex, timestamp, centerAz, centerEl, exposureTime,
                                                         blobSliceRow, imageWidth, imageHeight, captureFace,
-                                                        name, IsCompressed, rKin, vCam, isCamOriCalib);
+                                                        name, isCompressed, rKin, vCam, isCamOriCalib);
         }
         #endregion
     }

@@ -38,7 +38,7 @@ namespace Alrinor.Scanning.Data
             DateTime started = DateTime.FromBinary(StreamReader.ReadInt64());
             DateTime finished = DateTime.FromBinary(StreamReader.ReadInt64());
             long totalSize = StreamReader.ReadInt64();
-            string errorMesssage = StreamReader.ReadString();
+            string errorMessage = StreamReader.ReadString();
             double azimuthCenter = StreamReader.ReadDouble();
             double azimuthRange = StreamReader.ReadDouble();
             double elevationCenter = StreamReader.ReadDouble();
@@ -54,8 +54,8 @@ namespace Alrinor.Scanning.Data
             bool compensatorState = StreamReader.ReadBoolean();
             // The file stores a position in ScanModeTypes, and the row stores that entry's
             // ScanModeTypeId. The two agree only while the list order matches the ids.
-            int indx = StreamReader.ReadInt32();
-            int scanModeId = ScanModeTypes[indx].ScanModeTypeId;
+            int scanModeIndex = StreamReader.ReadInt32();
+            int scanModeId = ScanModeTypes[scanModeIndex].ScanModeTypeId;
             int noOfBkLines = StreamReader.ReadInt32();
             int scanQuality = StreamReader.ReadInt32();
             bool upsideDown = StreamReader.ReadBoolean();
@@ -63,7 +63,7 @@ namespace Alrinor.Scanning.Data
             // Version 9 files carry no hardware revision, so every result loaded here gets the
             // fixed revision "1.0.1".
             DataSetScanning.ResultRow row = Dataset.Result.AddResultRow(resultId, name, activityId, activityType, executionContext, scannerSerialNo, setupRow, resultState, started, finished,
-                totalSize, errorMesssage, azimuthCenter, azimuthRange, elevationCenter, elevationRange, noOfLinesHorizontal, noOfLinesVertical, coordinateRow, noOfReturns, noOfScannedLines,
+                totalSize, errorMessage, azimuthCenter, azimuthRange, elevationCenter, elevationRange, noOfLinesHorizontal, noOfLinesVertical, coordinateRow, noOfReturns, noOfScannedLines,
                 noOfInvalidTiltLines, compensatorState, scanModeId, noOfBkLines, scanQuality, upsideDown, "1.0.1", null, false);
 
             // Registers the row under its id so that later records in the same stream can find it
